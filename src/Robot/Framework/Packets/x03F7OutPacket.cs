@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using Robot.Framework.Utils;
+using ProtoBuf;
+namespace Robot.Framework.Packets
+{
+    class x03F7OutPacket : OutPacket
+    {
+        public uint ExternalId { get; set; }
+        public uint SequenceNumber { get; set; }
+        public uint MessageId { get; set; }
+        public x03F7OutPacket(QQClient client) : base(client, QQCommand.Command03F7)
+        {
+
+        }
+
+        public override byte[] PutBody()
+        {
+            byte[] A1F1 = new byte[] {
+                0x08, 0x01,
+                0x12, 0x03,
+                0x98, 0x01,
+                0x00
+            };
+
+            ReceiptRequest bytes = new ReceiptRequest()
+            {
+                Flag = 1,
+                ExternalId = ExternalId,
+                MessageInfo = new MessageInfo2()
+                {
+                    Sequence = SequenceNumber,
+                    MessageId = MessageId
+                },
+                ExtraInfo = new ExtraInfoWrapper()
+                {
+                    Detail = new ExtraDetail()
+                    {
+                        Sequence = SequenceNumber,
+                        Value = 1,
+                    }
+                }
+            };
+
+            byte[] message = Util.PBSerialize<ReceiptRequest>(bytes);
+            ByteBuffer sockBuffer = new ByteBuffer();
+            sockBuffer.Write((uint)A1F1.Length);
+            sockBuffer.Write((uint)message.Length);
+            sockBuffer.Write(A1F1);
+            sockBuffer.Write(message);
+            return sockBuffer.ToArray();
+        }
+        public override byte[] BuildHead()
+        {
+            return new ByteBuffer().Write(new byte[] {
+                0x04, 0x00, 0x00
+            }).Write(QQGlobal.dwClientType).Write(QQGlobal.dwPubNo).Write((uint)0).Write((uint)0).ToArray();
+        }
+        [ProtoContract]
+        internal class ReceiptRequest
+        {
+            [ProtoMember(1)]
+            public byte Flag { get; set; }
+            [ProtoMember(2, IsRequired = true)]
+            public byte Type { get; set; }
+            [ProtoMember(3)]
+            public uint ExternalId { get; set; }
+            [ProtoMember(4)]
+            public MessageInfo2 MessageInfo { get; set; }
+            [ProtoMember(5)]
+            public ExtraInfoWrapper ExtraInfo { get; set; }
+        }
+
+        [ProtoContract]
+        internal class MessageInfo2
+        {
+            [ProtoMember(1)]
+            public uint Sequence { get; set; }
+            [ProtoMember(2)]
+            public uint MessageId { get; set; }
+        }
+        [ProtoContract]
+        internal class ExtraInfoWrapper
+        {
+            [ProtoMember(1, IsRequired = true)]
+            public uint Flag { get; set; }
+            [ProtoMember(2)]
+            public ExtraDetail Detail { get; set; }
+        }
+        [ProtoContract]
+        internal class ExtraDetail
+        {
+            [ProtoMember(1)]
+            public uint Sequence { get; set; }
+            [ProtoMember(2, IsRequired = true)]
+            public uint Status { get; set; }
+            [ProtoMember(3)]
+            public uint Value { get; set; }
+            [ProtoMember(4, IsRequired = true)]
+            public uint Reserved { get; set; }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Robot.Framework
+{
+    /// <summary>
+    /// Two-byte options under command 0x00ce. Keep this width when serializing these values.
+    /// </summary>
+    internal enum x00ceSubCommand : UInt16
+    {
+        Option00A6 = 0x00a6,
+        Option00A7 = 0x00a7,
+        Option008D = 0x008d
+    }
+}

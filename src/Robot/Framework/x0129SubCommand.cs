@@ -1,0 +1,13 @@
+namespace Robot.Framework
+{
+    #region x0129子命令集
+    /// <summary>
+    /// Single-byte options under command 0x0129. The numeric values are protocol codes.
+    /// </summary>
+    internal enum x0129SubCommand : byte
+    {
+        Option01 = 0x01,
+        Option02 = 0x02
+    }
+    #endregion
+}
