@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.DataSqLite.Dapper;
 using System.Linq;
 using Robot.Framework.Utils;
 

@@ -127,7 +127,7 @@ namespace Robot.Framework
             {
                 return t.Cluster.ExternalId == recall.ExternalId
                     && t.ClusterMember.QQ == recall.Detail.QQ
-                    && t.MessageId == recall.Detail._3.MessageId;
+                    && t.MessageId == recall.Detail.Timing.MessageId;
             }
         }
 

@@ -142,7 +142,7 @@ namespace Robot.Framework
                                             // local name cache instead.
                                             cluster.members.ForEach((member) =>
                                             {
-                                                member.NickName = GetNameCache(member.QQ);
+                                                member.Nick = GetNameCache(member.QQ);
                                             });
                                         }
 
@@ -353,9 +353,9 @@ namespace Robot.Framework
                                                     List<NormalIM> nims = this.normalIMs.Where(n => n.Number == inPacket.Message.Number && n.Time == inPacket.Message.Time && n.Sender == inPacket.Sender).ToList();
                                                     if (nims.Count == inPacket.Message.TotalFragments)
                                                     {
-                                                        // Pieces are sorted by FragmentIndex before joining,
+                                                        // Pieces are sorted by FragmentSequence before joining,
                                                         // so arrival order does not matter here.
-                                                        NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentIndex).ToList());
+                                                        NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentSequence).ToList());
                                                         // Only the joined pieces are removed. Fragments of
                                                         // other messages stay buffered.
                                                         nims.ForEach((nim) => normalIMs.Remove(nim));
@@ -391,7 +391,7 @@ namespace Robot.Framework
                                             List<NormalIM> nims = this.normalIMs.Where(n => n.Number == inPacket.Message.Number && n.Time == inPacket.Message.Time && n.Sender == inPacket.Sender).ToList();
                                             if (nims.Count == inPacket.Message.TotalFragments)
                                             {
-                                                NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentIndex).ToList());
+                                                NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentSequence).ToList());
                                                 nims.ForEach((nim) => normalIMs.Remove(nim));
                                                 OnReceiveTempIM(inPacket.Session.ExternalId, im.Sender, im.Message, inPacket.Message.SendTime, inPacket.Message.FontStyle);
                                             }
@@ -532,7 +532,7 @@ namespace Robot.Framework
                                 case ClusterCommand.Command09:
                                     {
                                         ClusterQuitInPacket InPacket2 = inPck as ClusterQuitInPacket;
-                                        Cluster cluster = User.Clusters.FirstOrDefault(c => c.ExternalId == InPacket2.ExternalId);
+                                        Cluster cluster = User.Clusters.FirstOrDefault(c => c.ClusterId == InPacket2.ClusterId);
                                         if (cluster != null)
                                         {
                                             // The cluster is removed before the member lookup. The
@@ -627,7 +627,7 @@ namespace Robot.Framework
                                             List<NormalIM> nims = this.normalIMs.Where(n => n.Number == inPck.Message.Number && n.Time == inPck.Message.Time && n.Sender == inPck.Sender).ToList();
                                             if (nims.Count == inPck.Message.TotalFragments)
                                             {
-                                                NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentIndex).ToList());
+                                                NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentSequence).ToList());
                                                 nims.ForEach((nim) => normalIMs.Remove(nim));
                                                 OnReceiveNormalIM(im.Sender, im.Message, inPck.Message.SendTime, inPck.Message.FontStyle);
                                             }
@@ -777,7 +777,7 @@ namespace Robot.Framework
                                             if (cims.Count == inPck.ClusterMessage.TotalFragments)
                                             {
                                                 // Concat receives the fragments in buffer order. No
-                                                // sort by FragmentIndex is applied in this branch.
+                                                // sort by FragmentSequence is applied in this branch.
                                                 ClusterIM im = new ClusterIM(this).Concat(cims);
                                                 cims.ForEach((cim) => clusterIMs.Remove(cim));
                                                 OnReceiveClusterIM(inPck.Cluster, inPck.ClusterMember, im.Message,
@@ -1033,18 +1033,13 @@ namespace Robot.Framework
                                                     if (RecallEvent != null)
                                                     {
 
-                                                        recallPB recall = inPck.recallPB;
+                                                        var recall = inPck.recallPB;
                                                         // Recalls are looked up only for groups with an
                                                         // ExternalId above 10000.
                                                         if (recall != null && recall.ExternalId > 10000)
                                                         {
-                                                            // A cached message matches a recall on group, Time,
-                                                            // Number and the sender's QQ, all four together.
-                                                            ReceiveClusterIMQQEventArgs args = ClusterIMCache.FirstOrDefault(cim =>
-                                                                                             recall.ExternalId == cim.Cluster.ExternalId &&
-                                                                                             recall.Time == cim.ClusterIM.Time &&
-                                                                                             recall.Number == cim.ClusterIM.Number &&
-                                                                                             recall.MsgSendQQ == cim.ClusterMember.QQ);
+                                                            // A cached message matches a recall on group, sender and message id.
+                                                            ReceiveClusterIMQQEventArgs args = ClusterIMCache.FirstOrDefault(new RecallFilter { recall = recall }.MatchesRecallEvent);
                                                             if (args != null)
                                                             {
                                                                 //只清除撤回的缓存

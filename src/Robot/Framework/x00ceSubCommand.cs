@@ -7,8 +7,8 @@ namespace Robot.Framework
     /// </summary>
     internal enum x00ceSubCommand : UInt16
     {
-        Option00A6 = 0x00a6,
-        Option00A7 = 0x00a7,
+        NormalIM = 0x00a6,
+        DengLuIM = 0x00a7,
         Option008D = 0x008d
     }
 }

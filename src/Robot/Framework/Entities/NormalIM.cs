@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using Robot.Framework.im.msg.hummer;
-using Robot.Framework.im.msg.msgtype0x210;
 using Robot.Framework.Packets;
 using Robot.Framework.SDK;
 using Robot.Framework.Utils;
@@ -14,8 +13,8 @@ using im.longconn.longmsg;
 using im.msf.msgcomm;
 using im.msf.msgsvc.msgtransmit;
 using im.msg;
-using im.msg.im_msg_body;
-using im.msg.im_msg_head;
+using static im.msg.im_msg_body;
+using static im.msg.im_msg_head;
 
 namespace Robot.Framework.Entities
 {
@@ -63,6 +62,13 @@ namespace Robot.Framework.Entities
         internal byte TotalFragments { get; set; }
 
         internal byte FragmentSequence { get; set; }
+
+        /// <summary>
+        /// 消息序号与时间：同一消息的分片相同
+        /// </summary>
+        internal ushort Number { get; set; }
+
+        internal uint Time { get; set; }
 
         internal uint MessageId { get; set; }
 

@@ -28,6 +28,8 @@ namespace Robot.Framework.Entities
 
         public UInt32 InviterQQ { get; set; }
 
+        public UInt32 OpQQ { get; set; }
+
         public String InviterNick { get; set; }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using Robot.Framework.Utils;
-using im.msg.im_msg_head;
+using static im.msg.im_msg_head;
 using im.cs.cmd0x388;
 using System.Net;
 using ProtoBuf.Meta;

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using im.msg.im_msg_body;
+using static im.msg.im_msg_body;
 using Robot.Framework.Utils;
 using im.cs.cmd0x388;
 using System.Drawing;
-using Robot.Framework.File;
-using im.msg.im_msg_head;
+using static im.msg.im_msg_head;
 using System.IO;
 namespace Robot.Framework.Packets
 {
@@ -147,7 +146,7 @@ namespace Robot.Framework.Packets
                             pic_width = (uint)width,
                             pic_height = (uint)height,
                             pic_type = filetype == 1001 ? 2u : 4u,
-                            build_ver = System.Text.Encoding.UTF8.GetBytes(Robot.Framework.Packets.QQGlobal.dwPubNo.ToString()),
+                            build_ver = System.Text.Encoding.UTF8.GetBytes(QQGlobal.dwPubNo.ToString()),
                             app_pic_type = 3,
                         });
                     }
@@ -172,7 +171,7 @@ namespace Robot.Framework.Packets
                             file_name = filename.Length > 26 ? filename.Take(26).ToArray() : filename,
                             src_term = 1,
                             bu_type = 3,
-                            build_ver = System.Text.Encoding.UTF8.GetBytes(Robot.Framework.Packets.QQGlobal.dwPubNo.ToString()),
+                            build_ver = System.Text.Encoding.UTF8.GetBytes(QQGlobal.dwPubNo.ToString()),
                             inner_ip = 1,
                             voice_length = 11,
                             new_up_chan = true,

@@ -96,7 +96,7 @@ namespace Robot.Framework.Utils
                 var Localeid = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("2052"));
                 Localeid.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"Localeid\"" };
                 form.Add(Localeid);
-                var CldVer = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(Robot.Framework.QQ.Jce.QQGlobal.dwClientVer.ToString()));
+                var CldVer = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(QQGlobal.dwClientVer.ToString()));
                 CldVer.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"CldVer\"" };
                 form.Add(CldVer);
                 var sourceid = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("0"));
@@ -401,6 +401,18 @@ namespace Robot.Framework.Utils
                 }
             }
             return Path.GetFullPath(Path.Combine(MapPath(), file));
+        }
+
+        /// <summary>
+        /// 复制目录下的全部文件和子目录到目标目录，已存在的文件被覆盖
+        /// </summary>
+        public static void CopyFile(string srcDir, string destDir)
+        {
+            Directory.CreateDirectory(destDir);
+            foreach (string file in Directory.GetFiles(srcDir))
+                File.Copy(file, Path.Combine(destDir, Path.GetFileName(file)), true);
+            foreach (string dir in Directory.GetDirectories(srcDir))
+                CopyFile(dir, Path.Combine(destDir, Path.GetFileName(dir)));
         }
 
 

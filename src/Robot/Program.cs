@@ -1,0 +1,9 @@
+namespace Robot
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+        }
+    }
+}

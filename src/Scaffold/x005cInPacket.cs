@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Data;
+using ProtoBuf;
+using Robot.Framework;
+using Robot.Framework.Entities;
+using Robot.Framework.Utils;
+using Robot.Framework.SDK;
+using Robot.Framework.Packets;
+using Robot.Framework.Net;
+
+namespace Robot.Framework.Packets
+{
+    internal class x005cInPacket : InPacket
+    {
+        public x005cInPacket(QQClient client, OutPacket outPacket, byte[] data) : base(client, outPacket, data) { }
+        public byte VIP { get; set; }
+        public ushort ActiveDays { get; set; }
+        public ushort Level { get; set; }
+        public ushort UpgradeDays { get; set; }
+        public List<Friend> Friends { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Data;
+using ProtoBuf;
+using Robot.Framework;
+using Robot.Framework.Entities;
+using Robot.Framework.Utils;
+using Robot.Framework.SDK;
+using Robot.Framework.Packets;
+using Robot.Framework.Net;
+
+namespace Robot.Framework.Packets
+{
+    internal class x00b7OutPacket : OutPacket
+    {
+        public x00b7OutPacket(QQClient client) : base(client, QQCommand.Command00B7) { }
+        public byte Type { get; set; }
+        public string[] Text { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Data;
+using ProtoBuf;
+using Robot.Framework;
+using Robot.Framework.Entities;
+using Robot.Framework.Utils;
+using Robot.Framework.SDK;
+using Robot.Framework.Packets;
+using Robot.Framework.Net;
+
+namespace Robot.Framework.Packets
+{
+    internal class x00e0InPacket : InPacket
+    {
+        public x00e0InPacket(QQClient client, OutPacket outPacket, byte[] data) : base(client, outPacket, data) { }
+        public string Message { get; set; }
+        public byte ReplyCode { get; set; }
+        public TempSession TempSession { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Data;
+using ProtoBuf;
+using Robot.Framework;
+using Robot.Framework.Entities;
+using Robot.Framework.Utils;
+using Robot.Framework.SDK;
+using Robot.Framework.Packets;
+using Robot.Framework.Net;
+
+namespace Robot.Framework.Packets
+{
+    internal class x01dcOutPacket : OutPacket
+    {
+        public x01dcOutPacket(QQClient client) : base(client, QQCommand.Command01DC) { }
+        public uint ExternalId { get; set; }
+        public byte[] x40token { get; set; }
+    }
+}
