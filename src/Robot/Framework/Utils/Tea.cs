@@ -22,7 +22,7 @@ namespace Robot.Framework.Utils
             v[1] = z;
         }
 
-        static void decode(uint[] v, uint[] k)
+        internal static void decode(uint[] v, uint[] k)
         {
             uint n = 16;
             uint sum;

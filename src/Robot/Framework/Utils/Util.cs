@@ -394,7 +394,7 @@ namespace Robot.Framework.Utils
         {
             if (CreateDirectory)
             {
-                var dir = Path.GetDirectoryName(file);
+                var dir = Path.GetDirectoryName(Path.Combine(MapPath(), file));
                 if (!Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);
