@@ -19,6 +19,8 @@ namespace Robot.Framework
     {
         private sealed partial class CardMatcher
         {
+            public CardUpdateRecord<uint, uint, string, DateTime> card;
+
             /// <summary>
             /// Returns true only when both ExternalId and QQ of the dynamic value equal those of
             /// the captured card. Each binder site is created once and then reused by every later

@@ -531,8 +531,9 @@ namespace Robot.Framework.Entities
                         break;
                     default:
                         {
-                            buf.ReadUInt16();
+                            Number = buf.ReadUInt16();
                             SendTime = buf.ReadDateTime();
+                            Time = Util.GetTimeSpan(SendTime);
                             ushort unknown = buf.ReadUInt16();
                             switch (MsgType)
                             {
@@ -579,8 +580,9 @@ namespace Robot.Framework.Entities
                         break;
                     default:
                         {
-                            buf.ReadUInt16();
+                            Number = buf.ReadUInt16();
                             SendTime = buf.ReadDateTime();
+                            Time = Util.GetTimeSpan(SendTime);
                             ushort unknown = buf.ReadUInt16();
                             switch (MsgType)
                             {

@@ -1,0 +1,9 @@
+namespace Robot.Framework.Entities
+{
+    /// <summary>
+    /// 好友分组或群分组
+    /// </summary>
+    public class Group
+    {
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Robot.Framework;
+using Robot.Framework.Entities;
+using Robot.Framework.SDK;
+using Robot.Framework.Utils;
+using Xunit;
+
+namespace Robot.Tests
+{
+    public class EntitiesTests
+    {
+        [Fact]
+        public void NormalIMConcatJoinsFragmentsSortedBySequence()
+        {
+            // QQClient sorts friend-message fragments by FragmentSequence before joining them.
+            var nims = new[] { "c", "a", "b" }.Select(t => new NormalIM(null) { Message = t, FragmentSequence = (byte)(t[0] - 'a'), Sender = 5 }).ToList();
+            NormalIM im = NormalIM.Concat(nims.OrderBy(n => n.FragmentSequence).ToList());
+            Assert.Equal("abc", im.Message);
+            Assert.Equal(5u, im.Sender);
+        }
+
+        [Fact]
+        public void ClusterIMConcatJoinsFragmentsInBufferOrder()
+        {
+            // QQClient passes group fragments as buffered, without sorting.
+            var cims = new List<ClusterIM> { new ClusterIM(null) { Message = "b", FragmentSequence = 1 }, new ClusterIM(null) { Message = "a", FragmentSequence = 0 } };
+            Assert.Equal("ba", new ClusterIM(null).Concat(cims).Message);
+        }
+
+        [Fact]
+        public void ConfigSavedThenLoadedKeepsValues()
+        {
+            const uint qq = 3987650123;
+            string dir = Util.MapPath($"./QQ/{qq}", false);
+            try
+            {
+                RobotConfig config = PluginConfig.Load<RobotConfig>(qq);
+                Assert.Equal("宋体", config.FontName);
+                config.FontName = "黑体";
+                config.Server = "127.0.0.1";
+                config.AdminQQs.Add(10001);
+                config.UninstallPlugin["p"] = 2;
+                config.Save();
+
+                RobotConfig loaded = PluginConfig.Load<RobotConfig>(qq);
+                Assert.Equal(qq, loaded.QQ);
+                Assert.Equal(new uint[] { 10001 }, loaded.AdminQQs);
+                Assert.Equal(2, loaded.UninstallPlugin["p"]);
+                Assert.Equal(JSON.Serialize(config), JSON.Serialize(loaded));
+            }
+            finally
+            {
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
+    }
+}
