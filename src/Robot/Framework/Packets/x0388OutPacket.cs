@@ -92,7 +92,7 @@ namespace Robot.Framework.Packets
                             break;
                     }
                     size = (uint)FileData.Length;
-                    FileName = string.Format("{{{0}}}{1}", Guid.Parse(Util.ToHex(md5)).ToString().ToUpper(), ext);
+                    FileName = string.Format("{{{0}}}{1}", Guid.Parse(Util.ToHex(md5, "", "{0}")).ToString().ToUpper(), ext);
                     img = Image.FromStream(new System.IO.MemoryStream(FileData));
                     width = img.Width;
                     height = img.Height;
