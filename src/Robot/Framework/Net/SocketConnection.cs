@@ -81,8 +81,9 @@ namespace Robot.Framework.Net
             try
             {
                 Server = server;
-                socket.BeginConnect(server, new AsyncCallback(EndConnect), socket);
-                if(reset.WaitOne(3000))
+                IAsyncResult ar = socket.BeginConnect(server, new AsyncCallback(EndConnect), socket);
+                // Mono completes a UDP connect synchronously and never calls EndConnect.
+                if((ar.CompletedSynchronously && Connected) || reset.WaitOne(3000))
                 {
                     BeginDataReceive(socket);
                     return true;
