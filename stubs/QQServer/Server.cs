@@ -146,6 +146,7 @@ namespace QQServer
         {
             closed = true;
             udp.Close();
+            http?.Stop();
         }
     }
 }
