@@ -1,4 +1,5 @@
 using Robot.Framework;
+using Robot.Framework.SDK;
 using Robot.Framework.Utils;
 using System;
 using System.Threading;
@@ -37,7 +38,7 @@ namespace Robot
         /// </summary>
         internal static QQClient CreateClient(uint qq, string password)
         {
-            return new QQClient(new QQUser(qq, password), new RobotConfig());
+            return new QQClient(new QQUser(qq, password), PluginConfig.Load<RobotConfig>(qq));
         }
     }
 }

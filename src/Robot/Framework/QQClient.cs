@@ -223,6 +223,8 @@ namespace Robot.Framework
                             //连续地发送获取个性签名command
 
                             connect.Send(new x003eOutPacket(this) { SubCommand = x003eSubCommand.GET });
+                            //请求群列表
+                            connect.Send(new x0134OutPacket(this));
                         }
                         #endregion
                         break;
