@@ -22,6 +22,14 @@ namespace QQServer
         public HandlesAttribute(ushort command) { Command = command; }
     }
 
+    /// <summary>Marks the method that answers one sub-command of the group command 0x0002.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ClusterSubAttribute : Attribute
+    {
+        public byte Sub { get; }
+        public ClusterSubAttribute(byte sub) { Sub = sub; }
+    }
+
     /// <summary>One decrypted request.</summary>
     public class Request
     {
@@ -133,6 +141,21 @@ namespace QQServer
         {
             return Push(to, 0x0017, new ByteBuffer().Write(sender).Write(to).Write((uint)Interlocked.Increment(ref pushSeq))
                 .Write(new byte[] { 127, 0, 0, 1 }).Write((ushort)Port).Write(type).Write(body).ToArray());
+        }
+
+        /// <summary>0x0002: the body starts with the sub-command byte; replies start "sub | ReplyCode".</summary>
+        [Handles(0x0002)]
+        private byte[] Cluster(Request r)
+        {
+            byte sub = r.Body.ReadByte();
+            MethodInfo m = typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(x => x.GetCustomAttribute<ClusterSubAttribute>()?.Sub == sub);
+            if (m == null)
+            {
+                Log(string.Format("{0}: 0x0002 sub 0x{1:X2} not answered", r.QQ, sub));
+                return null;
+            }
+            return (byte[])m.Invoke(this, new object[] { r });
         }
 
         /// <summary>The client's acknowledgements of pushes need no answer.</summary>

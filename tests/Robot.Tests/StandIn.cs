@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading;
+using QQServer;
+using Robot.Framework;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Robot.Tests
+{
+    /// <summary>
+    /// The QQ server stand-in for one test, and the one way tests begin behind the licence check:
+    /// a client built as the start builds it, holding the session key the stand-in keeps for the
+    /// account, connected by the method Login() uses, sends the 0x00EC login request through the
+    /// client's own packet path, so that the reply runs the client's own login completion.
+    /// </summary>
+    internal sealed class StandIn : IDisposable
+    {
+        public Server Server { get; }
+        private readonly List<QQClient> clients = new List<QQClient>();
+
+        public StandIn(int pageSize = 2)
+        {
+            Server = new Server(State.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "state.json")), 0) { Log = _ => { }, PageSize = pageSize }.Start();
+        }
+
+        public QQClient Login(uint qq, Action<QQClient> beforeLogin = null)
+        {
+            QQClient client = Program.CreateClient(qq, "password");
+            clients.Add(client);
+            client.Config.Server = "127.0.0.1";
+            client.User.Server = new IPEndPoint(IPAddress.Loopback, Server.Port);
+            client.User.SessionKey = Server.State.Account(qq).Key;
+            beforeLogin?.Invoke(client);
+            Assert.True(client.Connect());
+            client.SendPacket(0x00EC, new byte[] { (byte)QQStatus.在线 }, 5000);
+            Assert.Equal(LoginStatus.Login, client.User.LoginStatus);
+            return client;
+        }
+
+        /// <summary>Waits until the condition holds (the stand-in answers on its own thread).</summary>
+        public static void Until(Func<bool> condition, int milliseconds = 5000)
+        {
+            for (int i = 0; i < milliseconds / 20 && !condition(); i++) Thread.Sleep(20);
+            Assert.True(condition());
+        }
+
+        public void Dispose()
+        {
+            clients.ForEach(c => c.Logout());
+            Server.Dispose();
+        }
+    }
+}
