@@ -53,6 +53,7 @@ namespace QQServer
         public Server StartHttp(int port)
         {
             http = new TcpListener(IPAddress.Loopback, port);
+            http.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             http.Start();
             new Thread(() =>
             {

@@ -6,7 +6,7 @@ using System.Web.Script.Serialization;
 
 namespace QQServer
 {
-    public class State
+    public partial class State
     {
         public List<Account> Accounts { get; set; } = new List<Account>();
         public List<Group> Groups { get; set; } = new List<Group>();
@@ -23,7 +23,7 @@ namespace QQServer
         public Subject Subject(uint clusterId) => Subjects.FirstOrDefault(s => s.ClusterId == clusterId);
     }
 
-    public class Account
+    public partial class Account
     {
         public uint QQ { get; set; }
         /// <summary>Hex of the 16-byte session key a successful login would have handed out.</summary>
@@ -37,7 +37,7 @@ namespace QQServer
         public byte[] Key => Enumerable.Range(0, SessionKey.Length / 2).Select(i => System.Convert.ToByte(SessionKey.Substring(i * 2, 2), 16)).ToArray();
     }
 
-    public class Group
+    public partial class Group
     {
         public uint ExternalId { get; set; }
         public uint ClusterId { get; set; }
@@ -47,7 +47,7 @@ namespace QQServer
         public List<Member> Members { get; set; } = new List<Member>();
     }
 
-    public class Member
+    public partial class Member
     {
         public uint QQ { get; set; }
         /// <summary>Bit 0 set: administrator.</summary>
@@ -56,7 +56,7 @@ namespace QQServer
         public string Nick { get; set; } = "";
     }
 
-    public class Subject
+    public partial class Subject
     {
         public uint ClusterId { get; set; }
         public string Title { get; set; }

@@ -27,6 +27,17 @@ namespace Robot.Tests
             Server = new Server(State.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "state.json")), 0) { Log = _ => { }, PageSize = pageSize }.Start();
         }
 
+        /// <summary>
+        /// Starts the stand-in's web side on 127.0.0.1:80, where the code fetches from the addresses
+        /// the stand-in hands out, and points the test's proxy setting at it for the named web hosts.
+        /// </summary>
+        public StandIn Web()
+        {
+            Server.StartHttp(80);
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:80");
+            return this;
+        }
+
         public QQClient Login(uint qq, Action<QQClient> beforeLogin = null)
         {
             QQClient client = Program.CreateClient(qq, "password");
@@ -52,6 +63,7 @@ namespace Robot.Tests
         {
             clients.ForEach(c => c.Logout());
             Server.Dispose();
+            WebRequest.DefaultWebProxy = null;
         }
     }
 }
