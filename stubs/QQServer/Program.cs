@@ -14,7 +14,8 @@ namespace QQServer
             using (Server server = new Server(State.Load(file), port).Start())
             {
                 Console.WriteLine("QQ server stand-in on 127.0.0.1:{0} (udp); an empty line stops it", server.Port);
-                while (!string.IsNullOrEmpty(Console.ReadLine())) { }
+                string line;
+                while (!string.IsNullOrEmpty(line = Console.ReadLine())) Console.WriteLine(server.Command(line));
             }
         }
     }

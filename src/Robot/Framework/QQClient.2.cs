@@ -218,15 +218,10 @@ namespace Robot.Framework
 				//============================
 				Message = ReplaceVAL(Message, QQ);
 
-				// The split is taken from the text after variable replacement but before
-				// TallenorAd. Only the plain-text branch uses it.
-				string[] Message_Split = SplitUBB(Message);
-
 				List<byte[]> Fragments;
 
 				// Payloads that look like an XML <msg> document or a JSON object are framed as
-				// they are. Only plain text goes through TallenorAd and the UBB splitting. Note
-				// that Message_Split above was taken before that rewrite.
+				// they are. Only plain text goes through TallenorAd and the UBB splitting.
 				if(Message.TrimStart().StartsWith("<?xml") && Message.TrimEnd().EndsWith("</msg>"))
 				{
 					Fragments = ClusterIM.GetXMLFragments(Message);
@@ -238,6 +233,7 @@ namespace Robot.Framework
 				else
 				{
 					Message = TallenorAd(Message);
+					string[] Message_Split = SplitUBB(Message);
 					Fragments = NormalIM.GetFragments(this, Message_Split, QQ, out IsGBK);
 				}
 

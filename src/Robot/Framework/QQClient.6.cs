@@ -433,7 +433,8 @@ namespace Robot.Framework
                         Receive = QQ,
                         MsgType = NormalIMType.TEXT,
                         Message = Msg,
-                        MessageId = MessageId
+                        MessageId = MessageId,
+                        FontStyle = FontStyle
                     };
 
                     connect.Send(p);

@@ -4,6 +4,9 @@ using Robot.Framework.Utils;
 using ProtoBuf;
 namespace Robot.Framework.Packets
 {
+    /// <summary>
+    /// 撤回群消息。Body: u32 7 | u32 len | 08 01 12 03 98 01 00 | protobuf ReceiptRequest {1 Flag 1, 2 Type 0, 3 ExternalId, 4 {1 Sequence, 2 MessageId}, 5 {1 Flag 0, 2 {1 Sequence, 2 Status 0, 3 Value 1, 4 Reserved 0}}}; 19-byte head (04 00 00 | u32 dwClientType | u32 dwPubNo | u32 0 | u32 0).
+    /// </summary>
     class x03F7OutPacket : OutPacket
     {
         public uint ExternalId { get; set; }
