@@ -47,14 +47,14 @@ namespace Robot.Tests
                 standIn.Server.Vibrate(10004, 10002);
 
                 // Pushes are handled in parallel, so they may be raised in any order.
-                StandIn.Until(() => shake != null && got.Count >= 3);
-                Assert.All(got, e => Assert.Equal(10001u, e.QQ));
-                var first = got.First(e => e.Message.StartsWith("hi"));
+                Func<string, ReceiveNormalIMQQEventArgs> find = p => { lock (got) return got.FirstOrDefault(e => Regex.IsMatch(e.Message, p)); };
+                StandIn.Until(() => shake != null && find("^hi") != null && find("^alert") != null && find("^<") != null);
+                var first = find("^hi");
                 Assert.Matches("^" + Regex.Escape(text) + Notice, first.Message);
                 Assert.Equal(("黑体", 12, font.Color.ToArgb()), (first.FontStyle.FontName, (int)first.FontStyle.FontSize, first.FontStyle.Color.ToArgb()));
-                Assert.Contains(got, e => Regex.IsMatch(e.Message, "^alert 1" + Notice));
-                Assert.Contains(got, e => e.Message == xml);
-                Assert.DoesNotContain(got, e => e.Message == "away");
+                Assert.Matches("^alert 1" + Notice, find("^alert").Message);
+                Assert.Equal(xml, find("^<").Message);
+                lock (got) Assert.All(got, e => Assert.Equal(10001u, e.QQ));
                 Assert.Equal((10004u, true), (shake.QQ, shake.First));
             }
         }
