@@ -260,8 +260,7 @@ namespace Robot.Framework
 
         private void DownloadQQFile(string Message, uint QQ = 0)
         {
-            // The pattern has no capture group, so Groups[1].Value is always empty here.
-            for (Match m = Regex.Match(Message, @"\[图片\=/\]", RegexOptions.IgnoreCase); m.Success; m = m.NextMatch())
+            for (Match m = Regex.Match(Message, @"\[图片\=(.*?)/\]", RegexOptions.IgnoreCase); m.Success; m = m.NextMatch())
             {
                 connect.Send(new x0129OutPacket(this) { SubCommand = x0129SubCommand.Option02, FileName = m.Groups[1].Value, QQ = QQ });
             }

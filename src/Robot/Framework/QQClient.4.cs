@@ -102,9 +102,9 @@ namespace Robot.Framework
                 string saveName = lastImgName == null ? imgName : lastImgName + ext;
                 string FullFileName = Path.Combine(saveDir, saveName);
                 if (!IsUnderFolder(saveDir, FullFileName)) return false;
-                // Takes the folder part by the last backslash, so saveName may hold subfolders,
-                // which are created before download. This relies on Windows-style separators.
-                string dir = FullFileName.Substring(0, FullFileName.LastIndexOf("\\"));
+                // Takes the folder part of the full name, so saveName may hold subfolders,
+                // which are created before download.
+                string dir = Path.GetDirectoryName(FullFileName);
                 Directory.CreateDirectory(dir);
                 if (File.Exists(FullFileName)) return true;
 
@@ -196,7 +196,7 @@ namespace Robot.Framework
                 string saveName = lastImgName == null ? imgName : lastImgName + ext;
                 string FullFileName = Path.Combine(saveDir, saveName);
                 if (!IsUnderFolder(saveDir, FullFileName)) return false;
-                string dir = FullFileName.Substring(0, FullFileName.LastIndexOf("\\"));
+                string dir = Path.GetDirectoryName(FullFileName);
                 Directory.CreateDirectory(dir);
                 if (File.Exists(FullFileName)) return true;
 
@@ -397,7 +397,7 @@ namespace Robot.Framework
                         {
                             // The key is sent hex-encoded; the same URL is retried up to three
                             // times.
-                            string url = string.Format("http://{0}:{1}/?ver=5359&rkey={2}", inpacket.ip, inpacket.port, Util.ToHex(inpacket.token));
+                            string url = string.Format("http://{0}:{1}/?ver=5359&rkey={2}", inpacket.ip, inpacket.port, Util.ToHex(inpacket.token, string.Empty, "{0}"));
                             HttpWebClient Client = new HttpWebClient();
                             Client.DownloadFile(url, FullFileName);
                             return true;
@@ -490,7 +490,7 @@ namespace Robot.Framework
                 {
                     try
                     {
-                        string url = string.Format("http://grouptalk.c2c.qq.com/?ver=0&rkey={0}&filetype=1", Util.ToHex(buffer.ToArray()));
+                        string url = string.Format("http://grouptalk.c2c.qq.com/?ver=0&rkey={0}&filetype=1", Util.ToHex(buffer.ToArray(), string.Empty, "{0}"));
                         HttpWebClient Client = new HttpWebClient();
 
                         Client.DownloadFile(url, FullFileName);
@@ -986,7 +986,7 @@ namespace Robot.Framework
                 using (HttpWebClient Client = new HttpWebClient())
                 {
                     string url = string.Format("http://ptlogin2.qq.com/jump?ptlang=2052&clientuin={0}&clientkey={1}&u1=http%3A%2F%2Fqzone.qq.com&ADUIN={0}&ADSESSION={2}&ADTAG=CLIENT.QQ.5365_.0&ADPUBNO=26405",
-                        User.QQ, Util.ToHex(User.ClientKey), Util.GetTimeSpan());
+                        User.QQ, Util.ToHex(User.ClientKey, string.Empty, "{0}"), Util.GetTimeSpan());
 
                     byte[] result = Client.DownloadData(url);
                     // The whole container is kept, so later web calls carry every cookie set
