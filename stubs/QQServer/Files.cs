@@ -168,13 +168,19 @@ namespace QQServer
                     key = "grouptalk/" + Hex(blob.ReadBytes(blob.ReadByte()));
                 }
                 else key = Encoding.UTF8.GetString(FromHex(q["rkey"] ?? "")) + (q["filetype"] == null ? "" : "/" + q["filetype"]);
-                byte[] data;
-                return State.Files.TryGetValue(key, out data) ? new WebReply { ContentType = "application/octet-stream", Body = data } : new WebReply { Status = 404 };
+                return Stored(key);
             }
             catch (Exception)
             {
                 return new WebReply { Status = 400 };
             }
+        }
+
+        /// <summary>An entry of State.Files, or 404.</summary>
+        private WebReply Stored(string key)
+        {
+            byte[] data;
+            return State.Files.TryGetValue(key, out data) ? new WebReply { ContentType = "application/octet-stream", Body = data } : new WebReply { Status = 404 };
         }
 
         private WebReply UploadBlock(WebRequestData r)
@@ -201,8 +207,7 @@ namespace QQServer
         [Serves("qun.qq.com/cgi/svr/chatimg/get")]
         private WebReply GroupImage(WebRequestData r)
         {
-            byte[] data;
-            return State.Files.TryGetValue(string.Format("group/{0}/{1}", r.Query["gid"], r.Query["pic"]), out data) ? new WebReply { ContentType = "image/jpeg", Body = data } : new WebReply { Status = 404 };
+            return Stored(string.Format("group/{0}/{1}", r.Query["gid"], r.Query["pic"]));
         }
 
         /// <summary>ptlogin2.qq.com/jump?clientuin={QQ}&amp;clientkey={HEX of the 0x001D sub 11 key}: sets the skey cookie (Skey) for qq.com; 403 for a wrong key.</summary>
@@ -221,8 +226,7 @@ namespace QQServer
         [Serves("/g")]
         private WebReply Face(WebRequestData r)
         {
-            byte[] data;
-            return State.Files.TryGetValue("face/" + (r.Query["nk"] ?? r.Query["dst_uin"]), out data) ? new WebReply { ContentType = "image/jpeg", Body = data } : new WebReply { Status = 404 };
+            return Stored("face/" + (r.Query["nk"] ?? r.Query["dst_uin"]));
         }
 
         [Serves("/headimg_dl")]
