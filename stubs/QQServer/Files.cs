@@ -19,7 +19,6 @@ namespace QQServer
         /// <summary>Offline files with these endings are voice clips: the receiver gets the voice push.</summary>
         private static readonly string[] VoiceEndings = { ".amr", ".silk", ".slk" };
 
-        private static string Hex(byte[] b) => BitConverter.ToString(b).Replace("-", "");
         private static byte[] FromHex(string s) => Enumerable.Range(0, s.Length / 2).Select(i => Convert.ToByte(s.Substring(i * 2, 2), 16)).ToArray();
         private static byte[] Md5(byte[] b) => MD5.Create().ComputeHash(b);
         private static byte[] NewKey() => Guid.NewGuid().ToByteArray();
@@ -27,15 +26,9 @@ namespace QQServer
         private static string DownloadUrl(string key) => "http://127.0.0.1/?rkey=" + Hex(Utf8(key));
 
         /// <summary>0x0352 (protobuf {1 subcmd; 3 [{1 src_uin, 2 dst_uin, 3 file_resid}]}), sub 2: {1 subcmd; 3 [{6 [download URL]}]}, one entry per request entry, no URL for an unknown image or another receiver.</summary>
-        [Handles(0x0352)]
-        private byte[] FriendImage(Request r)
+        private byte[] FriendImageUrls(Request r, byte[] body)
         {
-            ImageRequest req = Serializer.Deserialize<ImageRequest>(new MemoryStream(r.Body.ReadRemaining()));
-            if (req.Sub != 2)
-            {
-                Log(string.Format("{0}: 0x0352 sub {1} not answered", r.QQ, req.Sub));
-                return null;
-            }
+            ImageRequest req = Serializer.Deserialize<ImageRequest>(new MemoryStream(body));
             ImageReply reply = new ImageReply { Sub = 2 };
             foreach (ImageUrlRequest q in req.Urls)
             {

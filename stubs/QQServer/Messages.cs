@@ -38,8 +38,6 @@ namespace QQServer
     {
         /// <summary>Image uploads: resid by the hex of the ukey handed out for it.</summary>
         private readonly Dictionary<string, string> uploads = new Dictionary<string, string>();
-        /// <summary>Uploaded images by resid.</summary>
-        public Dictionary<string, byte[]> Images { get; } = new Dictionary<string, byte[]>();
         /// <summary>Number and time of the message whose fragments are arriving, by sender and message.</summary>
         private readonly Dictionary<string, Tuple<ushort, DateTime>> stamps = new Dictionary<string, Tuple<ushort, DateTime>>();
         /// <summary>The last message push to each account: command, sequence, body.</summary>
@@ -403,18 +401,20 @@ namespace QQServer
         #region 图片
 
         /// <summary>
-        /// 0x0352 upload (protobuf {1 subcmd 1, 2 {1 src_uin, 2 dst_uin, 4 file_md5, 5 file_size, 6 file_name}}): protobuf {1
+        /// 0x0352 upload (protobuf {1 subcmd 1 (sub 2: FriendImageUrls), 2 {1 src_uin, 2 dst_uin, 4 file_md5, 5 file_size, 6 file_name}}): protobuf {1
         /// subcmd, 2 {5 file_exit, 7 up_ip 127.0.0.1, 8 up_port 80, 9 up_ukey, 10 up_resid}}; no ukey once the image is here.
         /// </summary>
         [Handles(0x0352)]
         private byte[] FriendImage(Request r)
         {
-            var request = Pb.Read(r.Body.ReadBytes(r.Body.Remaining));
+            byte[] body = r.Body.ReadBytes(r.Body.Remaining);
+            var request = Pb.Read(body);
+            if (request.U(1) == 2) return FriendImageUrls(r, body);
             if (request.U(1) != 1) return null;
             var up = Pb.Read(request.B(2));
             string resid = string.Format("/{0}-{1}-{2}", r.QQ, up.U(2), Hex(up.B(4)));
             byte[] rsp;
-            if (Images.ContainsKey(resid)) rsp = Pb.Join(Pb.Field(5, 1), Pb.Field(10, Utf8(resid)));
+            if (State.Files.ContainsKey("image/" + resid)) rsp = Pb.Join(Pb.Field(5, 1), Pb.Field(10, Utf8(resid)));
             else
             {
                 byte[] ukey = Utf8("ukey" + resid);
@@ -430,7 +430,7 @@ namespace QQServer
         {
             string resid;
             if (!uploads.TryGetValue(r.Query["ukey"] ?? "", out resid)) return new WebReply { Status = 400 };
-            Images[resid] = r.Body;
+            State.Files["image/" + resid] = r.Body;
             return new WebReply();
         }
 

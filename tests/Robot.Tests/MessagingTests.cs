@@ -177,7 +177,7 @@ namespace Robot.Tests
                 string result = kind == "friend" ? alice.SendMessage(10002, m) : kind == "temp" ? alice.SendTempMessage(200001, 10002, m) : alice.SendSubjectMessage(700001, m);
                 StandIn.Until(() => got != null);
                 Assert.Matches(@"^see\[图片=\{[0-9A-F-]{36}\}\.png/\]" + Notice, got);
-                Assert.Equal(File.ReadAllBytes(png), standIn.Server.Images.Values.Single());
+                Assert.Equal(File.ReadAllBytes(png), standIn.Server.State.Files.Single(f => f.Key.StartsWith("image/")).Value);
                 Directory.Delete(Path.GetDirectoryName(png), true);
             }
         }
