@@ -43,7 +43,7 @@ namespace QQServer
         [Handles(0x00D1)]
         private byte[] Keys(Request r) => new ByteBuffer().Write(r.Account.Key).WriteToken(Utf8("token" + r.QQ)).ToArray();
 
-        /// <summary>0x001D: u8 sub | 00 | the sub's fields as x001dInPacket reads them.</summary>
+        /// <summary>0x001D: u8 sub | 00 | the sub's fields as x001dInPacket reads them (sub 26 ends with the HttpConn address 127.0.0.1).</summary>
         [Handles(0x001D)]
         private byte[] Key1D(Request r)
         {
@@ -53,7 +53,7 @@ namespace QQServer
             {
                 case 0x11: buf.Write(Utf8("clientkey" + r.QQ)); break;
                 case 0x20: case 0x21: case 0x22: buf.Write(new byte[16]).Write(new byte[12]).Write((byte)0).Write(new byte[4]); break;
-                case 0x26: byte[] token = Utf8("httpconn" + r.QQ); buf.Write(r.Account.Key).Write(new byte[12]).Write((byte)token.Length).Write(token).Write(new byte[4]); break;
+                case 0x26: byte[] token = Utf8("httpconn" + r.QQ); buf.Write(r.Account.Key).Write(new byte[12]).Write((byte)token.Length).Write(token).Write(new byte[] { 127, 0, 0, 1 }); break;
                 case 0x33: buf.WriteToken(Utf8(Skey(r.Account))).WriteToken(Utf8("p" + Skey(r.Account))).Write((ushort)1).WriteToken(Utf8("uin")).WriteToken(Utf8("o" + r.QQ)); break;
             }
             return buf.ToArray();

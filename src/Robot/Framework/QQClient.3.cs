@@ -213,9 +213,10 @@ namespace Robot.Framework
                     ClusterUpdateInPacket inPacket = Send(outPacket, 60000) as ClusterUpdateInPacket;
                     if (inPacket != null)
                     {
-                        // Loads the full cluster details once the server has acknowledged the
-                        // accept.
-                        GetClusterInfo(token.ClusterId, 60000);
+                        // Asks for the full cluster details once the server has acknowledged the
+                        // accept, without waiting: their reply's parser takes the User.Clusters
+                        // lock held here.
+                        GetClusterInfo(token.ClusterId);
                     }
                     else return "操作失败";
                 }

@@ -72,6 +72,9 @@ namespace Robot.Framework.Packets
                                 case ClusterCommand.Command0C:
                                     packet = new ClusterMembersInPacket(packet as x0002InPacket);
                                     break;
+                                case ClusterCommand.Command8E:
+                                    packet = new ClusterMemberInPacket(packet as x0002InPacket);
+                                    break;
                                 case ClusterCommand.Command2A:
                                     packet = new GroupMessageInPacket(packet as x0002InPacket);
                                     break;

@@ -4,6 +4,7 @@ using Robot.Framework.Utils;
 using System.Collections.Concurrent;
 using Robot.Framework.Entities;
 using Ionic.Zlib;
+using System.Net;
 namespace Robot.Framework.Packets
 {
 	/// <summary>
@@ -51,7 +52,8 @@ namespace Robot.Framework.Packets
                         bodyBuffer.ReadBytes(12);
                         byte tlen = bodyBuffer.ReadByte();
                         this.user.HttpConnToken = bodyBuffer.ReadBytes((uint)tlen);
-                        bodyBuffer.ReadBytes(4);
+                        IPEndPoint httpconn = new IPEndPoint(new IPAddress(bodyBuffer.ReadBytes(4)), 80);
+                        if (!this.user.httpconnIP.Contains(httpconn)) this.user.httpconnIP.Add(httpconn);
                     }
                     break;
                 case 0x31:
