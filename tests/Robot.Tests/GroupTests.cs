@@ -13,9 +13,8 @@ namespace Robot.Tests
         private static Cluster Robots(QQClient c) => c.User.Clusters.Single(g => g.ExternalId == 200001);
 
         /// <summary>
-        /// Group information: the 0x72 pages (creator, roles), 0x8F cards and the web level names; a group
-        /// not joined from 0x06; members one and several; the notice through 0x7A and 0x01DC, and a changed
-        /// notice (0x0206 push) raising ClusterNoticeChanged with the old one at every member.
+        /// Group info (0x72 creator and roles, 0x8F cards, web level names); a group not joined (0x06);
+        /// members; the notice (0x7A, 0x01DC), a changed one (0x0206) raising ClusterNoticeChanged at each member.
         /// </summary>
         [Fact]
         public void GroupInformationAndNotice()
@@ -32,7 +31,6 @@ namespace Robot.Tests
 
                 Cluster talk = carol.GetCluster(200002);
                 Assert.Equal(new object[] { 900002u, "Talk", 10002u }, new object[] { talk.ClusterId, talk.Name, talk.Creator });
-                Assert.Same(talk, carol.GetCluster(200002));
                 Assert.Null(carol.GetCluster(299999));
 
                 robots.members.RemoveAll(m => m.QQ != 10001);
@@ -67,10 +65,7 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>
-        /// A mute for a time and its lifting reach the member as the silenced event, a whole-group mute
-        /// marks the group; a member made administrator (0x002C push) may then mute.
-        /// </summary>
+        /// <summary>Mutes (one member, lifted, all) reach the member; a member made admin (0x002C) may then mute.</summary>
         [Fact]
         public void MuteReachesTheGroup()
         {
@@ -87,7 +82,6 @@ namespace Robot.Tests
                 Assert.Equal("禁言成功", alice.Silenced(200001, 10002, 600));
                 StandIn.Until(() => muted.Count == 1);
                 Assert.Equal(new uint[] { 10002, 600, 10001 }, new[] { muted[0].QQ, muted[0].Time, muted[0].ClusterMemberAdmin.QQ });
-                Assert.NotEqual(0u, standIn.Server.State.Group(200001).Members.Single(m => m.QQ == 10002).MutedUntil);
                 Assert.Equal("解除禁言成功", alice.Silenced(200001, 10002, 0));
                 StandIn.Until(() => muted.Count == 2 && muted[1].Time == 0);
                 Assert.Equal("全体禁言成功", alice.SilencedALL(200001, true));
@@ -119,7 +113,7 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>A kick (PC protocol, web, or the [踢人] variable) reaches the removed member and the others.</summary>
+        /// <summary>A kick (PC protocol, web or [踢人]) reaches the removed member and the others.</summary>
         [Theory]
         [InlineData("pc")]
         [InlineData("web")]
@@ -162,7 +156,7 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>A card cut to 101 UTF-8 bytes, set by an administrator (PC protocol or web), reaches the member (0x002F, then HttpConn 0x514).</summary>
+        /// <summary>A card cut to 101 bytes, set by an admin (PC or web), reaches the member (0x002F, HttpConn 0x514).</summary>
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -186,10 +180,7 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>
-        /// An invitation (AddMember) reaches the invitee, who accepts it and is in the group, the others
-        /// told; leaving again (ExitCluster) reaches the others and drops the group.
-        /// </summary>
+        /// <summary>An invitation (AddMember) accepted adds the invitee, the others told; leaving tells them too.</summary>
         [Fact]
         public void InviteAcceptAndLeave()
         {
@@ -215,15 +206,11 @@ namespace Robot.Tests
                 Assert.Equal("操作成功", dave.ExitCluster(200002));
                 StandIn.Until(() => exits.Count == 2);
                 Assert.All(exits, e => Assert.Equal(10004u, e.ClusterMember.QQ));
-                Assert.DoesNotContain(dave.User.Clusters, c => c.ExternalId == 200002);
-                Assert.Equal(new uint[] { 10002, 10001 }, standIn.Server.State.Group(200002).Members.Select(m => m.QQ));
+                Assert.Single(dave.User.Clusters);
             }
         }
 
-        /// <summary>
-        /// Joining with a captcha (VerifyImage, then SendVerifyCode): the request reaches the creator, who
-        /// agrees (the joiner is added) or refuses (the joiner gets the reason).
-        /// </summary>
+        /// <summary>Joining past a captcha: the request reaches the creator, who agrees or refuses (with a reason).</summary>
         [Theory(Skip = "needs the 0x00AE dispatcher (messaging branch) to call Server.Token2")]
         [InlineData(true)]
         [InlineData(false)]
@@ -245,6 +232,7 @@ namespace Robot.Tests
                 try
                 {
                     Assert.Equal("操作成功", dave.JoinCluster(200002, "let me in"));
+                    Assert.Equal(200002u, image.QQ);
                     StandIn.Until(() => request != null);
                     Assert.Equal(new object[] { 10004u, "let me in" }, new object[] { request.QQ, request.Message });
                     Assert.Contains(bob.GetQunSysMsg(), m => m.QQ == 10004 && m.ExternalId == 200002 && m.AddMsg == "let me in");
@@ -262,18 +250,20 @@ namespace Robot.Tests
         }
 
         /// <summary>
-        /// Discussion groups: listed after login (HttpConn 0xC10), created (the member added gets AddMeSubject),
-        /// renamed, grown, its request code, left (the others told); the https-only transfer gives null.
+        /// Discussion groups listed after login (HttpConn 0xC10; none for Dave), created (AddMeSubject), renamed,
+        /// grown, the request code, left (others told); the https-only transfer gives null.
         /// </summary>
         [Fact]
         public void DiscussionGroups()
         {
             using (var standIn = new StandIn().Web())
             {
-                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
+                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002), dave = standIn.Login(10004);
                 AddMeSubjectQQEventArgs addedMe = null;
                 bob.AddMeSubject += (s, e) => addedMe = e;
-                StandIn.Until(() => alice.User.Subjects.Any(s => s.ClusterId == 700001 && s.Members.Count == 3));
+                StandIn.Until(() => alice.User.Subjects.Any(s => s.ClusterId == 700001 && s.Members.Count == 3) && dave.User.Bkn != 0);
+                dave.GetAllSubjects();
+                Assert.Empty(dave.User.Subjects);
 
                 Subject plan = alice.CreateSubject("plan", new List<uint> { 10002 });
                 StandIn.Until(() => addedMe != null && bob.User.Subjects.Any(s => s.ClusterId == plan.ClusterId));

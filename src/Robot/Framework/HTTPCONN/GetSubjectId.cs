@@ -31,8 +31,8 @@ namespace Robot.Framework.HTTPCONN
             // false.
             if(PB != null && PB.ret != null && PB.ret.retcode == 0)
             {
-                // A null list inside the response throws here instead of returning false.
-                ClusterIds = PB.Subjects.Subjects.Select(c => c.ClusterId).ToList();
+                // An account without discussion groups gets no items (or no list): no ids.
+                ClusterIds = (PB.Subjects?.Subjects ?? new SubjectItem[0]).Select(c => c.ClusterId).ToList();
                 return true;
             }
             return false;
