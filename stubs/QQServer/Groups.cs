@@ -514,10 +514,12 @@ namespace QQServer
         /// <summary>
         /// POST http://{httpconnIP}/cgi-bin/httpconn: 28 | u32 head length | u32 body length | head (protobuf: 4 = {1 QQ, 3 Cmd}) | body TEA(HttpConnKey) | 29,
         /// answered in the same frame (empty head) by the [HttpConn(cmd)] method; HttpConnKey is the key 0x001D sub 26 hands out (the session key).
+        /// With an htcmd in the query it is the image upload instead (ImageUpload).
         /// </summary>
         [Serves("/cgi-bin/httpconn")]
         private WebReply HttpConn(WebRequestData r)
         {
+            if (r.Query["htcmd"] != null) return ImageUpload(r);
             ByteBuffer frame = new ByteBuffer(r.Body);
             frame.ReadByte();
             uint headLength = frame.ReadUInt32(), bodyLength = frame.ReadUInt32();
@@ -635,20 +637,6 @@ namespace QQServer
         private static WebReply Json(object o) => new WebReply { ContentType = "application/json; charset=utf-8", Body = Utf8(new JavaScriptSerializer().Serialize(o)) };
 
         private static WebReply Ec(bool ok) => Json(new Dictionary<string, object> { { "ec", ok ? 0 : 1 } });
-
-        /// <summary>GET http://ptlogin2.qq.com/jump?clientuin=QQ&amp;clientkey=hex of the key 0x001D sub 11 hands out: sets the skey cookie (Server.Skey) for qq.com; else 403.</summary>
-        [Serves("ptlogin2.qq.com/jump")]
-        private WebReply Jump(WebRequestData r)
-        {
-            uint qq;
-            uint.TryParse(r.Query["clientuin"], out qq);
-            Account a = State.Account(qq);
-            string key = (r.Query["clientkey"] ?? "").Replace(" ", "");
-            if (a == null || !key.Equals(BitConverter.ToString(Utf8("clientkey" + qq)).Replace("-", ""), StringComparison.OrdinalIgnoreCase)) return new WebReply { Status = 403 };
-            WebReply reply = WebReply.Text("");
-            reply.Headers["Set-Cookie"] = "skey=" + Skey(a) + "; Domain=qq.com; Path=/";
-            return reply;
-        }
 
         /// <summary>POST qun.qq.com/cgi-bin/qun_mgr/search_group_members (gc, st, end, bkn), members only: {ec, count, mems: [{uin, nick, card, g, join_time, last_speak_time, qage, lv: {point, level}}]} for positions st to end.</summary>
         [Serves("qun.qq.com/cgi-bin/qun_mgr/search_group_members")]

@@ -425,7 +425,6 @@ namespace QQServer
         }
 
         /// <summary>The image upload POST http://127.0.0.1/cgi-bin/httpconn?htcmd=0x6ff0070&amp;ukey=…: the body is the image.</summary>
-        [Serves("/cgi-bin/httpconn")]
         private WebReply ImageUpload(WebRequestData r)
         {
             string resid;
