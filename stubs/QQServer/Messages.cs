@@ -333,12 +333,15 @@ namespace QQServer
             return new ByteBuffer().WriteToken(SessionToken(qq, to, g?.ClusterId ?? 0)).WriteToken(b.ToArray()).ToArray();
         }
 
-        /// <summary>0x00AE (u16 Type | u32 QQ | token Code | token QQSession): u16 Type | u8 ReplyCode 0 | token Token, for every type.</summary>
+        /// <summary>0x00AE (u16 Type | u32 QQ | token Code | token QQSession): u16 Type | u8 ReplyCode 0 | token Token; type 2 (joining a group) as Token2 answers.</summary>
         [Handles(0x00AE)]
         private byte[] Token(Request r)
         {
             ushort type = r.Body.ReadUInt16();
-            return new ByteBuffer().Write(type).Write((byte)0).WriteToken(TokenAE(r.QQ, type, r.Body.ReadUInt32())).ToArray();
+            uint qq = r.Body.ReadUInt32();
+            if (type == 2)
+                return Token2(r, qq, Encoding.UTF8.GetString(r.Body.ReadToken()), Encoding.UTF8.GetString(r.Body.ReadToken()));
+            return new ByteBuffer().Write(type).Write((byte)0).WriteToken(TokenAE(r.QQ, type, qq)).ToArray();
         }
 
         /// <summary>0x0002 sub 73 (u32 ClusterId | u32 Receive): 73 | ReplyCode | TempSession (0x200) when both are members.</summary>
