@@ -12,6 +12,9 @@ namespace Robot.Tests
     {
         private static Cluster Robots(QQClient c) => c.User.Clusters.Single(g => g.ExternalId == 200001);
 
+        /// <summary>Milliseconds for what login fetches over the web (the web key comes after the client key).</summary>
+        private const int Slow = 15000;
+
         /// <summary>
         /// Group info (0x72 creator and roles, 0x8F cards, web level names); a group not joined (0x06);
         /// members; the notice (0x7A, 0x01DC), a changed one (0x0206) raising ClusterNoticeChanged at each member.
@@ -22,7 +25,7 @@ namespace Robot.Tests
             using (var standIn = new StandIn().Web())
             {
                 QQClient alice = standIn.Login(10001), carol = standIn.Login(10003);
-                StandIn.Until(() => alice.User.Bkn != 0 && alice.User.Clusters.Count == 2 && Robots(alice).members.Count == 4);
+                StandIn.Until(() => alice.User.Bkn != 0 && alice.User.Clusters.Count == 2 && Robots(alice).members.Count == 4, Slow);
                 Cluster robots = alice.GetClusterInfo(900001, 5000);
                 StandIn.Until(() => robots.levelname != null && robots.members.Any(m => m.Card == "carol"));
                 Assert.Equal(10001u, robots.Creator);
@@ -126,7 +129,7 @@ namespace Robot.Tests
                 var exits = new List<MemberExitClusterQQEventArgs>();
                 bob.MemberExitCluster += (s, e) => { lock (exits) exits.Add(e); };
                 dave.MemberExitCluster += (s, e) => { lock (exits) exits.Add(e); };
-                StandIn.Until(() => alice.User.Bkn != 0 && Robots(alice).members.Count == 4 && dave.User.Clusters.Count == 1);
+                StandIn.Until(() => alice.User.Bkn != 0 && Robots(alice).members.Count == 4 && dave.User.Clusters.Count == 1, Slow);
                 alice.Config.RemoveMemberPC = way != "web";
 
                 if (way == "[踢人]") Assert.Equal("bye", alice.ReplaceVAL("bye[踢人]", Robots(alice), Robots(alice).members.Single(m => m.QQ == 10004)));
@@ -167,7 +170,7 @@ namespace Robot.Tests
                 QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
                 CardChangedQQEventArgs changed = null;
                 bob.CardChanged += (s, e) => changed = e;
-                StandIn.Until(() => alice.User.Bkn != 0 && bob.User.Bkn != 0 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
+                StandIn.Until(() => alice.User.Bkn != 0 && bob.User.Bkn != 0 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4, Slow);
                 string card = alice.SubstringCard(new string('名', 40));
 
                 Assert.False(bob.ModifyMemberCard(200001, 10003, "x", web));
@@ -228,7 +231,7 @@ namespace Robot.Tests
                 bob.AddToClusterNeedAuth += (s, e) => request = e;
                 dave.AddedToCluster += (s, e) => added = e;
                 dave.RejectJoinCluster += (s, e) => refused = e;
-                StandIn.Until(() => bob.User.Bkn != 0 && dave.User.Clusters.Count == 1);
+                StandIn.Until(() => bob.User.Bkn != 0 && dave.User.Clusters.Count == 1, Slow);
                 try
                 {
                     Assert.Equal("操作成功", dave.JoinCluster(200002, "let me in"));
@@ -261,7 +264,7 @@ namespace Robot.Tests
                 QQClient alice = standIn.Login(10001), bob = standIn.Login(10002), dave = standIn.Login(10004);
                 AddMeSubjectQQEventArgs addedMe = null;
                 bob.AddMeSubject += (s, e) => addedMe = e;
-                StandIn.Until(() => alice.User.Subjects.Any(s => s.ClusterId == 700001 && s.Members.Count == 3) && dave.User.Bkn != 0);
+                StandIn.Until(() => alice.User.Subjects.Any(s => s.ClusterId == 700001 && s.Members.Count == 3) && dave.User.Bkn != 0, Slow);
                 dave.GetAllSubjects();
                 Assert.Empty(dave.User.Subjects);
 

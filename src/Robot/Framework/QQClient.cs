@@ -100,8 +100,9 @@ namespace Robot.Framework
                         #region in
                         {
                             x001dInPacket inPck = e.inPacket as x001dInPacket;
-                            // Subjects are fetched only once the x001D cookie holds an skey.
-                            if (User.Cookie0x1d.ContainsKey("skey"))
+                            // Subjects are fetched only once the x001D cookie holds an skey and
+                            // the HttpConn key (sub 0x26) is known; replies are handled in parallel.
+                            if (User.Cookie0x1d.ContainsKey("skey") && User.HttpConnKey != null)
                             {
                                 GetAllSubjects();
                             }

@@ -332,6 +332,19 @@ namespace Robot.Framework.Net
                 // Anything under 16 bytes is not sent.
                 if(buffer != null && buffer.Length >= 0x10)
                 {
+                    // Tracked before it goes out: the reply may come back before EndSendData runs.
+                    if(!(outPacket is ReplyOutPacket))
+                        lock(this)
+                        {
+                            // A resent packet is already in the list, so it is not added twice.
+                            if(!sentPackets.Contains(outPacket))
+                            {
+                                outPacket.TimeOut = DateTime.Now.AddMilliseconds(QQGlobal.QQ_TIMEOUT_SEND);
+                                sentPackets.Add(outPacket);
+                                //有些包没有响应（无回应），清理50%的包
+                                if(sentPackets.Count > 20000) sentPackets.RemoveRange(0, sentPackets.Count / 2);
+                            }
+                        }
                     socket.BeginSend(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(EndSendData), outPacket);
                 }
                 else
@@ -365,16 +378,6 @@ namespace Robot.Framework.Net
                 {
                     outPacket.ResendCount--;
                     outPacket.TimeOut = DateTime.Now.AddMilliseconds(QQGlobal.QQ_TIMEOUT_SEND);
-                }
-                lock(this)
-                {
-                    // A resent packet is already in the list, so it is not added twice.
-                    if(!sentPackets.Contains(outPacket))
-                    {
-                        sentPackets.Add(outPacket);
-                        //有些包没有响应（无回应），清理50%的包
-                        if(sentPackets.Count > 20000) sentPackets.RemoveRange(0, sentPackets.Count / 2);
-                    }
                 }
             }
             catch(SocketException ex)
