@@ -214,7 +214,7 @@ namespace Robot.Tests
         }
 
         /// <summary>Joining past a captcha: the request reaches the creator, who agrees or refuses (with a reason).</summary>
-        [Theory(Skip = "needs the 0x00AE dispatcher (messaging branch) to call Server.Token2")]
+        [Theory]
         [InlineData(true)]
         [InlineData(false)]
         public void JoinWithCaptchaAndAnswer(bool agree)
