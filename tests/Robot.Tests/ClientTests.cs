@@ -57,7 +57,7 @@ namespace Robot.Tests
             change.Invoke(second, new object[] { LoginStatus.Login, "" });
             change.Invoke(second, new object[] { LoginStatus.Login, "" });
 
-            Assert.Same(second, Assert.Single(QQClient.Clients.Where(c => c.QQ == qq)));
+            Assert.Same(second, Assert.Single(QQClient.Clients, c => c.QQ == qq));
         }
     }
 }

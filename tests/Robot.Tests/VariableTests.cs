@@ -72,5 +72,22 @@ namespace Robot.Tests
 
             Assert.Equal(expected, text);
         }
+
+        /// <summary>The acting tags of a group reply mute the member and the whole group through the stand-in.</summary>
+        [Fact]
+        public void ActingTagsMuteThroughTheStandIn()
+        {
+            using (var standIn = new StandIn())
+            {
+                QQClient alice = standIn.Login(10001);
+                Cluster robots = alice.GetClusterInfo(900001, 5000);
+
+                Assert.Equal("", alice.ReplaceVAL("[禁言60][全体禁言]", robots, robots.members.Find(m => m.QQ == 10004)));
+
+                var group = standIn.Server.State.Group(200001);
+                Assert.NotEqual(0u, group.Members.Find(m => m.QQ == 10004).MutedUntil);
+                Assert.NotEqual(0u, group.MuteAll);
+            }
+        }
     }
 }
