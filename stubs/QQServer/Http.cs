@@ -44,27 +44,30 @@ namespace QQServer
 
     public partial class Server
     {
-        private TcpListener http;
-        public int HttpPort => ((IPEndPoint)http.LocalEndpoint).Port;
+        /// <summary>One listener for the process; it serves whichever stand-in started the web side last.</summary>
+        private static TcpListener http;
+        private static Server web;
         /// <summary>Everything received over HTTP, newest last.</summary>
         public List<WebRequestData> WebRequests { get; } = new List<WebRequestData>();
 
-        /// <summary>Starts the web side on 127.0.0.1 at the given port (0: a free one).</summary>
+        /// <summary>Starts the web side on 127.0.0.1 at the given port, or points the running one at this stand-in.</summary>
         public Server StartHttp(int port)
         {
-            http = new TcpListener(IPAddress.Loopback, port);
-            http.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            http.Start();
+            lock (typeof(Server))
+            {
+                web = this;
+                if (http != null) return this;
+                http = new TcpListener(IPAddress.Loopback, port);
+                http.Start();
+            }
             new Thread(() =>
             {
-                while (!closed)
+                while (true)
                 {
-                    try
-                    {
-                        TcpClient c = http.AcceptTcpClient();
-                        ThreadPool.QueueUserWorkItem(_ => Serve(c));
-                    }
-                    catch (Exception) { if (closed) return; }
+                    TcpClient c = http.AcceptTcpClient();
+                    Server s = web;
+                    if (s == null) c.Close();
+                    else ThreadPool.QueueUserWorkItem(_ => s.Serve(c));
                 }
             }) { IsBackground = true, Name = "QQServer.Http" }.Start();
             return this;

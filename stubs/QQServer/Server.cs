@@ -169,7 +169,7 @@ namespace QQServer
         {
             closed = true;
             udp.Close();
-            http?.Stop();
+            lock (typeof(Server)) if (web == this) web = null;
         }
     }
 }

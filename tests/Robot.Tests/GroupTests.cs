@@ -81,6 +81,7 @@ namespace Robot.Tests
                 bob.ClusterAdminChanged += (s, e) => admin = e;
                 alice.GetClusterInfo(900001, 5000);
                 bob.GetClusterInfo(900001, 5000);
+                StandIn.Until(() => Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
 
                 Assert.Equal("禁言成功", alice.Silenced(200001, 10002, 600));
                 StandIn.Until(() => muted.Count == 1);

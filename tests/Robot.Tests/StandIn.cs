@@ -22,6 +22,13 @@ namespace Robot.Tests
         public Server Server { get; }
         private readonly List<QQClient> clients = new List<QQClient>();
 
+        static StandIn()
+        {
+            // Clients wait on their requests in pool threads; under Mono the pool grows slowly, so
+            // a test run that blocks several of them at once would delay every later reply.
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         public StandIn(int pageSize = 2)
         {
             Server = new Server(State.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "state.json")), 0) { Log = _ => { }, PageSize = pageSize }.Start();

@@ -81,6 +81,7 @@ namespace Robot.Tests
             {
                 QQClient alice = standIn.Login(10001);
                 Cluster robots = alice.GetClusterInfo(900001, 5000);
+                StandIn.Until(() => robots.members.Exists(m => m.QQ == 10004));
 
                 Assert.Equal("", alice.ReplaceVAL("[禁言60][全体禁言]", robots, robots.members.Find(m => m.QQ == 10004)));
 

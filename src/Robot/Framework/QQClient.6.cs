@@ -30,6 +30,7 @@ namespace Robot.Framework
         /// </summary>
         internal SocketConnection connect;
         private readonly object lockSend = new object();
+        private readonly object pushLock = new object();
         internal List<NormalIM> normalIMs = new List<NormalIM>();
         internal List<ClusterIM> clusterIMs = new List<ClusterIM>();
         internal ConcurrentDictionary<uint, MessageInfo> sendMsgInfo = new ConcurrentDictionary<uint, MessageInfo>();
@@ -210,7 +211,14 @@ namespace Robot.Framework
                 connect = User.IsUdp
                     ? new SocketConnection(this, AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp)
                     : new SocketConnection(this, AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                connect.ReceivePacketEvent += (sender, e) => ReceivePacket02(sender as SocketConnection, e);
+                // Packets are handled in parallel; pushes (0x0017, 0x00CE) one at a time, since
+                // their fragments are joined in shared lists.
+                connect.ReceivePacketEvent += (sender, e) =>
+                {
+                    if (e.inPacket is x0017InPacket || e.inPacket is x00ceInPacket)
+                        lock (pushLock) ReceivePacket02(sender as SocketConnection, e);
+                    else ReceivePacket02(sender as SocketConnection, e);
+                };
                 connect.AgentReceive += OnAgentReceive;
                 connect.SendTimeOutEvent += OnSendTimeOut;
                 connect.SocketException += OnSocketException;
