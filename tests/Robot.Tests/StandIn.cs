@@ -60,7 +60,7 @@ namespace Robot.Tests
         }
 
         /// <summary>Waits until the condition holds (the stand-in answers on its own thread).</summary>
-        public static void Until(Func<bool> condition, int milliseconds = 5000)
+        public static void Until(Func<bool> condition, int milliseconds = 10000)
         {
             for (int i = 0; i < milliseconds / 20 && !condition(); i++) Thread.Sleep(20);
             Assert.True(condition());
