@@ -19,7 +19,6 @@ namespace QQServer
         /// <summary>Offline files with these endings are voice clips: the receiver gets the voice push.</summary>
         private static readonly string[] VoiceEndings = { ".amr", ".silk", ".slk" };
 
-        private static byte[] FromHex(string s) => Enumerable.Range(0, s.Length / 2).Select(i => Convert.ToByte(s.Substring(i * 2, 2), 16)).ToArray();
         private static byte[] Md5(byte[] b) => MD5.Create().ComputeHash(b);
         private static byte[] NewKey() => Guid.NewGuid().ToByteArray();
         /// <summary>The download address of a key in State.Files.</summary>
@@ -154,13 +153,13 @@ namespace QQServer
                 string key;
                 if (r.Url.Host == "grouptalk.c2c.qq.com")
                 {
-                    ByteBuffer blob = new ByteBuffer(FromHex(q["rkey"]));
+                    ByteBuffer blob = new ByteBuffer(State.FromHex(q["rkey"]));
                     blob.ReadBytes(17);
                     if (State.Account(blob.ReadUInt32()) == null) return new WebReply { Status = 403 };
                     blob.ReadByte();
                     key = "grouptalk/" + Hex(blob.ReadBytes(blob.ReadByte()));
                 }
-                else key = Encoding.UTF8.GetString(FromHex(q["rkey"] ?? "")) + (q["filetype"] == null ? "" : "/" + q["filetype"]);
+                else key = Encoding.UTF8.GetString(State.FromHex(q["rkey"] ?? "")) + (q["filetype"] == null ? "" : "/" + q["filetype"]);
                 return Stored(key);
             }
             catch (Exception)

@@ -21,6 +21,8 @@ namespace QQServer
         public Group Group(uint externalId) => Groups.FirstOrDefault(g => g.ExternalId == externalId);
         public Group GroupById(uint clusterId) => Groups.FirstOrDefault(g => g.ClusterId == clusterId);
         public Subject Subject(uint clusterId) => Subjects.FirstOrDefault(s => s.ClusterId == clusterId);
+
+        public static byte[] FromHex(string s) => Enumerable.Range(0, s.Length / 2).Select(i => System.Convert.ToByte(s.Substring(i * 2, 2), 16)).ToArray();
     }
 
     public partial class Account
@@ -34,7 +36,7 @@ namespace QQServer
         public List<uint> Friends { get; set; } = new List<uint>();
         public Dictionary<string, string> Remarks { get; set; } = new Dictionary<string, string>();
 
-        public byte[] Key => Enumerable.Range(0, SessionKey.Length / 2).Select(i => System.Convert.ToByte(SessionKey.Substring(i * 2, 2), 16)).ToArray();
+        public byte[] Key => State.FromHex(SessionKey);
     }
 
     public partial class Group
