@@ -11,7 +11,7 @@ namespace QQServer
 {
     public partial class Server
     {
-        /// <summary>Entries per page of the paged lists (0x0027, 0x0134), small so that paging runs.</summary>
+        /// <summary>Entries per page of the paged lists (0x0027, 0x003E, 0x0134), small so that paging runs.</summary>
         public int PageSize { get; set; } = 2;
 
         private static byte[] Utf8(string s) => Encoding.UTF8.GetBytes(s ?? "");
@@ -101,7 +101,7 @@ namespace QQServer
             return buf.ToArray();
         }
 
-        /// <summary>0x003E remarks. GET (u8 0E | u32 NextQQ): 0E | 00 | u32 0 (last page) | per friend from NextQQ: u32 QQ | token Remark. MODIFY (u8 0F | u32 QQ | token Remark): 0F | 00.</summary>
+        /// <summary>0x003E remarks. GET (u8 0E | u32 NextQQ): 0E | 00 | u32 next page's first QQ (0 on the last page) | PageSize friends from NextQQ: u32 QQ | token Remark. MODIFY (u8 0F | u32 QQ | token Remark): 0F | 00.</summary>
         [Handles(0x003E)]
         private byte[] Remarks(Request r)
         {
@@ -112,11 +112,10 @@ namespace QQServer
                 r.Account.Remarks[qq.ToString()] = Encoding.UTF8.GetString(r.Body.ReadToken());
                 return new byte[] { sub, 0 };
             }
-            // One page: the client fills its friend list from this reply, and its online list
-            // (0x0027, sent earlier) must not finish before that.
             uint next = r.Body.ReadUInt32();
-            ByteBuffer buf = new ByteBuffer().Write(sub).Write((byte)0).Write(0u);
-            foreach (uint q in r.Account.Friends.Where(q => q >= next).OrderBy(q => q))
+            List<uint> rest = r.Account.Friends.Where(q => q >= next).OrderBy(q => q).ToList();
+            ByteBuffer buf = new ByteBuffer().Write(sub).Write((byte)0).Write(rest.Count > PageSize ? rest[PageSize] : 0u);
+            foreach (uint q in rest.Take(PageSize))
             {
                 string remark;
                 r.Account.Remarks.TryGetValue(q.ToString(), out remark);

@@ -44,7 +44,7 @@ namespace Robot.Tests
             Directory.Delete(root, true);
         }
 
-        /// <summary>Each [图片=…/] tag is fetched once, by each of the four image entry points.</summary>
+        /// <summary>Each [图片=…/] tag is fetched once, by each of the four image entry points (those with a folder save under a given name).</summary>
         [Theory]
         [InlineData("cluster")]
         [InlineData("group")]
@@ -63,12 +63,13 @@ namespace Robot.Tests
                     standIn.Server.State.Files[(form.StartsWith("qq") ? "image/res" : "group/200001/") + n] = Bytes(n);
                 }
                 string msg = string.Format("[图片={0}/]，[图片={1}/]", names[0], names[1]);
-                string dir = form == "group" || form == "qqdir" ? Path.Combine(root, "dir") : Util.MapPath("Image");
-                Func<int> download = () => form == "cluster" ? a.DownloadClusterImages(200001, msg) : form == "group" ? a.DownloadGroupImages(200001, msg, dir)
-                    : form == "qq" ? a.DownloadQQImages(10002, msg) : a.DownloadQQImages(10002, msg, dir);
+                bool named = form == "group" || form == "qqdir";
+                string dir = named ? Path.Combine(root, "dir") : Util.MapPath("Image");
+                Func<int> download = () => form == "cluster" ? a.DownloadClusterImages(200001, msg) : form == "group" ? a.DownloadGroupImages(200001, msg, dir, "pic")
+                    : form == "qq" ? a.DownloadQQImages(10002, msg) : a.DownloadQQImages(10002, msg, dir, "pic");
 
                 Assert.Equal(2, download());
-                foreach (string n in names) Assert.Equal(Bytes(n), File.ReadAllBytes(Path.Combine(dir, n)));
+                foreach (string n in names) Assert.Equal(Bytes(n), File.ReadAllBytes(Path.Combine(dir, named ? "pic" + Path.GetExtension(n) : n)));
                 int fetches = Fetches(standIn);
                 Assert.Equal(2, download());
                 Assert.Equal(fetches, Fetches(standIn));

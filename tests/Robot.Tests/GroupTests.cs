@@ -68,7 +68,10 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>Mutes (one member, lifted, all) reach the member; a member made admin (0x002C) may then mute.</summary>
+        /// <summary>
+        /// Right after login the creator may mute: mutes (one member, lifted, all) reach the member; a member
+        /// made admin (0x002C) may then mute.
+        /// </summary>
         [Fact]
         public void MuteReachesTheGroup()
         {
@@ -79,9 +82,7 @@ namespace Robot.Tests
                 ClusterAdminChangedQQEventArgs admin = null;
                 bob.SilencedQQEvent += (s, e) => { lock (muted) muted.Add(e); };
                 bob.ClusterAdminChanged += (s, e) => admin = e;
-                alice.GetClusterInfo(900001, 5000);
-                bob.GetClusterInfo(900001, 5000);
-                StandIn.Until(() => Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
+                StandIn.Until(() => Robots(alice).Creator == 10001 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
 
                 Assert.Equal("禁言成功", alice.Silenced(200001, 10002, 600));
                 StandIn.Until(() => muted.Count == 1);
@@ -108,8 +109,7 @@ namespace Robot.Tests
             using (var standIn = new StandIn())
             {
                 QQClient alice = standIn.Login(10001);
-                alice.GetClusterInfo(900001, 5000);
-                StandIn.Until(() => Robots(alice).members.Count == 4);
+                StandIn.Until(() => Robots(alice).Creator == 10001 && Robots(alice).members.Count == 4);
                 uint group = target == 299999 ? target : 200001;
 
                 Assert.Equal(expected, alice.Silenced(group, target == 10001 ? 10002 : target, time));
@@ -126,11 +126,13 @@ namespace Robot.Tests
         {
             using (var standIn = new StandIn().Web())
             {
-                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002), dave = standIn.Login(10004);
+                bool daveHasMembers = false;
+                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
+                QQClient dave = standIn.Login(10004, c => c.SystemMessage += (s, e) => daveHasMembers |= e.Message == SystemMessage.ClusterMember);
                 var exits = new List<MemberExitClusterQQEventArgs>();
                 bob.MemberExitCluster += (s, e) => { lock (exits) exits.Add(e); };
                 dave.MemberExitCluster += (s, e) => { lock (exits) exits.Add(e); };
-                StandIn.Until(() => alice.User.Bkn != 0 && Robots(alice).members.Count == 4 && dave.User.Clusters.Count == 1, Slow);
+                StandIn.Until(() => alice.User.Bkn != 0 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4 && daveHasMembers, Slow);
                 alice.Config.RemoveMemberPC = way != "web";
 
                 if (way == "[踢人]") Assert.Equal("bye", alice.ReplaceVAL("bye[踢人]", Robots(alice), Robots(alice).members.Single(m => m.QQ == 10004)));

@@ -17,10 +17,10 @@ namespace Robot.Tests
         /// <summary>The trial notice TallenorAd appends to plain text while the licence is unset.</summary>
         private static readonly string Notice = @"\n【\[face\d+\]" + Regex.Escape(SoftOEM.Instance.SoftName) + @"试用版，购买后去除本消息\[face\d+\]】$";
 
-        /// <summary>Logs in with the client address a login hands out, and waits for the account's groups.</summary>
+        /// <summary>Logs in and waits for the account's groups.</summary>
         private static QQClient Ready(StandIn standIn, uint qq)
         {
-            QQClient c = standIn.Login(qq, x => x.User.ClientIP = new byte[] { 127, 0, 0, 1 });
+            QQClient c = standIn.Login(qq);
             int groups = standIn.Server.State.Groups.Count(g => g.Members.Any(m => m.QQ == qq));
             StandIn.Until(() => c.User.Clusters.ToList().Count(g => g.ExternalId != 0) == groups);
             return c;
@@ -72,7 +72,7 @@ namespace Robot.Tests
                 bob.ReceiveClusterIM += (s, e) => got = e;
                 bob.RecallEvent += (s, e) => recalled = e;
                 bob.RedBagEvent += (s, e) => red = e;
-                string text = new string('群', 400);
+                string text = string.Concat(Enumerable.Range(0x4E00, 1500).Select(c => (char)c));
 
                 Assert.True(standIn.Server.SayInGroup(200001, 10004, text));
                 StandIn.Until(() => seen != null && got != null);
@@ -88,7 +88,7 @@ namespace Robot.Tests
 
                 standIn.Server.RedBag(200001, 10004, "恭喜发财");
                 StandIn.Until(() => red != null);
-                Assert.Equal((1, 10004u, "恭喜发财"), (red.RedBagType, red.QQ, red.Memo));
+                Assert.Equal((1, 200001u, 10004u, "恭喜发财"), (red.RedBagType, red.ExternalId, red.QQ, red.Memo));
             }
         }
 

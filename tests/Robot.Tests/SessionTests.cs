@@ -13,14 +13,15 @@ namespace Robot.Tests
     {
         /// <summary>
         /// Login completion: the 0x00EC reply logs in, saves the server, and the follow-up requests
-        /// page through friends, remarks, groups and their members (one entry per page), signatures,
-        /// the level and the web key.
+        /// page through remarks, then friends' online status and nicknames, groups and their members,
+        /// signatures, the level and the web key.
         /// </summary>
         [Fact]
         public void LoginCompletionFetchesTheAccountsLists()
         {
-            using (var standIn = new StandIn(pageSize: 1))
+            using (var standIn = new StandIn())
             {
+                standIn.Login(10002);
                 var messages = new List<SystemMessage>();
                 QQLevelQQEventArgs level = null;
                 bool successed = false;
@@ -39,6 +40,7 @@ namespace Robot.Tests
                     && level != null && client.User.Cookie0x1d.ContainsKey("skey"));
                 lock (messages) Assert.Subset(new HashSet<SystemMessage>(messages), new HashSet<SystemMessage> { SystemMessage.FirendStatus, SystemMessage.FriendNick });
                 Assert.Equal("Bob", client.User.Friends.Single(f => f.QQ == 10002).NickName);
+                Assert.Equal(new[] { QQStatus.在线, QQStatus.离线 }, new[] { 10002u, 10003u }.Select(q => client.User.Friends.Single(f => f.QQ == q).QQStatus).ToArray());
                 Assert.Equal(new uint[] { 10001, 10002, 10003, 10004 }, client.User.Clusters.Single(g => g.ExternalId == 200001).members.Select(m => m.QQ).OrderBy(q => q));
                 Assert.Equal(10001 % 64, level.Level);
                 StandIn.Until(() => messages.Contains(SystemMessage.FriendSignature) && client.User.Friends.Single(f => f.QQ == 10003).Signature.Sig == "busy");

@@ -14,8 +14,9 @@ namespace Robot.Tests
     /// <summary>
     /// The QQ server stand-in for one test, and the one way tests begin behind the licence check:
     /// a client built as the start builds it, holding the session key the stand-in keeps for the
-    /// account, connected by the method Login() uses, sends the 0x00EC login request through the
-    /// client's own packet path, so that the reply runs the client's own login completion.
+    /// account and the client address (as the login reply gives them), connected by the method
+    /// Login() uses, sends the 0x00EC login request through the client's own packet path, so that
+    /// the reply runs the client's own login completion.
     /// </summary>
     internal sealed class StandIn : IDisposable
     {
@@ -29,9 +30,9 @@ namespace Robot.Tests
             ThreadPool.SetMinThreads(64, 64);
         }
 
-        public StandIn(int pageSize = 2)
+        public StandIn()
         {
-            Server = new Server(State.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "state.json")), 0) { Log = _ => { }, PageSize = pageSize }.Start();
+            Server = new Server(State.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "state.json")), 0) { Log = _ => { } }.Start();
         }
 
         /// <summary>
@@ -52,6 +53,7 @@ namespace Robot.Tests
             client.Config.Server = "127.0.0.1";
             client.User.Server = new IPEndPoint(IPAddress.Loopback, Server.Port);
             client.User.SessionKey = Server.State.Account(qq).Key;
+            client.User.ClientIP = new byte[] { 127, 0, 0, 1 };
             beforeLogin?.Invoke(client);
             Assert.True(client.Connect());
             client.SendPacket(0x00EC, new byte[] { (byte)QQStatus.在线 }, 5000);
@@ -59,10 +61,14 @@ namespace Robot.Tests
             return client;
         }
 
-        /// <summary>Waits until the condition holds (the stand-in answers on its own thread).</summary>
+        /// <summary>
+        /// Waits until the condition holds (the stand-in answers on its own thread); while waiting, a
+        /// condition that throws (a list still being filled) counts as not yet holding.
+        /// </summary>
         public static void Until(Func<bool> condition, int milliseconds = 10000)
         {
-            for (int i = 0; i < milliseconds / 20 && !condition(); i++) Thread.Sleep(20);
+            Func<bool> holds = () => { try { return condition(); } catch (Exception) { return false; } };
+            for (int i = 0; i < milliseconds / 20 && !holds(); i++) Thread.Sleep(20);
             Assert.True(condition());
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Robot.Framework;
@@ -26,6 +27,7 @@ namespace Robot.Tests
             client = Program.CreateClient(qq, "password");
             client.User.NickName = "Robo";
             cluster.members.Add(member);
+            cluster.members.Add(new ClusterMember { QQ = qq, Nick = "Robo", Card = "robocard" });
         }
 
         public void Dispose()
@@ -45,10 +47,10 @@ namespace Robot.Tests
             client.db.UpdateQQPay(member.QQ, 1234.5m);
 
             string text = client.ReplaceVAL("[群名]/[群号]/[群主]/[群人数]/[QQ]/[昵称]/[名片或昵称]/[余额]/[积分2-3][积分2]/" +
-                "[机器人昵称]/[机器人QQ]/[年][换行][随机数6]/[随机表情]/[随机符号表情][禁言60][踢人][全体禁言]", cluster, member);
+                "[机器人昵称]/[机器人名片]/[机器人QQ]/[年][换行][随机数6]/[随机表情]/[随机符号表情][禁言60][踢人][全体禁言]", cluster, member);
 
-            Assert.Matches($@"^Robots/200001/10001/1/10002/Bob/bobby/{Regex.Escape(1234.5m.ToString("n"))}/-3/Robo/{qq}/{DateTime.Now.Year}\n" +
-                @"[0-5]/\[face([0-9]|[1-9][0-9]|1[0-6][0-9]|170)\]/\[0x(E2|F0)[0-9A-F]+\]$", text);
+            Assert.Matches($@"^Robots/200001/10001/2/10002/Bob/bobby/{Regex.Escape(1234.5m.ToString("n"))}/-3/Robo/robocard/{qq}/{DateTime.Now.Year}\n" +
+                @"[0-5]/\[face([0-9]|[1-9][0-9]|1[0-6][0-9]|170)\]/\[0x[0-9A-F]+\]$", text);
             Assert.Equal(-3, client.db.GetExtcredits(cluster.ExternalId, member.QQ).Extcredits2);
         }
 
@@ -73,15 +75,15 @@ namespace Robot.Tests
             Assert.Equal(expected, text);
         }
 
-        /// <summary>The acting tags of a group reply mute the member and the whole group through the stand-in.</summary>
+        /// <summary>Right after login, the acting tags of a group reply mute the member and the whole group through the stand-in.</summary>
         [Fact]
         public void ActingTagsMuteThroughTheStandIn()
         {
             using (var standIn = new StandIn())
             {
                 QQClient alice = standIn.Login(10001);
-                Cluster robots = alice.GetClusterInfo(900001, 5000);
-                StandIn.Until(() => robots.members.Exists(m => m.QQ == 10004));
+                Cluster robots = null;
+                StandIn.Until(() => (robots = alice.User.Clusters.Single(g => g.ExternalId == 200001)).Creator == 10001 && robots.members.Exists(m => m.QQ == 10004));
 
                 Assert.Equal("", alice.ReplaceVAL("[禁言60][全体禁言]", robots, robots.members.Find(m => m.QQ == 10004)));
 

@@ -168,7 +168,7 @@ namespace Robot.Framework
                     string imgName = M.Groups[1].Value.Trim();
                     string ext = Path.GetExtension(imgName);
                     string saveName = lastImgName == null ? imgName : lastImgName + ext;
-                    if (DownloadGroupImage(externalId, saveName, saveDir, lastImgName))
+                    if (DownloadGroupImage(externalId, imgName, saveDir, lastImgName))
                     {
                         count++;
                     }
@@ -200,7 +200,7 @@ namespace Robot.Framework
                 Directory.CreateDirectory(dir);
                 if (File.Exists(FullFileName)) return true;
 
-                string fname = Path.Combine(Path.GetTempPath(), saveName);
+                string fname = Path.Combine(Path.GetTempPath(), imgName);
                 // The temp path is checked too, since the same untrusted name is joined to it.
                 if (!IsUnderFolder(Path.GetTempPath(), fname)) return false;
                 if (!File.Exists(fname))
@@ -727,7 +727,7 @@ namespace Robot.Framework
                     // those two placeholders stay as they are.
                     var m = cluster.members.FirstOrDefault(t => t.QQ == User.QQ);
                     if (m != null)
-                        Message = Message.Replace("[机器人名片]", m.Nick).Replace("[机器人名片或昵称]", m.CardOrName);
+                        Message = Message.Replace("[机器人名片]", m.Card).Replace("[机器人名片或昵称]", m.CardOrName);
                 }
                 if (member != null)
                 {

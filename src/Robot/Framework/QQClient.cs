@@ -135,6 +135,8 @@ namespace Robot.Framework
                                             else cluster.members.Clear();
                                             connect.Send(new ClusterMembersOutPacket(this) { ClusterId = cluster.ClusterId, Members = cluster.members });
                                             connect.Send(new x0391OutPacket(this) { ExternalId = cluster.ExternalId });
+                                            // The creator and the member roles come only with the group info (0x72).
+                                            GetClusterInfo(cluster.ClusterId);
                                         }
                                         else if (cluster.members != null)
                                         {
@@ -201,9 +203,6 @@ namespace Robot.Framework
                             UpdateCookie();
                             connect.Send(new x0001OutPacket(this));
                             connect.Send(new x0195OutPacket(this));
-
-                            //连续地发送获取好友的命令，还没收到好友在线状态的包
-                            connect.Send(new x0027OutPacket(this));
 
                             //应该要发，不然可能会被T
                             connect.Send(new xxxxOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0d, 0x00, 0x0f, 0x56, 0xf5, 0x40, 0x9f, 0xa4, 0x14, 0xaf, 0xb4, 0xa4, 0x07, 0x36, 0xb5, 0x47, 0x3b, 0x34, 0x59, 0x55, 0x20 } });
@@ -283,9 +282,12 @@ namespace Robot.Framework
                         #region in
                         {
                             x003eInPacket inPck = e.inPacket as x003eInPacket;
-                            // NextQQ 0 marks the last page, and no further request is sent.
+                            // NextQQ 0 marks the last page; the online list is asked once the friend list is in.
                             if (inPck.NextQQ != 0)
                                 connect.Send(new x003eOutPacket(this) { SubCommand = x003eSubCommand.GET, NextQQ = inPck.NextQQ });
+                            else if ((e.outPacket as x003eOutPacket)?.SubCommand == x003eSubCommand.GET)
+                                //连续地发送获取好友的命令，还没收到好友在线状态的包
+                                connect.Send(new x0027OutPacket(this));
                         }
                         #endregion
                         break;
@@ -779,9 +781,7 @@ namespace Robot.Framework
                                             List<ClusterIM> cims = this.clusterIMs.Where(n => n.Number == inPck.ClusterMessage.Number && n.Time == inPck.ClusterMessage.Time && n.Sender == inPck.ClusterMessage.Sender).ToList();
                                             if (cims.Count == inPck.ClusterMessage.TotalFragments)
                                             {
-                                                // Concat receives the fragments in buffer order. No
-                                                // sort by FragmentSequence is applied in this branch.
-                                                ClusterIM im = new ClusterIM(this).Concat(cims);
+                                                ClusterIM im = new ClusterIM(this).Concat(cims.OrderBy(n => n.FragmentSequence).ToList());
                                                 cims.ForEach((cim) => clusterIMs.Remove(cim));
                                                 OnReceiveClusterIM(inPck.Cluster, inPck.ClusterMember, im.Message,
                                                     inPck.ClusterMessage.SendTime, inPck.ClusterMessage.Sequence,
@@ -794,6 +794,7 @@ namespace Robot.Framework
                                             // Type 1 marks a red packet from a group message. The
                                             // object is modified before the event is raised.
                                             inPck.ClusterMessage.redbag.RedBagType = 1;
+                                            inPck.ClusterMessage.redbag.ExternalId = inPck.Cluster.ExternalId;
                                             RedBagEvent(this, inPck.ClusterMessage.redbag);
                                         }
 
@@ -829,7 +830,7 @@ namespace Robot.Framework
                                             List<ClusterIM> cims = this.clusterIMs.Where(n => n.Number == inPck.ClusterMessage.Number && n.Time == inPck.ClusterMessage.Time && n.Sender == inPck.ClusterMessage.Sender).ToList();
                                             if (cims.Count == inPck.ClusterMessage.TotalFragments)
                                             {
-                                                ClusterIM im = new ClusterIM(this).Concat(cims);
+                                                ClusterIM im = new ClusterIM(this).Concat(cims.OrderBy(n => n.FragmentSequence).ToList());
                                                 cims.ForEach((cim) => clusterIMs.Remove(cim));
                                                 OnReceiveSubjectIM(inPck.ClusterMessage.ClusterId, inPck.ClusterMessage.Sender, im.Message, inPck.ClusterMessage.SendTime, inPck.ClusterMessage.FontStyle);
                                             }
