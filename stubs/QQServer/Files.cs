@@ -139,9 +139,10 @@ namespace QQServer
         /// <summary>
         /// "/" on any host. GET ?rkey={HEX download key}[&amp;filetype=n]: that entry of State.Files (filetype
         /// appended to the key). On grouptalk.c2c.qq.com, GET ?rkey={HEX blob}: the group voice whose token
-        /// the blob holds (17 bytes | u32 QQ | u8 | u8 n | n bytes token | …). POST ?ukey={HEX}&amp;filekey={HEX md5}&amp;filesize=n
-        /// [&amp;bmd5={HEX md5 of the block}] (Range: bytes=pos-): one block of an upload; the file lands in
-        /// State.Files once whole with that MD5.
+        /// the blob holds (17 bytes | u32 QQ | u8 | u8 n | n bytes token | …; the token holds the file name
+        /// "{md5 as a Guid}.ext"). POST ?ukey={HEX}&amp;filekey={HEX md5}&amp;filesize=n [&amp;bmd5={HEX md5 of the
+        /// block}] (Range: bytes=pos-): one block of an upload (a block of the whole file may leave filekey
+        /// empty); the file lands in State.Files once whole with that MD5.
         /// </summary>
         [Serves("/")]
         private WebReply Root(WebRequestData r)
@@ -157,7 +158,8 @@ namespace QQServer
                     blob.ReadBytes(17);
                     if (State.Account(blob.ReadUInt32()) == null) return new WebReply { Status = 403 };
                     blob.ReadByte();
-                    key = "grouptalk/" + Hex(blob.ReadBytes(blob.ReadByte()));
+                    string token = Encoding.UTF8.GetString(blob.ReadBytes(blob.ReadByte()));
+                    key = "grouptalk/" + token.Substring(token.IndexOf('{') + 1, 36).Replace("-", "");
                 }
                 else key = Encoding.UTF8.GetString(State.FromHex(q["rkey"] ?? "")) + (q["filetype"] == null ? "" : "/" + q["filetype"]);
                 return Stored(key);
@@ -179,7 +181,7 @@ namespace QQServer
         {
             var q = r.Query;
             Upload up;
-            if (!State.Uploads.TryGetValue(q["ukey"] ?? "", out up) || q["filekey"] != Hex(up.Md5)) return new WebReply { Status = 403 };
+            if (!State.Uploads.TryGetValue(q["ukey"] ?? "", out up) || q["filekey"] != Hex(up.Md5) && q["bmd5"] != Hex(up.Md5)) return new WebReply { Status = 403 };
             if (q["bmd5"] != null && q["bmd5"] != Hex(Md5(r.Body))) return new WebReply { Status = 400 };
             string range;
             int pos = r.Headers.TryGetValue("Range", out range) ? int.Parse(range.Substring(6).TrimEnd('-')) : 0;

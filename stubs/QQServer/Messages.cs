@@ -268,7 +268,8 @@ namespace QQServer
 
         /// <summary>
         /// 0x0388 voice (u32 len | u32 len | protobuf head | protobuf {2 subcmd 3, 5 {1 group_code, 2 src_uin, 4 file_md5, 5
-        /// file_size}}): u32 0 | u32 len | protobuf {2 subcmd, 5 {5 up_ip 127.0.0.1, 6 up_port 80, 7 up_ukey, 8 fileid}}.
+        /// file_size}}): u32 0 | u32 len | protobuf {2 subcmd, 5 {5 up_ip 127.0.0.1, 6 up_port 80, 7 up_ukey, 8 fileid}}; the upload
+        /// to that address lands in "grouptalk/{HEX md5}".
         /// </summary>
         [Handles(0x0388)]
         private byte[] GroupUpload(Request r)
@@ -278,8 +279,10 @@ namespace QQServer
             var request = Pb.Read(r.Body.ReadBytes(length));
             var ptt = Pb.Read(request.B(5));
             if (request.U(2) != 3 || State.Group((uint)ptt.U(1)) == null) return null;
+            byte[] ukey = Utf8("ukey" + Hex(ptt.B(4)));
+            State.Uploads[Hex(ukey)] = new Upload { Target = "grouptalk/" + Hex(ptt.B(4)), Md5 = ptt.B(4) };
             byte[] rsp = Pb.Join(Pb.Field(2, 3), Pb.Field(5, Pb.Join(Pb.Field(5, 0x0100007F), Pb.Field(6, 80),
-                Pb.Field(7, Utf8("ukey" + Hex(ptt.B(4)))), Pb.Field(8, ++messageIds))));
+                Pb.Field(7, ukey), Pb.Field(8, ++messageIds))));
             return new ByteBuffer().Write(0u).Write((uint)rsp.Length).Write(rsp).ToArray();
         }
 

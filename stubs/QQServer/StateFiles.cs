@@ -7,7 +7,7 @@ namespace QQServer
     {
         /// <summary>
         /// What the web side hands out, by download key: "group/{ExternalId}/{name}" group images,
-        /// "image/{res id}" friend images, "grouptalk/{HEX token}" group voice, "video/{token}/{filetype}"
+        /// "image/{res id}" friend images, "grouptalk/{HEX md5}" group voice, "video/{token}/{filetype}"
         /// video (1004 preview, 1003 video), "offline/{Guid}" offline files and voice,
         /// "qqfile/{from}/{to}/{name}" 0x0129 files, "face/{QQ}" avatars.
         /// </summary>

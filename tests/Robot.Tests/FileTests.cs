@@ -128,27 +128,23 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>Group voice (key built by the client) and group video (preview and video) come from their token files.</summary>
+        /// <summary>Group video (preview and video) comes from its token file.</summary>
         [Fact]
-        public void GroupVoiceAndVideoDownload()
+        public void GroupVideoDownload()
         {
             using (var standIn = new StandIn().Web())
             {
                 QQClient a = standIn.Login(10001);
-                string voice = Name(".amr"), video = Name(".mp4"), token = Guid.NewGuid().ToString("N");
-                File.WriteAllBytes(Path.Combine(Path.GetTempPath(), voice), Bytes(token));
+                string video = Name(".mp4"), token = Guid.NewGuid().ToString("N");
                 File.WriteAllBytes(Path.Combine(Path.GetTempPath(), video), Util.PBSerialize(new x03faOutPacket.GetVideo
                 {
                     Request = new x03faOutPacket.GetVideo1 { Category = 0, QQ = 10002, RobotQQ = 10001, token = token }
                 }));
                 var files = standIn.Server.State.Files;
-                files["grouptalk/" + Util.ToHex(Bytes(token), "", "{0}")] = Bytes("voice");
                 files["video/" + token + "/1004"] = Bytes("preview");
                 files["video/" + token + "/1003"] = Bytes("video");
 
-                Assert.Equal(1, a.DownloadClusterAudios(200001, "[声音=" + voice + "/]"));
                 Assert.Equal(1, a.DownloadClusterVideos("[视频=" + video + "/]"));
-                Assert.Equal(Bytes("voice"), File.ReadAllBytes(Path.Combine(Util.MapPath("Audio"), voice)));
                 Assert.Equal(Bytes("preview"), File.ReadAllBytes(Path.Combine(Util.MapPath("Video"), Path.ChangeExtension(video, ".png"))));
                 Assert.Equal(Bytes("video"), File.ReadAllBytes(Path.Combine(Util.MapPath("Video"), video)));
             }
@@ -176,8 +172,7 @@ namespace Robot.Tests
                 MethodInfo download = typeof(QQClient).GetMethod("DownloadQQFile", BindingFlags.Instance | BindingFlags.NonPublic);
 
                 download.Invoke(bob, new object[] { "[图片=" + name + "/][图片=../" + name + "/]", 10001u });
-                StandIn.Until(() => File.Exists(image) && Fetches(standIn) == 2);
-                Assert.Equal(Bytes("picture " + name), File.ReadAllBytes(image));
+                StandIn.Until(() => Fetches(standIn) == 2 && File.ReadAllBytes(image).SequenceEqual(Bytes("picture " + name)));
                 File.WriteAllBytes(image, Bytes("mine"));
                 download.Invoke(bob, new object[] { "[图片=" + name + "/]", 10001u });
                 StandIn.Until(() => Fetches(standIn) == 3);

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using Robot.Framework;
 using Robot.Framework.Entities;
 using Robot.Framework.SDK;
+using Robot.Framework.Utils;
 using Xunit;
 
 namespace Robot.Tests
@@ -136,10 +137,11 @@ namespace Robot.Tests
             }
         }
 
+        /// <summary>A group voice is uploaded, reaches the other members as [声音=…/], and they download the same bytes.</summary>
         [Fact]
         public void GroupVoiceReachesTheOtherMembers()
         {
-            using (var standIn = new StandIn())
+            using (var standIn = new StandIn().Web())
             {
                 QQClient alice = Ready(standIn, 10001), bob = Ready(standIn, 10002);
                 var got = new List<ReceiveClusterIMQQEventArgs>();
@@ -149,10 +151,14 @@ namespace Robot.Tests
                 Cluster cluster = alice.User.Clusters.Single(c => c.ExternalId == 200001);
 
                 Assert.Equal("禁止发送空消息", alice.SendClusterAudio(cluster, ""));
+                Assert.Equal("无效的声音文件", alice.SendClusterAudio(cluster, voice + ".none"));
                 Assert.Equal("发送成功", alice.SendClusterAudio(cluster, voice));
-                StandIn.Until(() => got.Count == 1);
+                StandIn.Until(() => got.Count == 1 && standIn.Server.State.Files.Keys.Any(k => k.StartsWith("grouptalk/")));
                 Assert.Equal((200001u, 10001u), (got[0].Cluster.ExternalId, got[0].ClusterMember.QQ));
                 Assert.Single(standIn.Server.State.Group(200001).Said);
+                string name = Regex.Match(got[0].ClusterIM.Message, @"^\[声音=(.+)/\]$").Groups[1].Value;
+                Assert.Equal(1, bob.DownloadClusterAudios(200001, got[0].ClusterIM.Message));
+                Assert.Equal(File.ReadAllBytes(voice), File.ReadAllBytes(Path.Combine(Util.MapPath("Audio"), name)));
                 Directory.Delete(Path.GetDirectoryName(voice), true);
             }
         }

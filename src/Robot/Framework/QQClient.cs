@@ -1090,7 +1090,7 @@ namespace Robot.Framework
         /// case because Windows paths are case-insensitive. Relative segments such as ".." are
         /// resolved by GetFullPath before the test.
         /// </summary>
-        private static bool IsPathInDirectory(string baseDir, string path)
+        internal static bool IsPathInDirectory(string baseDir, string path)
         {
             string root = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir);
             if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))

@@ -612,7 +612,7 @@ namespace Robot.Framework.Entities
 
         internal string ReadMessage(uint Sender, ByteBuffer buf)
         {
-            // 0x06-图片 0x14-属性 0x19-表情 0x01-文本 0x02-Emoji
+            // 0x06-图片 0x0A-语音 0x14-属性 0x19-表情 0x01-文本 0x02-Emoji
             StringBuilder s = new StringBuilder();
 
             while (buf.HasRemaining)
@@ -672,6 +672,27 @@ namespace Robot.Framework.Entities
                             }
                             else
                                 QQLog.Write("错误图片数据：{0}", data.ToHex(separator: "{0} "));
+                        }
+                        break;
+                    case 0x0A://Voice, as x0388InPacket writes it: 0x02 the file name, 0xFF its token
+                        {
+                            ByteBuffer buffer = new ByteBuffer(data);
+                            string filename = null;
+                            byte[] token = null;
+                            while (buffer.HasRemaining)
+                            {
+                                byte type2 = buffer.ReadByte();
+                                byte[] data2 = buffer.ReadToken();
+                                if (type2 == 0x02) filename = Encoding.UTF8.GetString(data2);
+                                else if (type2 == 0xFF) token = data2;
+                            }
+                            if (!string.IsNullOrWhiteSpace(filename) && token != null && QQClient.IsPathInDirectory(Path.GetTempPath(), Path.Combine(Path.GetTempPath(), filename)))
+                            {
+                                File.WriteAllBytes(Path.Combine(Path.GetTempPath(), filename), token);
+                                s.AppendFormat("[声音={0}/]", filename);
+                            }
+                            else
+                                QQLog.Write("错误声音数据：{0}", data.ToHex(separator: "{0} "));
                         }
                         break;
                     case 0x14://Property

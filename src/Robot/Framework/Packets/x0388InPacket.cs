@@ -38,7 +38,7 @@ namespace Robot.Framework.Packets
                     {
                         if (cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].up_ukey != null)
                         {
-                            string ukey = Util.ToHex(cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].up_ukey);
+                            string ukey = Util.ToHex(cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].up_ukey, string.Empty, "{0}");
                             for (int i = 0; i < cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].rpt_up_ip.Count; i++)
                             {
                                 try
@@ -148,12 +148,12 @@ namespace Robot.Framework.Packets
                     #region 语音上传
                     if (cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].up_ukey != null)
                     {
-                        string ukey = Util.ToHex(cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].up_ukey);
+                        string ukey = Util.ToHex(cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].up_ukey, string.Empty, "{0}");
                         for (int i = 0; i < cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].rpt_up_ip.Count; i++)
                         {
                             try
                             {
-                                string url = string.Format("http://{0}/?ver=5449&ukey={1}&filesize={2}&filekey=&bmd5={3}&voice_codec=1", new IPAddress(cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].rpt_up_ip[i]), ukey.ToUpper(), outPacket.size, Util.ToHex(outPacket.md5));
+                                string url = string.Format("http://{0}/?ver=5449&ukey={1}&filesize={2}&filekey=&bmd5={3}&voice_codec=1", new IPAddress(cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].rpt_up_ip[i]), ukey.ToUpper(), outPacket.size, Util.ToHex(outPacket.md5, string.Empty, "{0}"));
                                 using (WebClient request = new HttpWebClient() { Timeout = 30 * 1000 })
                                 {
                                     request.Headers.Add("User-Agent", "QQClient");
