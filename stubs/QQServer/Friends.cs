@@ -3,6 +3,7 @@
 // pushes the client parses: 0x0017 kinds 0x00BB (request), 0x00BF (added), 0x00E7 (answered), and
 // 0x0081 with status 02 (deleted).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -173,6 +174,30 @@ namespace QQServer
             r.Account.UploadSigns++;
             byte[] sign = Utf8("sign" + r.QQ + ":" + r.Account.UploadSigns);
             return new ByteBuffer().Write((byte)1).Write((byte)0).Write((byte)0).Write((ushort)sign.Length).Write(sign).ToArray();
+        }
+
+        /// <summary>
+        /// POST https cface.qq.com/cgi-bin/cface/upload3, multipart/form-data with clientuin, sign (HEX of the last 0x006D
+        /// sign) and customfacefile (u8 03 | entries u8 type | u8 sub | u32 len | data; type 04 sub 03 is the picture): the
+        /// picture becomes the avatar "face/{clientuin}"; 403 for a wrong sign.
+        /// </summary>
+        [Serves("cface.qq.com/cgi-bin/cface/upload3")]
+        private WebReply UploadFace(WebRequestData r)
+        {
+            Dictionary<string, byte[]> parts = r.Parts;
+            uint qq;
+            Account a = parts.ContainsKey("clientuin") && uint.TryParse(Encoding.UTF8.GetString(parts["clientuin"]), out qq) ? State.Account(qq) : null;
+            if (a == null || a.UploadSigns == 0 || !parts.ContainsKey("sign") || !parts.ContainsKey("customfacefile")
+                || Encoding.UTF8.GetString(parts["sign"]) != Hex(Utf8("sign" + a.QQ + ":" + a.UploadSigns))) return new WebReply { Status = 403 };
+            ByteBuffer file = new ByteBuffer(parts["customfacefile"]);
+            file.ReadByte();
+            while (file.Remaining >= 6)
+            {
+                ushort entry = file.ReadUInt16();
+                byte[] data = file.ReadBytes(file.ReadUInt32());
+                if (entry == 0x0403) State.Files["face/" + a.QQ] = data;
+            }
+            return WebReply.Text("ok");
         }
 
         [ProtoContract]

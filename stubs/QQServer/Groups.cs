@@ -627,11 +627,18 @@ namespace QQServer
         /// <summary>The account whose skey cookie the request carries, when bkn matches it; else null.</summary>
         private Account WebAccount(WebRequestData r, string bkn)
         {
+            string skey = Cookie(r, "skey");
+            Account a = skey != null ? State.Accounts.FirstOrDefault(x => Skey(x) == skey) : null;
+            return a != null && bkn == Bkn(Skey(a)).ToString() ? a : null;
+        }
+
+        /// <summary>The value of the named cookie the request carries, or null.</summary>
+        private static string Cookie(WebRequestData r, string name)
+        {
             string cookie;
             r.Headers.TryGetValue("Cookie", out cookie);
-            Match m = Regex.Match(cookie ?? "", @"(?:^|[;,]\s*)skey=([^;,]+)");
-            Account a = m.Success ? State.Accounts.FirstOrDefault(x => Skey(x) == m.Groups[1].Value) : null;
-            return a != null && bkn == Bkn(Skey(a)).ToString() ? a : null;
+            Match m = Regex.Match(cookie ?? "", @"(?:^|[;,]\s*)" + name + "=([^;,]+)");
+            return m.Success ? m.Groups[1].Value : null;
         }
 
         private static WebReply Json(object o) => new WebReply { ContentType = "application/json; charset=utf-8", Body = Utf8(new JavaScriptSerializer().Serialize(o)) };
@@ -683,6 +690,29 @@ namespace QQServer
             Account a = WebAccount(r, f["bkn"]);
             Group g = State.Group(uint.Parse(f["gc"] ?? "0"));
             return Ec(a != null && g != null && Kick(g, a.QQ, uint.Parse(f["ul"] ?? "0")) == null);
+        }
+
+        /// <summary>
+        /// POST https admin.qun.qq.com/cgi-bin/qun_admin/transfer_discussion_group (gn, dc, bkn; cookies skey and p_skey of
+        /// qun.qq.com), by a member of discussion group dc: it becomes a group named gn, its members kept and the caller its
+        /// creator, {ec: 0, em: "", gc: the new group's number}; else {ec: 1, em: "无权操作"}.
+        /// </summary>
+        [Serves("admin.qun.qq.com/cgi-bin/qun_admin/transfer_discussion_group")]
+        private WebReply TransferDiscussionGroup(WebRequestData r)
+        {
+            var f = r.Form;
+            Account a = WebAccount(r, f["bkn"]);
+            Subject s = State.Subject(uint.Parse(f["dc"] ?? "0"));
+            if (a == null || Cookie(r, "p_skey") != QunPSkey(a) || s == null || !s.Members.Contains(a.QQ) || string.IsNullOrWhiteSpace(f["gn"]))
+                return Json(new Dictionary<string, object> { { "ec", 1 }, { "em", "无权操作" } });
+            Group g = new Group
+            {
+                ExternalId = State.Groups.Max(x => x.ExternalId) + 1, ClusterId = State.Groups.Max(x => x.ClusterId) + 1, Name = f["gn"], Creator = a.QQ,
+                Members = s.Members.Select(q => new Member { QQ = q, Role = (byte)(q == a.QQ ? 1 : 0) }).ToList()
+            };
+            State.Groups.Add(g);
+            State.Subjects.Remove(s);
+            return Json(new Dictionary<string, object> { { "ec", 0 }, { "em", "" }, { "gc", g.ExternalId } });
         }
 
         /// <summary>

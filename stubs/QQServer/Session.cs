@@ -43,7 +43,7 @@ namespace QQServer
         [Handles(0x00D1)]
         private byte[] Keys(Request r) => new ByteBuffer().Write(r.Account.Key).WriteToken(Utf8("token" + r.QQ)).ToArray();
 
-        /// <summary>0x001D: u8 sub | 00 | the sub's fields as x001dInPacket reads them (sub 26 ends with the HttpConn address 127.0.0.1).</summary>
+        /// <summary>0x001D: u8 sub | 00 | the sub's fields as x001dInPacket reads them (sub 26 ends with the HttpConn address 127.0.0.1; sub 33 pairs: uin, qun.qq.com).</summary>
         [Handles(0x001D)]
         private byte[] Key1D(Request r)
         {
@@ -54,13 +54,17 @@ namespace QQServer
                 case 0x11: buf.Write(Utf8("clientkey" + r.QQ)); break;
                 case 0x20: case 0x21: case 0x22: buf.Write(new byte[16]).Write(new byte[12]).Write((byte)0).Write(new byte[4]); break;
                 case 0x26: byte[] token = Utf8("httpconn" + r.QQ); buf.Write(r.Account.Key).Write(new byte[12]).Write((byte)token.Length).Write(token).Write(new byte[] { 127, 0, 0, 1 }); break;
-                case 0x33: buf.WriteToken(Utf8(Skey(r.Account))).WriteToken(Utf8("p" + Skey(r.Account))).Write((ushort)1).WriteToken(Utf8("uin")).WriteToken(Utf8("o" + r.QQ)); break;
+                case 0x33: buf.WriteToken(Utf8(Skey(r.Account))).WriteToken(Utf8("p" + Skey(r.Account))).Write((ushort)2).WriteToken(Utf8("uin")).WriteToken(Utf8("o" + r.QQ))
+                    .WriteToken(Utf8("qun.qq.com")).WriteToken(Utf8(QunPSkey(r.Account))); break;
             }
             return buf.ToArray();
         }
 
         /// <summary>The web key this stand-in hands out for an account.</summary>
         public static string Skey(Account a) => "@" + a.SessionKey.Substring(0, 9);
+
+        /// <summary>The p_skey of qun.qq.com this stand-in hands out for an account (0x001D sub 33, pair "qun.qq.com").</summary>
+        public static string QunPSkey(Account a) => "q" + a.SessionKey.Substring(9, 9);
 
         /// <summary>Requests a client sends after login that want only an answer (bodies ignored).</summary>
         [Handles(0x0001)] private byte[] Update(Request r) => new byte[0];

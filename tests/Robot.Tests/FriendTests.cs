@@ -4,6 +4,7 @@ using System.Linq;
 using Robot.Framework;
 using Robot.Framework.Entities;
 using Robot.Framework.SDK;
+using Robot.Framework.Utils;
 using Xunit;
 
 namespace Robot.Tests
@@ -148,23 +149,24 @@ namespace Robot.Tests
             }
         }
 
-        /// <summary>Only the [图片=...] form asks for an upload sign; the upload host (https) can't be reached here, so both give false.</summary>
+        /// <summary>Only the [图片=...] form asks for an upload sign; the https upload under it becomes the avatar GetQQFace gives.</summary>
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void ModifyProfilePicNeedsThePictureForm(bool wrapped)
+        public void ModifyProfilePicUploadsTheAvatar(bool wrapped)
         {
             string file = Path.GetTempFileName();
             try
             {
-                File.WriteAllBytes(file, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
-                using (var standIn = new StandIn())
+                File.WriteAllBytes(file, new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 });
+                using (var standIn = new StandIn().Web())
                 {
                     QQClient alice = standIn.Login(10001);
 
-                    Assert.False(alice.ModifyProfilePic(wrapped ? "[图片=" + file + "/]" : file));
+                    Assert.Equal(wrapped, alice.ModifyProfilePic(wrapped ? "[图片=" + file + "/]" : file));
 
                     Assert.Equal(wrapped ? 1u : 0u, standIn.Server.State.Account(10001).UploadSigns);
+                    if (wrapped) Assert.Equal(File.ReadAllBytes(file), new HttpWebClient().DownloadData(alice.GetQQFace(10001, 1)));
                 }
             }
             finally { File.Delete(file); }

@@ -85,10 +85,10 @@ namespace Robot.Tests
                 StandIn.Until(() => Robots(alice).Creator == 10001 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
 
                 Assert.Equal("禁言成功", alice.Silenced(200001, 10002, 600));
-                StandIn.Until(() => muted.Count == 1);
+                StandIn.Until(() => { lock (muted) return muted.Count == 1; });
                 Assert.Equal(new uint[] { 10002, 600, 10001 }, new[] { muted[0].QQ, muted[0].Time, muted[0].ClusterMemberAdmin.QQ });
                 Assert.Equal("解除禁言成功", alice.Silenced(200001, 10002, 0));
-                StandIn.Until(() => muted.Count == 2 && muted[1].Time == 0);
+                StandIn.Until(() => { lock (muted) return muted.Count == 2 && muted[1].Time == 0; });
                 Assert.Equal("全体禁言成功", alice.SilencedALL(200001, true));
                 StandIn.Until(() => Robots(bob).Silenced == uint.MaxValue);
 
@@ -257,7 +257,7 @@ namespace Robot.Tests
 
         /// <summary>
         /// Discussion groups listed after login (HttpConn 0xC10; none for Dave), created (AddMeSubject), renamed,
-        /// grown, the request code, left (others told); the https-only transfer gives null.
+        /// grown, the request code, left (others told).
         /// </summary>
         [Fact]
         public void DiscussionGroups()
@@ -286,7 +286,28 @@ namespace Robot.Tests
                 StandIn.Until(() => !plan.Members.Contains(10002));
                 Assert.Null(bob.GetSubject(plan.ClusterId));
                 Assert.False(bob.ModifySubjectTitle(plan.ClusterId, "mine"));
-                Assert.Null(alice.TransferDiscussionGroup(plan.ClusterId, "group"));
+            }
+        }
+
+        /// <summary>The https transfer (p_skey of qun.qq.com and bkn) makes a discussion group a group; a wrong key is refused.</summary>
+        [Fact]
+        public void TransferDiscussionGroupMakesAGroup()
+        {
+            using (var standIn = new StandIn().Web())
+            {
+                QQClient alice = standIn.Login(10001);
+                StandIn.Until(() => alice.User.Bkn != 0 && alice.User.Cookie0x1d.ContainsKey("qun.qq.com"), Slow);
+                string key = alice.User.Cookie0x1d["qun.qq.com"];
+                alice.User.Cookie0x1d["qun.qq.com"] = "wrong";
+                Assert.Equal("{\"ec\":1,\"em\":\"无权操作\"}", alice.TransferDiscussionGroup(700001, "new group"));
+                alice.User.Cookie0x1d["qun.qq.com"] = key;
+
+                string answer = alice.TransferDiscussionGroup(700001, "new group");
+
+                var group = standIn.Server.State.Groups.Single(g => g.Name == "new group");
+                Assert.Equal("{\"ec\":0,\"em\":\"\",\"gc\":" + group.ExternalId + "}", answer);
+                Assert.Equal(new uint[] { 10001, 10002, 10003 }, group.Members.Select(m => m.QQ));
+                Assert.Null(standIn.Server.State.Subject(700001));
             }
         }
     }

@@ -36,13 +36,25 @@ namespace Robot.Tests
         }
 
         /// <summary>
+        /// Mono's TLS trusts the PEM roots in this folder, each named by its subject hash (openssl x509
+        /// -subject_hash of the stand-in's certificate, subject CN=QQServer stand-in).
+        /// </summary>
+        private static readonly string TrustedRoot = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust", "bf64ebf1.0");
+
+        /// <summary>
         /// Starts the stand-in's web side on 127.0.0.1:80, where the code fetches from the addresses
-        /// the stand-in hands out, and points the test's proxy setting at it for the named web hosts.
+        /// the stand-in hands out, and points the test's proxy settings at it for the named web hosts
+        /// (WebRequest's, and https_proxy for HttpClient). For the https hosts the test trusts exactly
+        /// the stand-in's certificate while it runs, as a machine trusts its own CA.
         /// </summary>
         public StandIn Web()
         {
             Server.StartHttp(80);
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:80");
+            Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:80");
+            Directory.CreateDirectory(Path.GetDirectoryName(TrustedRoot));
+            File.WriteAllText(TrustedRoot, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(QQServer.Server.Certificate.RawData, Base64FormattingOptions.InsertLineBreaks)
+                + "\n-----END CERTIFICATE-----\n");
             return this;
         }
 
@@ -77,6 +89,8 @@ namespace Robot.Tests
             clients.ForEach(c => c.Logout());
             Server.Dispose();
             WebRequest.DefaultWebProxy = null;
+            Environment.SetEnvironmentVariable("https_proxy", null);
+            File.Delete(TrustedRoot);
         }
     }
 }
