@@ -147,7 +147,7 @@ namespace Robot.Tests
                 var got = new List<ReceiveClusterIMQQEventArgs>();
                 bob.ReceiveClusterIM += (s, e) => { lock (got) got.Add(e); };
                 string voice = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName, "v.amr");
-                File.WriteAllBytes(voice, Enumerable.Range(0, 100).Select(i => (byte)i).ToArray());
+                File.WriteAllBytes(voice, Enumerable.Range(0, 100).Select(i => (byte)i).Concat(Guid.NewGuid().ToByteArray()).ToArray());
                 Cluster cluster = alice.User.Clusters.Single(c => c.ExternalId == 200001);
 
                 Assert.Equal("禁止发送空消息", alice.SendClusterAudio(cluster, ""));
