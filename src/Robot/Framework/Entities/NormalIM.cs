@@ -686,9 +686,10 @@ namespace Robot.Framework.Entities
                                 if (type2 == 0x02) filename = Encoding.UTF8.GetString(data2);
                                 else if (type2 == 0xFF) token = data2;
                             }
-                            if (!string.IsNullOrWhiteSpace(filename) && token != null && QQClient.IsPathInDirectory(Path.GetTempPath(), Path.Combine(Path.GetTempPath(), filename)))
+                            string fullPath = string.IsNullOrWhiteSpace(filename) ? null : Path.Combine(Path.GetTempPath(), filename);
+                            if (fullPath != null && token != null && QQClient.IsPathInDirectory(Path.GetTempPath(), fullPath))
                             {
-                                File.WriteAllBytes(Path.Combine(Path.GetTempPath(), filename), token);
+                                File.WriteAllBytes(fullPath, token);
                                 s.AppendFormat("[声音={0}/]", filename);
                             }
                             else
