@@ -67,14 +67,21 @@ namespace Dapper
             if (_conn != null && _conn.State == ConnectionState.Open)
             {
                 // Dispose commits a pending transaction rather than rolling it back, so call
-                // RollBack first to discard changes.
-                if (_tran != null)
+                // RollBack first to discard changes. The connection is closed even when the commit
+                // throws.
+                try
                 {
-                    _tran.Commit();
-                    _tran = null;
+                    if (_tran != null)
+                    {
+                        _tran.Commit();
+                        _tran = null;
+                    }
                 }
-                _conn.Close();
-                _conn = null;
+                finally
+                {
+                    _conn.Close();
+                    _conn = null;
+                }
             }
         }
 

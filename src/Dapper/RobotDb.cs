@@ -111,7 +111,7 @@ CREATE TABLE [QQPayLog] (
                     return true;
                 }
             }
-            catch (Exception e) { }
+            catch (Exception e) { QQLog.Error("还原数据库异常", e); }
             return false;
         }
 

@@ -24,5 +24,17 @@ namespace Robot.Tests
             Assert.Null(new Crypter().Decrypt(cipher, other));
             Assert.Null(new Crypter().Decrypt(cipher.Take(cipher.Length - 1).ToArray(), key));
         }
+
+        /// <summary>Util's AES text cipher takes a key of any length: the AES key is the key's MD5.</summary>
+        [Theory]
+        [InlineData("robot")]
+        [InlineData("机器人的密钥")]
+        public void TextCipherTakesAKeyOfAnyLength(string key)
+        {
+            string cipher = Util.Encrypt("第一行\r\nsecond", key);
+
+            Assert.NotEqual("第一行\r\nsecond", cipher);
+            Assert.Equal("第一行\r\nsecond", Util.Decrypt(cipher, key));
+        }
     }
 }

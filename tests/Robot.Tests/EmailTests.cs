@@ -85,6 +85,31 @@ namespace Robot.Tests
             }
         }
 
+        /// <summary>
+        /// After a send that fails (nothing listens on the port) later sends take the System.Web.Mail
+        /// route, and an attachment still arrives with the mail.
+        /// </summary>
+        [Fact]
+        public void AttachmentArrivesAfterAFailedSend()
+        {
+            using (var sink = new SmtpSink())
+            {
+                string file = Path.Combine(sink.Folder, "report.txt");
+                File.WriteAllText(file, "附件内容");
+                try
+                {
+                    Assert.Equal("False", Client(1).SendEmail("bob@example.com", "每日报告", "正文"));
+                    Assert.True(Email.IsCDO);
+                    Assert.Equal("True", Client(sink.Port).SendEmail("bob@example.com", "每日报告", "正文", new List<string> { file }));
+                    Assert.Equal("附件内容", sink.Read(1, "report.txt"));
+                }
+                finally
+                {
+                    Email.IsCDO = false;
+                }
+            }
+        }
+
         /// <summary>Without an account or a password nothing is sent and the caller is told to set them.</summary>
         [Theory]
         [InlineData("", "secret")]

@@ -55,5 +55,14 @@ namespace Robot.Tests
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
+
+        /// <summary>The grid's text of a List&lt;int[]&gt;: one array a line, items joined by "-"; an unset list shows empty.</summary>
+        [Fact]
+        public void ListIntArrayConverterShowsEachArrayOnALine()
+        {
+            var converter = new ListIntArrayConverter();
+            Assert.Equal("1-2" + System.Environment.NewLine + "3", converter.ConvertTo(null, null, new List<int[]> { new[] { 1, 2 }, new[] { 3 } }, typeof(string)));
+            Assert.Equal("", converter.ConvertTo(null, null, null, typeof(string)));
+        }
     }
 }

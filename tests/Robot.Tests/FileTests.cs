@@ -185,7 +185,8 @@ namespace Robot.Tests
 
         /// <summary>
         /// The client key opens the web login, whose skey cookie gives Bkn and Gtk; a wrong key gets
-        /// none. The https group login can't reach the stand-in. Avatar URLs reach the avatar.
+        /// none. The https group login can't reach the stand-in. Avatar URLs reach the avatar, its
+        /// response kept by the web client.
         /// </summary>
         [Fact]
         public void WebKeysComeFromTheClientKey()
@@ -208,7 +209,11 @@ namespace Robot.Tests
 
                 standIn.Server.State.Files["face/10002"] = Bytes("face");
                 foreach (int type in new[] { 0, 1, 2, 9 })
-                    Assert.Equal(Bytes("face"), new HttpWebClient().DownloadData(a.GetQQFace(10002, type)));
+                {
+                    var wc = new HttpWebClient();
+                    Assert.Equal(Bytes("face"), wc.DownloadData(a.GetQQFace(10002, type)));
+                    Assert.Equal(4, wc.response.ContentLength);
+                }
             }
         }
     }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Robot.Framework;
 using Robot.Framework.Entities;
+using Robot.Framework.HTTPCONN;
 using Robot.Framework.SDK;
 using Xunit;
 
@@ -183,6 +184,8 @@ namespace Robot.Tests
                 Assert.Equal(33, card.Length);
                 Assert.Equal(new object[] { 10002u, card }, new object[] { changed.ClusterMember.QQ, changed.ClusterMember.Card });
                 Assert.Equal("carol", standIn.Server.State.Group(200001).Members.Single(m => m.QQ == 10003).Card);
+                // A card change the group has not logged: the reply has no member.
+                Assert.False(new MemberCard(bob.User) { ExternalId = 200001, Index = 99 }.Post());
             }
         }
 

@@ -47,9 +47,8 @@ namespace Robot.Framework.HTTPCONN
         internal override bool ParseBody()
         {
             var PB = Util.PBDeserialize<MemberCardResponse>(RespData);
-            // Only a null deserialization counts as failure; a missing member block throws on the
-            // next line instead of returning false.
-            if(PB != null)
+            // A reply without the member block (no such member) counts as failure.
+            if(PB != null && PB._2 != null)
             {
                 QQ = PB._2.QQ;
                 Card = PB._2.Card;

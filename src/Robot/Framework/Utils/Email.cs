@@ -60,6 +60,7 @@ namespace Robot.Framework.Utils
                 }
 
                 //发送邮件 没有返回任何值 只返回已完成 
+                smtpclient.SendCompleted += (s, e) => { message.Dispose(); smtpclient.Dispose(); };
                 smtpclient.SendAsync(message, null);
                 // This text is returned once the send has been queued, not once the server has
                 // accepted the mail.
@@ -97,8 +98,6 @@ namespace Robot.Framework.Utils
             // The SmtpClient route is tried only while the flag is still false.
             if (!IsCDO)//如果第一次发送不是CDO，第二次用CDO
             {
-                // Attachments travel only on this route; the fallback call below has no files
-                // parameter.
                 bool isSend = SendSmtpClient(Host,port,EnableSsl,nick,from,password,to,subject,body,files);
                 if (isSend) return true;
                 else //SmtpClient方式发送失败则采用CDO方式发送（win7下SmtpClient方式发送有时候会失败)                
@@ -106,7 +105,7 @@ namespace Robot.Framework.Utils
             }
 
             // Reached both after an SmtpClient failure and on every call once the flag is set.
-            return SendCDO(Host, port, EnableSsl, nick, from, password, to, subject, body);
+            return SendCDO(Host, port, EnableSsl, nick, from, password, to, subject, body, files);
         }
 
         /// <summary>
@@ -153,7 +152,7 @@ namespace Robot.Framework.Utils
                 }
                 // Synchronous send, so the result reflects the server's reply, unlike the
                 // string-returning overload.
-                client.Send(message);
+                using (client) using (message) client.Send(message);
                 return true;
             } catch {
             }
@@ -173,7 +172,7 @@ namespace Robot.Framework.Utils
         /// <param name="subject">主题</param>
         /// <param name="body">内容</param>
         /// <returns>是否发送成功</returns>
-        public static bool SendCDO(string Host, int port, bool EnableSsl, string nick, string from, string password, string to, string subject, string body)
+        public static bool SendCDO(string Host, int port, bool EnableSsl, string nick, string from, string password, string to, string subject, string body, IList<string> files = null)
         {
             // The CDO settings go into the message's Fields collection using the CDO configuration
             // schema names.
@@ -188,6 +187,13 @@ namespace Robot.Framework.Utils
                 mail.Priority = System.Web.Mail.MailPriority.High;
                 mail.From = String.Format("{0}<{1}>", nick, from);
                 mail.To = to;
+                if (files != null)
+                {
+                    files.ToList().ForEach(f =>
+                    {
+                        mail.Attachments.Add(new System.Web.Mail.MailAttachment(f));
+                    });
+                }
                 //认证
                 mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", "1");
                 //发送邮件的用户名

@@ -42,6 +42,12 @@ namespace Robot.Framework.Utils
             return response; 
         }
 
+        protected override WebResponse GetWebResponse(WebRequest request)
+        {
+            response = base.GetWebResponse(request);
+            return response;
+        }
+
         protected override WebRequest GetWebRequest(Uri address)
         {
             WebRequest request = base.GetWebRequest(address);

@@ -21,7 +21,7 @@ namespace Robot.Framework.Utils
             List<int[]> v = value as List<int[]>;
             StringBuilder sb = new StringBuilder();
             // Same layout as the rich text editor's, so text written here reads back there.
-            v.ForEach(t => sb.AppendLine(string.Join("-", t)));
+            if (v != null) v.ForEach(t => sb.AppendLine(string.Join("-", t)));
             return sb.ToString().Trim();
         }
 

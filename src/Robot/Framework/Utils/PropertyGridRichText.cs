@@ -27,7 +27,7 @@ namespace Robot.Framework.Utils
                 IWindowsFormsEditorService svc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
                 if (svc != null)
                 {
-                    TextBox txt = new TextBox();
+                    using TextBox txt = new TextBox();
                     txt.Multiline = true;  //多行
                     // Wrapping is off so that each visual line stays one list entry.
                     txt.WordWrap = false;   //自动换行

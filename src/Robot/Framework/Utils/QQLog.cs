@@ -44,11 +44,10 @@ namespace Robot.Framework.Utils
                     //过了零点新建日志   
                     if (t.Day != lastDay)
                     {
-                        lastDay = t.Day;
-
                         // The file is "QQ/{account}/Log/yyyyMMdd.log"; changing QQ takes effect
                         // only at the next day switch.
                         filename = Path.Combine(Util.MapPath(String.Format("QQ/{0}/Log", QQ), true), t.ToString("yyyyMMdd") + ".log");
+                        lastDay = t.Day;
                         if (!File.Exists(filename))
                             File.AppendAllText(filename, t.ToString() + " 本文档仅供技术人员改进程序和查找bug所用，对于显示的异常等信息不必过于担心。\r\n");
                     }

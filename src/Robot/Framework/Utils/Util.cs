@@ -477,11 +477,12 @@ namespace Robot.Framework.Utils
         /// <returns></returns>
         internal static string GetRandomChar(int count)
         {
-            Random random = new Random();
+            Random random = new Random(Guid.NewGuid().GetHashCode());
             byte[] rands = new byte[chars.Length];
             random.NextBytes(rands);
-            Array.Sort(rands, chars);
-            return string.Join("", chars.Take(count));
+            char[] shuffled = chars.ToArray();
+            Array.Sort(rands, shuffled);
+            return string.Join("", shuffled.Take(count));
         }
 
         /// <summary>
@@ -549,7 +550,7 @@ namespace Robot.Framework.Utils
                 {
                     for (Match match = Regex.Match(str, @"\d+"); match.Success; match = match.NextMatch())
                     {
-                        list.Add(uint.Parse(match.Value));
+                        if (uint.TryParse(match.Value, out uint n)) list.Add(n);
                     }
                 }
             }
@@ -581,7 +582,7 @@ namespace Robot.Framework.Utils
                 {
                     for (Match match = Regex.Match(str, @"\d+"); match.Success; match = match.NextMatch())
                     {
-                        list.Add(long.Parse(match.Value));
+                        if (long.TryParse(match.Value, out long n)) list.Add(n);
                     }
                 }
             }
@@ -659,7 +660,7 @@ namespace Robot.Framework.Utils
                 {
                     for (Match match = Regex.Match(str, @"\d+"); match.Success; match = match.NextMatch())
                     {
-                        list.Add(int.Parse(match.Value));
+                        if (int.TryParse(match.Value, out int n)) list.Add(n);
                     }
                 }
             }
@@ -740,7 +741,7 @@ namespace Robot.Framework.Utils
         public static string Encrypt(string str, string key)
         {
             byte[] keyArray = System.Text.Encoding.UTF8.GetBytes(key);
-            byte[] md5 = new System.Security.Cryptography.MD5CryptoServiceProvider().TransformFinalBlock(keyArray, 0, keyArray.Length);
+            byte[] md5 = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(keyArray);
             byte[] toEncryptArray = System.Text.Encoding.UTF8.GetBytes(str);
             var aes = new System.Security.Cryptography.AesManaged();
             var cTransform = aes.CreateEncryptor(md5, md5.Take(16).ToArray());
@@ -757,7 +758,7 @@ namespace Robot.Framework.Utils
         public static string Decrypt(string str, string key)
         {
             byte[] keyArray = System.Text.Encoding.UTF8.GetBytes(key);
-            byte[] md5 = new System.Security.Cryptography.MD5CryptoServiceProvider().TransformFinalBlock(keyArray, 0, keyArray.Length);
+            byte[] md5 = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(keyArray);
             byte[] toEncryptArray = Convert.FromBase64String(str);
             var aes = new System.Security.Cryptography.AesManaged();
             var cTransform = aes.CreateDecryptor(md5, md5.Take(16).ToArray());
