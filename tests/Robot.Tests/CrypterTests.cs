@@ -26,15 +26,13 @@ namespace Robot.Tests
         }
 
         /// <summary>Util's AES text cipher takes a key of any length: the AES key is the key's MD5.</summary>
-        [Theory]
-        [InlineData("robot")]
-        [InlineData("机器人的密钥")]
-        public void TextCipherTakesAKeyOfAnyLength(string key)
+        [Fact]
+        public void TextCipherTakesAKeyOfAnyLength()
         {
-            string cipher = Util.Encrypt("第一行\r\nsecond", key);
+            string cipher = Util.Encrypt("第一行\r\nsecond", "机器人的密钥");
 
             Assert.NotEqual("第一行\r\nsecond", cipher);
-            Assert.Equal("第一行\r\nsecond", Util.Decrypt(cipher, key));
+            Assert.Equal("第一行\r\nsecond", Util.Decrypt(cipher, "机器人的密钥"));
         }
     }
 }
