@@ -664,7 +664,7 @@ namespace Robot.Framework.Entities
                                         break;
                                 }
                             }
-                            if (!string.IsNullOrWhiteSpace(uid) && !string.IsNullOrWhiteSpace(uri))
+                            if (!string.IsNullOrWhiteSpace(uid) && !string.IsNullOrWhiteSpace(uri) && QQClient.IsPathInDirectory(Path.GetTempPath(), Path.Combine(Path.GetTempPath(), uid)))
                             {
                                 string fileName = Path.Combine(Path.GetTempPath(), uid);
                                 File.WriteAllText(fileName, uri);
