@@ -60,6 +60,23 @@ namespace Robot.Tests
             }
         }
 
+        /// <summary>A forwarded-messages card whose content no HttpConn server gives arrives as its XML text.</summary>
+        [Fact]
+        public void AForwardedCardThatCantBeFetchedArrivesAsItsText()
+        {
+            using (var standIn = new StandIn())
+            {
+                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
+                string got = null, card = "<?xml version=\"1.0\"?><msg serviceID=\"35\" action=\"viewMultiMsg\" m_resid=\"r1\"><item/></msg>";
+                bob.ReceiveNormalIM += (s, e) => got = e.Message;
+                StandIn.Until(() => bob.User.Cookie0x1d.ContainsKey("skey"));
+
+                Assert.Equal("操作成功", alice.SendMessage(10002, card));
+                StandIn.Until(() => got != null);
+                Assert.Equal(card, got);
+            }
+        }
+
         [Fact]
         public void GroupMessagesReachMembersAndAreRecalled()
         {

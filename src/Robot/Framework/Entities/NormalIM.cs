@@ -780,26 +780,30 @@ namespace Robot.Framework.Entities
                                                         }
                                                     }
                                                 }
-                                                catch
+                                                catch (Exception ex)
                                                 {
-
+                                                    QQLog.Error("长消息下载失败", ex);
                                                 }
                                             }
 
-                                            var respbuf = new ByteBuffer(responeData);
-                                            respbuf.ReadByte();
-                                            var num1 = respbuf.ReadUInt32();
-                                            var num2 = respbuf.ReadUInt32();
-                                            respbuf.ReadBytes(num1);
-                                            var respData = respbuf.ReadBytes(num2);
-                                            var dresult = new Crypter().Decrypt(respData, client.User.HttpConnKey);
-                                            var resp = Util.PBDeserialize<LongMsg.LongMsgRspBody>(dresult);
-                                            var down1 = resp.rpt_msg_down_rsp[0];
-                                            if (down1.result == 0)
+                                            // With no server answering, the message keeps its XML text.
+                                            if (responeData != null)
                                             {
-                                                var blist = Util.Decompress(down1.msg_content);
-                                                var doc = Util.PBDeserialize<msg_transmit.PbMultiMsgTransmit>(blist);
-                                                text = doc.msg[0].ToString();
+                                                var respbuf = new ByteBuffer(responeData);
+                                                respbuf.ReadByte();
+                                                var num1 = respbuf.ReadUInt32();
+                                                var num2 = respbuf.ReadUInt32();
+                                                respbuf.ReadBytes(num1);
+                                                var respData = respbuf.ReadBytes(num2);
+                                                var dresult = new Crypter().Decrypt(respData, client.User.HttpConnKey);
+                                                var resp = Util.PBDeserialize<LongMsg.LongMsgRspBody>(dresult);
+                                                var down1 = resp.rpt_msg_down_rsp[0];
+                                                if (down1.result == 0)
+                                                {
+                                                    var blist = Util.Decompress(down1.msg_content);
+                                                    var doc = Util.PBDeserialize<msg_transmit.PbMultiMsgTransmit>(blist);
+                                                    text = doc.msg[0].ToString();
+                                                }
                                             }
                                         }
                                     }
