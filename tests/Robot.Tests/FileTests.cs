@@ -151,8 +151,8 @@ namespace Robot.Tests
         }
 
         /// <summary>
-        /// 0x0129: the upload keeps the first tokens of a file; the download lands in Image, never
-        /// overwrites, and never writes a name that leaves the folder.
+        /// 0x0129: the upload keeps the first tokens of a file, and gives null for one missing from Image;
+        /// the download lands in Image, never overwrites, and never writes a name that leaves the folder.
         /// </summary>
         [Fact]
         public void FriendFileKeepsOneTokenAndDownloadsIntoImage()
@@ -163,6 +163,7 @@ namespace Robot.Tests
                 string name = Name(".jpg"), image = Path.Combine(Util.MapPath("Image"), name);
                 File.WriteAllBytes(image, Bytes("picture " + name));
                 QQFile first = new QQFile(alice, 10002, name), second = new QQFile(alice, 10002, name);
+                Assert.Null(new QQFile(alice, 10002, Name(".jpg")).Upload(5000));
                 Assert.NotNull(first.Upload(5000));
                 Assert.NotNull(second.Upload(5000));
                 Assert.NotEqual(first.ukey, second.ukey);

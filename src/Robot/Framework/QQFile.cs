@@ -39,7 +39,7 @@ namespace Robot.Framework
 
         /// <summary>
         /// If the file is missing under the Image folder, the constructor returns early and leaves
-        /// the client, data and buffer fields null, so a later Upload fails.
+        /// the client, data and buffer fields null, so a later Upload returns null.
         /// </summary>
         public QQFile(QQClient client, uint QQ, string FileName)
         {
@@ -59,10 +59,12 @@ namespace Robot.Framework
 
         /// <summary>
         /// Returns the encoded image record only if the whole file was acknowledged within TimeOut
-        /// milliseconds. It returns null when the server reply is missing or the wait times out.
+        /// milliseconds. It returns null when the file is missing, the server reply is missing or
+        /// the wait times out.
         /// </summary>
         public byte[] Upload(int TimeOut)
         {
+            if (FileData == null) return null;
             reset = new AutoResetEvent(false);
             x0129OutPacket p = new x0129OutPacket(client)
             {
