@@ -29,6 +29,17 @@ namespace Robot.Tests
             Assert.Equal("ba", new ClusterIM(null).Concat(cims).Message);
         }
 
+        /// <summary>A style's text reads back as the same style, with combined flags or a named color.</summary>
+        [Theory]
+        [InlineData(FontFlag.BOLD | FontFlag.ITALIC, "#102030")]
+        [InlineData(FontFlag.UNDERLINE, "Red")]
+        public void FontStyleTextReadsBack(FontFlag flag, string color)
+        {
+            var style = new FontStyle { FontName = "宋体", FontSize = 10, Color = System.Drawing.ColorTranslator.FromHtml(color), FontFlag = flag, RandColor = true };
+            var read = new FontStyle(style.ToString());
+            Assert.Equal(("宋体", (byte)10, style.Color.ToArgb(), flag, true), (read.FontName, read.FontSize, read.Color.ToArgb(), read.FontFlag, read.RandColor));
+        }
+
         [Fact]
         public void ConfigSavedThenLoadedKeepsValues()
         {

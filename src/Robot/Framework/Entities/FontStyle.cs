@@ -63,7 +63,9 @@ namespace Robot.Framework.Entities
 
         public override string ToString()
         {
-            return string.Format("{0}|{1}|{2}|{3}|{4}", this.FontName, this.FontSize, ColorTranslator.ToHtml(this.Color), this.FontFlag, this.RandColor);
+            // The color as #RRGGBB and the flag as its number, so the string constructor reads both
+            // back: a color name would get a '#', and combined flags' text holds a comma.
+            return string.Format("{0}|{1}|{2}|{3:D}|{4}", this.FontName, this.FontSize, ColorTranslator.ToHtml(Color.FromArgb(this.Color.ToArgb())), this.FontFlag, this.RandColor);
         }
         /// <summary>
         /// Layout: 0, B, G, R, size, flag, three fixed bytes, 1-byte name length, UTF-8 name, two
