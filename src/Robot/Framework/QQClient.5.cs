@@ -167,20 +167,16 @@ namespace Robot.Framework
             public ExitScope Scope;
 
             /// <summary>
-            /// The filter is built on first use and then reused. It always targets the first QQ in
-            /// the list, so that list must not be empty, and the argument q is not used.
+            /// Runs once per exiting QQ; the filter is set for each call, so it targets the QQ q.
             /// </summary>
             internal void HandleMemberExit(uint q)
             {
-                if (Scope.Filter.MemberFilter == null)
-                {
-                    Scope.Filter.MemberFilter = t => t.QQ == Scope.Filter.QQ.First();
-                }
+                Scope.Filter.MemberFilter = t => t.QQ == q;
                 ClusterMember member = Scope.cluster.members.FirstOrDefault(Scope.Filter.MemberFilter);
                 // The event is raised even when no member matched. In that case ClusterMember is
                 // null and the member list is left unchanged.
                 if (member != null) Scope.cluster.members.Remove(member);
-                Scope.Filter.Client.MemberExitCluster(Scope.Filter.Client, new MemberExitClusterQQEventArgs()
+                Scope.Filter.Client.MemberExitCluster?.Invoke(Scope.Filter.Client, new MemberExitClusterQQEventArgs()
                 {
                     Cluster = Scope.cluster,
                     ClusterMember = member,
