@@ -247,12 +247,13 @@ namespace Robot.Framework.Entities
                                     {
                                         not_online_image = notOnlineImage
                                     });
+                                    continue;
                                 }
                                 else
                                 {
+                                    // Sent as text below, as the plain path does.
                                     Messages[i] = "【无效图片】";
                                 }
-                                continue;
                             }
 
                             {
@@ -397,7 +398,9 @@ namespace Robot.Framework.Entities
                             }
                             Messages[i] = "【无效声音】";
                         }
-                        var maestro = 699 - data.Position;
+                        // The text element's 6-byte header counts too; after a flush the whole
+                        // fragment is free again.
+                        var maestro = 699 - 6 - data.Position;
                         var body = new ByteBuffer();
 
                         foreach (char c in Messages[i])
@@ -413,6 +416,7 @@ namespace Robot.Framework.Entities
                                 ResultList.Add(data.ToArray());
                                 data = new ByteBuffer();
                                 body = new ByteBuffer();
+                                maestro = 699 - 6;
                             }
                             body.Write(buf);
                         }
