@@ -152,7 +152,7 @@ namespace Robot.Framework
             x00aeInPacket inPacket = Send(outPacket, 60000) as x00aeInPacket;
             if (inPacket != null && inPacket.Token != null)
             {
-                x0004OutPacket outPacket1 = new x0004OutPacket(this) { Token = inPacket.Token, Address = Address, Email = Email, EnName = EnName, Guxiang = Guxiang, HomePage = HomePage, Intro = Intro, Mobile = Mobile, Name = Name, NickName = NickName, Phone = Phone };
+                x0004OutPacket outPacket1 = new x0004OutPacket(this) { Token = inPacket.Token, Address = Address, Email = Email, EnName = EnName, Guxiang = Guxiang, HomePage = HomePage, Intro = Intro, Mobile = Mobile, Name = Name, NickName = NickName, Phone = Phone, Zipcode = Zipcode, School = School };
                 x0004InPacket inPacket1 = Send(outPacket1, 60000) as x0004InPacket;
                 if (inPacket1 != null && inPacket1.ReplyCode == ReplyCode.OK)
                 {
@@ -177,7 +177,8 @@ namespace Robot.Framework
             User.Tokens.Remove(token);
             if (Agree)
             {
-                Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option02, ClusterId = Cluster.ClusterId, QQ = QQ, token = token.TokenData }, 60000);
+                ClusterUpdateInPacket reply = Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option02, ClusterId = Cluster.ClusterId, QQ = QQ, token = token.TokenData }, 60000) as ClusterUpdateInPacket;
+                if (reply == null || reply.ReplyCode != ReplyCode.OK) return "操作失败";
                 // Refreshes member data from the server. When nothing is found, a bare entry is
                 // added locally so the event still has a member to report.
                 ClusterMember member = GetClusterMemberInfo(Cluster.ExternalId, QQ);
@@ -218,7 +219,11 @@ namespace Robot.Framework
                         // lock held here.
                         GetClusterInfo(token.ClusterId);
                     }
-                    else return "操作失败";
+                    else
+                    {
+                        User.Clusters.Remove(cluster);
+                        return "操作失败";
+                    }
                 }
             }
             else Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option0D, ClusterId = token.ClusterId, QQ = token.QQ, token = token.TokenData, Message = Message }, 60000);

@@ -914,7 +914,7 @@ namespace Robot.Framework
                               .Replace("[邮箱]", friend.Email)
                               .Replace("[地址]", friend.Address)
                               .Replace("[邮编]", friend.Zipcode)
-                              .Replace("[Q龄]", friend.Age == 255 ? "保密" : friend.QQAge.ToString())
+                              .Replace("[Q龄]", friend.QQAge == 255 ? "保密" : friend.QQAge.ToString())
                               .Replace("[姓名]", friend.Name)
                               .Replace("[英文名]", friend.EnName)
                               .Replace("[职业]", friend.Work)

@@ -443,11 +443,10 @@ namespace Robot.Framework
                                                 ClusterMember member = cluster.members.FirstOrDefault(m => m.QQ == InPacket2.QQ);
                                                 if (member != null)
                                                 {
-                                                    // An Admin value of 0 clears every bit of Role, not
-                                                    // just bit 0. Any other value sets bit 0 and keeps
-                                                    // the others.
+                                                    // An Admin value of 0 clears bit 0 of Role, any other
+                                                    // value sets it; the other bits are kept.
                                                     if (InPacket2.Admin == 0)
-                                                        member.Role &= 0;
+                                                        member.Role &= 0xFE;
                                                     else member.Role |= 1;
 
                                                     if (ClusterAdminChanged != null)

@@ -37,14 +37,16 @@ namespace Robot.Framework.Entities
         {
             // The base key is tried first; only on a miss is the id treated as an ExternalId. If
             // an ExternalId equals another group's key, that other group is returned.
-            if (this.ContainsKey(ExternalId))
-                return base[ExternalId];
+            // Each lookup is one TryGetValue, so a group removed meanwhile gives null, not a throw.
+            Cluster cluster;
+            if (base.TryGetValue(ExternalId, out cluster))
+                return cluster;
 
-            if (keyValues.ContainsKey(ExternalId))
+            UInt32 uin;
+            if (keyValues.TryGetValue(ExternalId, out uin))
             {
-                UInt32 uin = keyValues[ExternalId];
-                if (this.ContainsKey(uin))
-                    return base[uin];
+                if (base.TryGetValue(uin, out cluster))
+                    return cluster;
             }
             // A miss returns null instead of throwing.
             return null;

@@ -5,7 +5,7 @@ using Robot.Framework.Utils;
 namespace Robot.Framework.Packets
 {
 	/// <summary>
-	/// 0x0004 request: token Token | u8 1 | u8 AddMe when AddMe was set, else token Token | u8 2 | u16 n | n × (u16 code | token value (UTF-8)) for each non-null field (codes as Friend.ReadDetail: 0x4E22 NickName, 0x4E26 Address, 0x4E27 Phone, 0x4E2A Name, 0x4E2B Email, 0x4E2D HomePage, 0x4E30 Mobile, 0x4E33 Intro, 0x4E54 EnName, 0x5DC2 Guxiang).
+	/// 0x0004 request: token Token | u8 1 | u8 AddMe when AddMe was set, else token Token | u8 2 | u16 n | n × (u16 code | token value (UTF-8)) for each non-null field (codes as Friend.ReadDetail: 0x4E22 NickName, 0x4E25 Zipcode, 0x4E26 Address, 0x4E27 Phone, 0x4E2A Name, 0x4E2B Email, 0x4E2D HomePage, 0x4E30 Mobile, 0x4E33 Intro, 0x4E35 School, 0x4E54 EnName, 0x5DC2 Guxiang).
 	/// </summary>
 	class x0004OutPacket : OutPacket
 	{
@@ -15,6 +15,7 @@ namespace Robot.Framework.Packets
 		public byte[] Token { get; set; }
 		public byte AddMe { get { return addMe; } set { addMe = value; addMeSet = true; } }
 		public string NickName { get; set; }
+		public string Zipcode { get; set; }
 		public string Address { get; set; }
 		public string Phone { get; set; }
 		public string Name { get; set; }
@@ -22,6 +23,7 @@ namespace Robot.Framework.Packets
 		public string HomePage { get; set; }
 		public string Mobile { get; set; }
 		public string Intro { get; set; }
+		public string School { get; set; }
 		public string EnName { get; set; }
 		public string Guxiang { get; set; }
 		public x0004OutPacket(QQClient client) : base(client, QQCommand.Command0004) { }
@@ -33,6 +35,7 @@ namespace Robot.Framework.Packets
 				return buf.Write((byte)1).Write(AddMe).ToArray();
 			var fields = new List<KeyValuePair<ushort, string>>();
 			if (NickName != null) fields.Add(new KeyValuePair<ushort, string>(0x4e22, NickName));
+			if (Zipcode != null) fields.Add(new KeyValuePair<ushort, string>(0x4e25, Zipcode));
 			if (Address != null) fields.Add(new KeyValuePair<ushort, string>(0x4e26, Address));
 			if (Phone != null) fields.Add(new KeyValuePair<ushort, string>(0x4e27, Phone));
 			if (Name != null) fields.Add(new KeyValuePair<ushort, string>(0x4e2a, Name));
@@ -40,6 +43,7 @@ namespace Robot.Framework.Packets
 			if (HomePage != null) fields.Add(new KeyValuePair<ushort, string>(0x4e2d, HomePage));
 			if (Mobile != null) fields.Add(new KeyValuePair<ushort, string>(0x4e30, Mobile));
 			if (Intro != null) fields.Add(new KeyValuePair<ushort, string>(0x4e33, Intro));
+			if (School != null) fields.Add(new KeyValuePair<ushort, string>(0x4e35, School));
 			if (EnName != null) fields.Add(new KeyValuePair<ushort, string>(0x4e54, EnName));
 			if (Guxiang != null) fields.Add(new KeyValuePair<ushort, string>(0x5dc2, Guxiang));
 			buf.Write((byte)2).Write((ushort)fields.Count);
