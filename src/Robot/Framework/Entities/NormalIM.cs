@@ -247,12 +247,13 @@ namespace Robot.Framework.Entities
                                     {
                                         not_online_image = notOnlineImage
                                     });
+                                    continue;
                                 }
                                 else
                                 {
+                                    // Sent as text below, as the plain path does.
                                     Messages[i] = "【无效图片】";
                                 }
-                                continue;
                             }
 
                             {
@@ -397,7 +398,9 @@ namespace Robot.Framework.Entities
                             }
                             Messages[i] = "【无效声音】";
                         }
-                        var maestro = 699 - data.Position;
+                        // The text element's 6-byte header counts too; after a flush the whole
+                        // fragment is free again.
+                        var maestro = 699 - 6 - data.Position;
                         var body = new ByteBuffer();
 
                         foreach (char c in Messages[i])
@@ -413,6 +416,7 @@ namespace Robot.Framework.Entities
                                 ResultList.Add(data.ToArray());
                                 data = new ByteBuffer();
                                 body = new ByteBuffer();
+                                maestro = 699 - 6;
                             }
                             body.Write(buf);
                         }
@@ -664,7 +668,7 @@ namespace Robot.Framework.Entities
                                         break;
                                 }
                             }
-                            if (!string.IsNullOrWhiteSpace(uid) && !string.IsNullOrWhiteSpace(uri))
+                            if (!string.IsNullOrWhiteSpace(uid) && !string.IsNullOrWhiteSpace(uri) && QQClient.IsPathInDirectory(Path.GetTempPath(), Path.Combine(Path.GetTempPath(), uid)))
                             {
                                 string fileName = Path.Combine(Path.GetTempPath(), uid);
                                 File.WriteAllText(fileName, uri);
@@ -780,26 +784,30 @@ namespace Robot.Framework.Entities
                                                         }
                                                     }
                                                 }
-                                                catch
+                                                catch (Exception ex)
                                                 {
-
+                                                    QQLog.Error("长消息下载失败", ex);
                                                 }
                                             }
 
-                                            var respbuf = new ByteBuffer(responeData);
-                                            respbuf.ReadByte();
-                                            var num1 = respbuf.ReadUInt32();
-                                            var num2 = respbuf.ReadUInt32();
-                                            respbuf.ReadBytes(num1);
-                                            var respData = respbuf.ReadBytes(num2);
-                                            var dresult = new Crypter().Decrypt(respData, client.User.HttpConnKey);
-                                            var resp = Util.PBDeserialize<LongMsg.LongMsgRspBody>(dresult);
-                                            var down1 = resp.rpt_msg_down_rsp[0];
-                                            if (down1.result == 0)
+                                            // With no server answering, the message keeps its XML text.
+                                            if (responeData != null)
                                             {
-                                                var blist = Util.Decompress(down1.msg_content);
-                                                var doc = Util.PBDeserialize<msg_transmit.PbMultiMsgTransmit>(blist);
-                                                text = doc.msg[0].ToString();
+                                                var respbuf = new ByteBuffer(responeData);
+                                                respbuf.ReadByte();
+                                                var num1 = respbuf.ReadUInt32();
+                                                var num2 = respbuf.ReadUInt32();
+                                                respbuf.ReadBytes(num1);
+                                                var respData = respbuf.ReadBytes(num2);
+                                                var dresult = new Crypter().Decrypt(respData, client.User.HttpConnKey);
+                                                var resp = Util.PBDeserialize<LongMsg.LongMsgRspBody>(dresult);
+                                                var down1 = resp.rpt_msg_down_rsp[0];
+                                                if (down1.result == 0)
+                                                {
+                                                    var blist = Util.Decompress(down1.msg_content);
+                                                    var doc = Util.PBDeserialize<msg_transmit.PbMultiMsgTransmit>(blist);
+                                                    text = doc.msg[0].ToString();
+                                                }
                                             }
                                         }
                                     }
