@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
+using System.Threading;
 using Robot.Framework;
 using Robot.Framework.Net;
 using Robot.Framework.Packets;
@@ -130,6 +131,47 @@ namespace Robot.Tests
             Assert.Equal(new ushort[] { 100, 101 }, delivered.OrderBy(q => q));
             QQEventArgs<InPacket, OutPacket> extra;
             Assert.False(received.TryTake(out extra, 500));
+        }
+
+        [Fact]
+        public void ShortDatagramIsDroppedAndReceivingGoesOn()
+        {
+            connect.Send(new x0391OutPacket(client) { ExternalId = 1 });
+            byte[] sent = ServerReceive();
+            ServerSend(new byte[8]);
+            ServerSend(Frame((ushort)QQCommand.Command0391, (ushort)((sent[5] << 8) | sent[6]), new byte[1]));
+            Assert.IsType<x0391InPacket>(Next().inPacket);
+        }
+
+        /// <summary>Over TCP each frame (u16 length, counting itself | frame) is cut from the stream: two in one write, one in two.</summary>
+        [Fact]
+        public void TcpFramesAreCutByTheirLengthPrefix()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            QQUser user = new QQUser(QQ, "password") { IsUdp = false, SessionKey = Key };
+            QQClient tcpClient = (QQClient)FormatterServices.GetUninitializedObject(typeof(QQClient));
+            typeof(QQClient).GetProperty("User").SetValue(tcpClient, user);
+            SocketConnection tcp = new SocketConnection(tcpClient, AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            tcp.ReceivePacketEvent += (s, e) => received.Add(e);
+            Assert.True(tcp.Connect((IPEndPoint)listener.LocalEndpoint));
+            using (TcpClient peer = listener.AcceptTcpClient())
+            {
+                Func<ushort, byte[]> framed = q =>
+                {
+                    byte[] f = Frame((ushort)QQCommand.Command00E2, q, new byte[] { 1, 2, 3, 4 });
+                    return new byte[] { (byte)((f.Length + 2) >> 8), (byte)(f.Length + 2) }.Concat(f).ToArray();
+                };
+                byte[] two = framed(1).Concat(framed(2)).ToArray(), split = framed(3);
+                NetworkStream stream = peer.GetStream();
+                stream.Write(two, 0, two.Length);
+                stream.Write(split, 0, 10);
+                Thread.Sleep(200);
+                stream.Write(split, 10, split.Length - 10);
+                Assert.Equal(new ushort[] { 1, 2, 3 }, new[] { Next(), Next(), Next() }.Select(e => e.inPacket.Sequence).OrderBy(q => q));
+            }
+            tcp.Close();
+            listener.Stop();
         }
     }
 }

@@ -33,6 +33,8 @@ namespace Robot.Framework.Net
         PacketParse parse02;
         Packet05Parse parse05;
         Timer resendTimer;
+        // Over TCP: bytes of the current frame already in receiveBuf.
+        int tcpReceived;
 
         AutoResetEvent reset = new AutoResetEvent(false);
 
@@ -120,9 +122,11 @@ namespace Robot.Framework.Net
                 // Array.Initialize on a byte array does not zero it, so bytes from an earlier,
                 // longer read stay past the new length; only the first length bytes are ever used.
                 receiveBuf.Initialize();
+                // Over TCP only the rest of the current frame is asked for: its 2-byte length
+                // first, then up to the length it gives (which counts those 2 bytes).
                 socket.BeginReceive(receiveBuf
-                    , 0
-                    , receiveBuf.Length
+                    , QQUser.IsUdp ? 0 : tcpReceived
+                    , QQUser.IsUdp ? receiveBuf.Length : (tcpReceived < 2 ? 2 : (receiveBuf[0] << 8 | receiveBuf[1])) - tcpReceived
                     , SocketFlags.None
                     , new AsyncCallback(EndDataReceive)
                     , socket);
@@ -149,12 +153,25 @@ namespace Robot.Framework.Net
                 // A zero or negative length ends the receive loop, because the next BeginReceive
                 // is issued only further down.
                 if(length <= 0) return;
+                if(!QQUser.IsUdp)
+                {
+                    tcpReceived += length;
+                    // Until the frame is whole, the rest of it is asked for.
+                    if(tcpReceived < 2 || tcpReceived < (receiveBuf[0] << 8 | receiveBuf[1]))
+                    {
+                        BeginDataReceive(socket);
+                        return;
+                    }
+                    length = tcpReceived;
+                    tcpReceived = 0;
+                }
 
                 // Packets shorter than 16 bytes are dropped before any header byte is read, so the
-                // indexes up to buffer[8] below stay in range.
+                // indexes up to buffer[8] below stay in range; receiving goes on.
                 if(length < 16)
                 {
                     QQLog.Write("接收数据长度不足，丢弃");
+                    BeginDataReceive(socket);
                     return;
                 }
                 // Over TCP the first two bytes are dropped, for example 40 bytes received give a
@@ -422,9 +439,10 @@ namespace Robot.Framework.Net
         /// </summary>
         public void Close()
         {
-            // Close does nothing when the socket is not connected, so a socket that never
-            // connected is not disposed here.
-            if(!Connected) return;
+            // The resend timer stops with the connection, and the socket is disposed whether or
+            // not it is still connected.
+            StopResendTimer();
+            if(socket == null) return;
             socket.Dispose();
             socket = null;
         }
