@@ -1,6 +1,6 @@
-// Stand-in for the QQ protocol server: groups (information, notice, mutes, kicks, cards, joining
-// and leaving) and discussion groups, the Tencent web pages the group jobs read (reached through
-// the test's proxy setting), and HttpConn (http://{httpconnIP}/cgi-bin/httpconn).
+// Stand-in for the QQ protocol server: groups (information, notice, mutes, kicks, cards, joining,
+// leaving and disbanding) and discussion groups, the Tencent web pages the group jobs read (reached
+// through the test's proxy setting), and HttpConn (http://{httpconnIP}/cgi-bin/httpconn).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -244,6 +244,17 @@ namespace QQServer
             g.Members.Remove(m);
             PushGroup(MemberQQs(g), g, 0x0022, new ByteBuffer().Write(g.ExternalId).Write((byte)0).Write(r.QQ).Write((byte)1));
             return Reply(0x09, 0, clusterId);
+        }
+
+        /// <summary>0x0002 sub 0D (u32 ClusterId), the creator's: 0D | 00 | u32 ClusterId, the group gone; 0D | 01 | u32 ClusterId for anyone else.</summary>
+        [ClusterSub(0x0D)]
+        private byte[] Disband(Request r)
+        {
+            uint clusterId = r.Body.ReadUInt32();
+            Group g = State.GroupById(clusterId);
+            if (g == null || g.Creator != r.QQ) return Reply(0x0D, 1, clusterId);
+            State.Groups.Remove(g);
+            return Reply(0x0D, 0, clusterId);
         }
 
         /// <summary>0x0002 sub 8E (u32 ClusterId | u32 QQ | 3 bytes | token Card | 4 bytes), own card or an administrator's: 8E | 00 | u32 ClusterId | u32 QQ; else 8E | 01.</summary>

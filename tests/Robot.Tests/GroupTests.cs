@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Robot.Framework;
 using Robot.Framework.Entities;
+using Robot.Framework.Packets;
 using Robot.Framework.SDK;
 using Xunit;
 
@@ -100,6 +101,35 @@ namespace Robot.Tests
             }
         }
 
+        /// <summary>A role change or mute for a member the cached list lacks, or a mute from a group not cached, still names both.</summary>
+        [Fact]
+        public void PushesNameMembersAndGroupsNotCached()
+        {
+            using (var standIn = new StandIn())
+            {
+                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
+                var muted = new List<SilencedQQEventArgs>();
+                ClusterAdminChangedQQEventArgs admin = null;
+                bob.SilencedQQEvent += (s, e) => { lock (muted) muted.Add(e); };
+                bob.ClusterAdminChanged += (s, e) => admin = e;
+                StandIn.Until(() => Robots(alice).Creator == 10001 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
+                Robots(bob).members.RemoveAll(m => m.QQ == 10003 || m.QQ == 10004);
+
+                standIn.Server.SetAdmin(200001, 10004, true);
+                StandIn.Until(() => admin != null);
+                Assert.Equal(new object[] { 10004u, true }, new object[] { admin.ClusterMember.QQ, admin.ClusterMember.IsAdmin() });
+                Assert.Equal("禁言成功", alice.Silenced(200001, 10003, 600));
+                StandIn.Until(() => { lock (muted) return muted.Count == 1; });
+                Assert.Equal(10003u, muted[0].ClusterMember.QQ);
+                Assert.NotEqual(0u, muted[0].ClusterMember.SilencedTimeStamp);
+
+                lock (bob.User.Clusters) bob.User.Clusters.RemoveAll(c => c.ExternalId == 200001);
+                Assert.Equal("禁言成功", alice.Silenced(200001, 10002, 60));
+                StandIn.Until(() => { lock (muted) return muted.Count == 2; });
+                Assert.Equal(new uint[] { 200001, 10002, 60, 10002 }, new[] { muted[1].Cluster.ExternalId, muted[1].QQ, muted[1].Time, muted[1].ClusterMember.QQ });
+            }
+        }
+
         [Theory]
         [InlineData(10001u, 30 * 24 * 3600u + 1, "禁言时间错误，不能超过30天")]
         [InlineData(299999u, 60u, "群号码错误")]
@@ -183,6 +213,22 @@ namespace Robot.Tests
                 Assert.Equal(33, card.Length);
                 Assert.Equal(new object[] { 10002u, card }, new object[] { changed.ClusterMember.QQ, changed.ClusterMember.Card });
                 Assert.Equal("carol", standIn.Server.State.Group(200001).Members.Single(m => m.QQ == 10003).Card);
+            }
+        }
+
+        /// <summary>A disband request (0x0D) names its group: a member's is refused, the creator's disbands it.</summary>
+        [Fact]
+        public void DisbandRequestNamesTheGroup()
+        {
+            using (var standIn = new StandIn())
+            {
+                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
+
+                Assert.Equal(1, alice.Send(new ClusterDisbandOutPacket(alice) { ClusterId = 900002 }, 5000).Data[1]);
+                Assert.NotNull(standIn.Server.State.Group(200002));
+                Assert.Equal(0, bob.Send(new ClusterDisbandOutPacket(bob) { ClusterId = 900002 }, 5000).Data[1]);
+                Assert.Null(standIn.Server.State.Group(200002));
+                Assert.NotNull(standIn.Server.State.Group(200001));
             }
         }
 

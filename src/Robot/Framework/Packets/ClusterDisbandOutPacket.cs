@@ -20,12 +20,13 @@ namespace Robot.Framework.Packets
         }
 
         /// <summary>
-        /// The body is only the sub-command byte; no cluster id is written.
+        /// The body is the sub-command byte and the cluster id of the group being disbanded.
         /// </summary>
         public override byte[] PutBody()
         {
             ByteBuffer buf = new ByteBuffer();
             buf.Write((byte)SubCommand);
+            buf.Write(ClusterId);
             return buf.ToArray();
         }
     }

@@ -38,12 +38,14 @@ namespace Robot.Framework.Packets
                 lock (lockObj)
                 {
                     Entities.Cluster cluster = null;
-                    lock (user.Clusters) cluster = user.Clusters.FirstOrDefault(p => p.ClusterId == ClusterId);
-                    if (cluster == null)
+                    lock (user.Clusters)
                     {
-                        cluster = new Entities.Cluster { ClusterId = ClusterId, ExternalId = 0 };
-                        // Added without holding the Clusters lock that guarded the lookup above.
-                        user.Clusters.Add(cluster);
+                        cluster = user.Clusters.FirstOrDefault(p => p.ClusterId == ClusterId);
+                        if (cluster == null)
+                        {
+                            cluster = new Entities.Cluster { ClusterId = ClusterId, ExternalId = 0 };
+                            user.Clusters.Add(cluster);
+                        }
                     }
                     cluster.ReadMemberInfo(buf);
                 }

@@ -35,7 +35,7 @@ namespace Robot.Framework.Packets
 			ClusterId = buf.ReadUInt32();
 			// Members are attached only to a cluster already in the user's list. Otherwise
 			// ClusterMembers stays null.
-			Cluster = user.Clusters.FirstOrDefault(p => p.ClusterId == ClusterId);
+			lock (user.Clusters) Cluster = user.Clusters.FirstOrDefault(p => p.ClusterId == ClusterId);
 			if (Cluster == null)
 				return;
 			// The offset is written straight onto the cluster, so the next page request can

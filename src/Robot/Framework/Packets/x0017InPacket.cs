@@ -230,9 +230,10 @@ namespace Robot.Framework.Packets
                             this.ClusterMember = this.Cluster.members.FirstOrDefault(cm => cm.QQ == qq);
                             if (this.ClusterMember == null)
                             {
-                                // An unknown member is only logged, and ClusterMember stays null,
-                                // so the role update that follows dereferences null.
+                                // An unknown member is logged, and a stand-alone member is built
+                                // so the role update and handlers still have a number.
                                 QQLog.Write("{0}\r\n{1}", Command, Data.ToHex("", "{0} "));
+                                this.ClusterMember = new ClusterMember { QQ = qq };
                             }
                             // Mode 1 sets bit 1 of the role, and any other mode is ANDed in, so
                             // mode 0 clears every role bit.
@@ -558,8 +559,10 @@ namespace Robot.Framework.Packets
                         {
                             bodyBuffer.ReadByte();
                             this.QQ = bodyBuffer.ReadUInt32();
-                            // Cluster is null when the external id is unknown, and these lookups
-                            // would then throw.
+                            // An unknown external id gets a stand-alone cluster, so these lookups
+                            // find no member instead of throwing.
+                            if (this.Cluster == null)
+                                this.Cluster = new Cluster { ClusterId = this.Sender, ExternalId = Externalid };
                             this.ClusterMemberAdmin = Cluster.members.FirstOrDefault(t => t.QQ == this.QQ);
                             DateTime = bodyBuffer.ReadDateTime();
                             bodyBuffer.ReadBytes(2);
@@ -576,8 +579,9 @@ namespace Robot.Framework.Packets
                             }
                             else
                             {
-                                // ClusterMember is null when the muted member is not in the cached
-                                // list.
+                                // A muted member not in the cached list is built stand-alone.
+                                if (ClusterMember == null)
+                                    ClusterMember = new ClusterMember { QQ = this.QQ };
                                 ClusterMember.SilencedTimeStamp = Time == 0 ? 0 : (Util.GetTimeSpan(DateTime) + Time);
                             }
                         }
