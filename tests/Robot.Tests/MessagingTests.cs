@@ -4,9 +4,12 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Robot.Framework;
 using Robot.Framework.Entities;
+using Robot.Framework.Packets;
 using Robot.Framework.SDK;
 using Robot.Framework.Utils;
 using Xunit;
@@ -161,6 +164,33 @@ namespace Robot.Tests
                 Assert.Equal(File.ReadAllBytes(voice), File.ReadAllBytes(Path.Combine(Util.MapPath("Audio"), name)));
                 Directory.Delete(Path.GetDirectoryName(voice), true);
             }
+        }
+
+        /// <summary>A long group message reaches the group; its card (element 20, zlib) reads as an XML document, as bytes.</summary>
+        [Fact]
+        public void LongGroupMessageCardIsWellFormed()
+        {
+            using (var standIn = new StandIn())
+            {
+                QQClient alice = Ready(standIn, 10001);
+                var packet = new GroupMessageOutPacket(alice) { ClusterId = 900001, MsgType = NormalIMType.LONGMSG, long_text_resid = Encoding.UTF8.GetBytes("res1") };
+
+                alice.connect.Send(packet);
+                StandIn.Until(() => standIn.Server.State.Group(200001).Said.Count == 1);
+                byte[] body = packet.PutBody();
+                int at = Enumerable.Range(0, body.Length - 3).Last(i => body[i] == 20 && (body[i + 1] << 8 | body[i + 2]) == body.Length - i - 3);
+                var card = new XmlDocument();
+                card.Load(new MemoryStream(Ionic.Zlib.ZlibStream.UncompressBuffer(body.Skip(at + 7).Take((body[at + 4] << 8 | body[at + 5]) - 1).ToArray())));
+                Assert.Equal("res1", card.DocumentElement.GetAttribute("m_resid"));
+            }
+        }
+
+        [Fact]
+        public void VideoElementSerializesAndReadsBack()
+        {
+            var elem = new global::im.msg.im_msg_body.Elem { video_file = new global::im.msg.im_msg_body.VideoFile { file_width = 640, file_height = 480, video_attr = 1 } };
+            var back = Util.PBDeserialize<global::im.msg.im_msg_body.Elem>(Util.PBSerialize(elem)).video_file;
+            Assert.Equal((640u, 480u, 1u), (back.file_width, back.file_height, back.video_attr));
         }
 
         [Theory]

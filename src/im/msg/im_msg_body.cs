@@ -1486,27 +1486,27 @@ namespace im.msg {
 			public bool support_progressive { get; set; }
 			[ProtoBuf.ProtoMember(16)]
 			public uint file_width { get; set; }
-			[ProtoBuf.ProtoMember(1)]
-			public uint file_height { get; set; }
 			[ProtoBuf.ProtoMember(17)]
-			public uint sub_busi_type { get; set; }
+			public uint file_height { get; set; }
 			[ProtoBuf.ProtoMember(18)]
+			public uint sub_busi_type { get; set; }
+			[ProtoBuf.ProtoMember(19)]
 			public uint video_attr { get; set; }
 			/// <summary>
 			/// Repeated bytes collected in wire order. The list is null when absent.
 			/// </summary>
-			[ProtoBuf.ProtoMember(19)]
+			[ProtoBuf.ProtoMember(20)]
 			public List<byte[]> rpt_thumb_file_urls { get; set; }
 			/// <summary>
 			/// Repeated bytes collected in wire order. The list is null when absent.
 			/// </summary>
-			[ProtoBuf.ProtoMember(20)]
-			public List<byte[]> rpt_video_file_urls { get; set; }
 			[ProtoBuf.ProtoMember(21)]
-			public uint thumb_download_flag { get; set; }
+			public List<byte[]> rpt_video_file_urls { get; set; }
 			[ProtoBuf.ProtoMember(22)]
-			public uint video_download_flag { get; set; }
+			public uint thumb_download_flag { get; set; }
 			[ProtoBuf.ProtoMember(23)]
+			public uint video_download_flag { get; set; }
+			[ProtoBuf.ProtoMember(24)]
 			public byte[] pb_reserve { get; set; }
 		}
 		[ProtoBuf.ProtoContract()]

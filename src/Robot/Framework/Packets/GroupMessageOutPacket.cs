@@ -106,9 +106,9 @@ namespace Robot.Framework.Packets
 
 
                 //发送一个 长消息的xml加上长消息的内容
-                string xx = string.Format("<?xml version=\"1.0\" encoding=\"utf-8 \"?>" +
+                string xx = string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                     "   <msg brief=\"{0}\" m_fileName=\"{1}\" m_fileSize=\"{2}\" action=\"viewMultiMsg\" flag=\"3\" serviceID=\"35\" m_resid=\"{3}\" >" +
-                    " <item //layout=\"1\"> <title> {4} </title>  <hr></hr> <title color=\"#808080\"> 查看1条转发消息  </title> </item><source name=\"聊天记录\"></source> </msg>"
+                    " <item layout=\"1\"> <title> {4} </title>  <hr></hr> <title color=\"#808080\"> 查看1条转发消息  </title> </item><source name=\"聊天记录\"></source> </msg>"
                      , "", Guid.NewGuid().ToString().ToUpper(), 0, Encoding.UTF8.GetString(long_text_resid), "");
                 byte[] compress = Util.ZlibCompress(Encoding.UTF8.GetBytes(xx));
                 ByteBuffer sb = new ByteBuffer();
