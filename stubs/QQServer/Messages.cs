@@ -269,7 +269,7 @@ namespace QQServer
         /// <summary>
         /// 0x0388 voice (u32 len | u32 len | protobuf head | protobuf {2 subcmd 3, 5 {1 group_code, 2 src_uin, 4 file_md5, 5
         /// file_size}}): u32 0 | u32 len | protobuf {2 subcmd, 5 {5 up_ip 127.0.0.1, 6 up_port 80, 7 up_ukey, 8 fileid}}; the upload
-        /// to that address lands in "grouptalk/{HEX md5}".
+        /// to that address lands in "grouptalk/{HEX md5}". Subcmd 1 is an image (GroupImageUpload).
         /// </summary>
         [Handles(0x0388)]
         private byte[] GroupUpload(Request r)
@@ -277,12 +277,33 @@ namespace QQServer
             uint headLength = r.Body.ReadUInt32(), length = r.Body.ReadUInt32();
             r.Body.ReadBytes(headLength);
             var request = Pb.Read(r.Body.ReadBytes(length));
+            if (request.U(2) == 1) return GroupImageUpload(r, Pb.Read(request.B(3)));
             var ptt = Pb.Read(request.B(5));
             if (request.U(2) != 3 || State.Group((uint)ptt.U(1)) == null) return null;
             byte[] ukey = Utf8("ukey" + Hex(ptt.B(4)));
             State.Uploads[Hex(ukey)] = new Upload { Target = "grouptalk/" + Hex(ptt.B(4)), Md5 = ptt.B(4) };
             byte[] rsp = Pb.Join(Pb.Field(2, 3), Pb.Field(5, Pb.Join(Pb.Field(5, 0x0100007F), Pb.Field(6, 80),
                 Pb.Field(7, ukey), Pb.Field(8, ++messageIds))));
+            return new ByteBuffer().Write(0u).Write((uint)rsp.Length).Write(rsp).ToArray();
+        }
+
+        /// <summary>
+        /// 0x0388 image (as voice, protobuf {2 subcmd 1, 3 {1 group_code, 2 src_uin, 4 file_md5, 5 file_size}}): u32 0 | u32 len | protobuf {2
+        /// subcmd 1, 3 {6 up_ip 127.0.0.1, 7 up_port 80, 8 up_ukey, 9 fileid}}, or 3 {4 file_exit 1, 9 fileid} once the image is here; the
+        /// upload to that address (ImageUpload) lands in "image/{resid}".
+        /// </summary>
+        private byte[] GroupImageUpload(Request r, ILookup<int, object> img)
+        {
+            if (State.Group((uint)img.U(1)) == null) return null;
+            string resid = string.Format("/{0}-{1}-{2}", r.QQ, img.U(1), Hex(img.B(4)));
+            byte[] ukey = Utf8("ukey" + resid), rsp = Pb.Field(9, ++messageIds);
+            if (State.Files.ContainsKey("image/" + resid)) rsp = Pb.Join(Pb.Field(4, 1), rsp);
+            else
+            {
+                uploads[Hex(ukey)] = resid;
+                rsp = Pb.Join(Pb.Field(6, 0x0100007F), Pb.Field(7, 80), Pb.Field(8, ukey), rsp);
+            }
+            rsp = Pb.Join(Pb.Field(2, 1), Pb.Field(3, rsp));
             return new ByteBuffer().Write(0u).Write((uint)rsp.Length).Write(rsp).ToArray();
         }
 
@@ -430,7 +451,7 @@ namespace QQServer
             return Pb.Join(Pb.Field(1, 1), Pb.Field(2, rsp));
         }
 
-        /// <summary>The image upload POST http://127.0.0.1/cgi-bin/httpconn?htcmd=0x6ff0070&amp;ukey=…: the body is the image.</summary>
+        /// <summary>The image upload POST http://127.0.0.1/cgi-bin/httpconn?htcmd=0x6ff0070 (0x6ff0071 a group's)&amp;ukey=…: the body is the image.</summary>
         private WebReply ImageUpload(WebRequestData r)
         {
             string resid;

@@ -185,6 +185,35 @@ namespace Robot.Tests
             }
         }
 
+        /// <summary>A group image (0x0388) of a type neither .jpg nor .png is uploaded, and each field of its element holds the length it gives.</summary>
+        [Fact]
+        public void GroupImageElementKeepsItsFields()
+        {
+            using (var standIn = new StandIn().Web())
+            {
+                QQClient alice = Ready(standIn, 10001);
+                string gif = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName, "p.gif");
+                using (var bitmap = new Bitmap(2, 2)) bitmap.Save(gif, ImageFormat.Gif);
+                var packet = new x0388OutPacket(alice) { SubCmd = 0x01, ExternalId = 200001, uri = gif };
+                Assert.True(packet.ReadFile());
+
+                ByteBuffer element = new ByteBuffer(((x0388InPacket)alice.Send(packet, 5000)).RetCode);
+                Assert.Equal((byte)0x03, element.ReadByte());
+                Assert.Equal(element.Remaining - 2, (uint)element.ReadUInt16());
+                var fields = new List<byte>();
+                while (element.Remaining >= 3)
+                {
+                    fields.Add(element.ReadByte());
+                    if (fields.Last() == 0x07) Assert.Equal(new byte[] { 0x43 }, element.ReadToken());
+                    else element.ReadToken();
+                }
+                Assert.Equal(new byte[] { 0x02, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x14, 0x15, 0x16, 0x18, 0x1C, 0xFF }, fields);
+                Assert.Equal(0u, element.Remaining);
+                Assert.Equal(File.ReadAllBytes(gif), standIn.Server.State.Files.Single(f => f.Key.StartsWith("image/")).Value);
+                Directory.Delete(Path.GetDirectoryName(gif), true);
+            }
+        }
+
         [Fact]
         public void VideoElementSerializesAndReadsBack()
         {

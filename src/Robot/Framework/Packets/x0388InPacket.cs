@@ -9,6 +9,10 @@ using ProtoBuf.Meta;
 using ProtoBuf;
 namespace Robot.Framework.Packets
 {
+    /// <summary>
+    /// Reply to 0x0388: u32 head length | u32 body length | head | protobuf cmd0x388.RspBody {2 subcmd; image (1): 3 [{4 file_exit, 6 [up_ip], 7 [up_port], 8 up_ukey, 9 fileid}]; voice (3): 5 [{5 [up_ip], 6 [up_port], 7 up_ukey, 8 fileid}]}.
+    /// Once the file is uploaded (or already there), RetCode is the message element: image 03 | u16 len | fields u8 tag | u16 len | value (02 name, 04 fileid, 05 up_ip, 06 up_port, 07 type: 00 .png, 43 any other, 08, 09, 0A md5, 0B, 14, 15 width, 16 height, 18 size, 1C filetype, FF); voice 0A | u16 len | 02 name … FF token.
+    /// </summary>
     class x0388InPacket : InPacket
     {
         public byte SubCmd { get; set; }
@@ -61,7 +65,8 @@ namespace Robot.Framework.Packets
                             }
                         }
                     }
-                    if (!outPacket.isLongMsg)
+                    // No element when every upload address failed.
+                    if (!outPacket.isLongMsg && (cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].file_exit || up_ip != 0))
                     {
                         sockBuffer.wb(0x03);
                         uint len_pos = sockBuffer.Position;
@@ -82,6 +87,7 @@ namespace Robot.Framework.Packets
                         switch (outPacket.ext)
                         {
                             case ".jpg":
+                            default:
                                 sockBuffer.Write((byte)0x43);
                                 break;
                             case ".png":
@@ -121,6 +127,7 @@ namespace Robot.Framework.Packets
                         switch (outPacket.ext)
                         {
                             case ".jpg":
+                            default:
                                 B1Buffer.Write((byte)0x43);
                                 break;
                             case ".png":
@@ -157,7 +164,7 @@ namespace Robot.Framework.Packets
                                 using (WebClient request = new HttpWebClient() { Timeout = 30 * 1000 })
                                 {
                                     request.Headers.Add("User-Agent", "QQClient");
-                                    request.UploadDataAsync(new Uri(url), "POST", outPacket.FileData);
+                                    request.UploadData(new Uri(url), "POST", outPacket.FileData);
                                     up_ip = cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].rpt_up_ip[i];
                                     up_port = cmd0x388_RspBody.rpt_msg_tryup_ptt_rsp[0].rpt_up_port[i];
                                 }

@@ -76,12 +76,14 @@ namespace Robot.Framework.Packets
                 }
                 if (FileData != null && FileData.Length > 0)
                 {
-                    md5 = System.Security.Cryptography.MD5.Create().ComputeHash(FileData);
+                    using (var hash = System.Security.Cryptography.MD5.Create())
+                        md5 = hash.ComputeHash(FileData);
                     ext = Path.GetExtension(uri);
+                    // A query string is cut off before the length is judged.
+                    if (ext.Contains("?"))
+                        ext = ext.Substring(0, ext.IndexOf('?'));
                     if (string.IsNullOrWhiteSpace(ext) || ext.Length > 4)
                         ext = ".jpg";
-                    else if (ext.Contains("?"))
-                        ext = ext.Substring(0, ext.IndexOf('?'));
                     switch (ext)
                     {
                         case ".png":
