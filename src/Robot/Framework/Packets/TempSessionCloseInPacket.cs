@@ -25,7 +25,7 @@ namespace Robot.Framework.Packets
         /// </summary>
         /// <param name="inPacket">服务器数据包。</param>
         public TempSessionCloseInPacket(x0002InPacket inPacket)
-            : base(ClusterCommand.Command73, inPacket)
+            : base(ClusterCommand.Command78, inPacket)
         {
         }
 
