@@ -4,9 +4,12 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Robot.Framework;
 using Robot.Framework.Entities;
+using Robot.Framework.Packets;
 using Robot.Framework.SDK;
 using Robot.Framework.Utils;
 using Xunit;
@@ -178,6 +181,62 @@ namespace Robot.Tests
                 Assert.Equal(File.ReadAllBytes(voice), File.ReadAllBytes(Path.Combine(Util.MapPath("Audio"), name)));
                 Directory.Delete(Path.GetDirectoryName(voice), true);
             }
+        }
+
+        /// <summary>A long group message reaches the group; its card (element 20, zlib) reads as an XML document, as bytes.</summary>
+        [Fact]
+        public void LongGroupMessageCardIsWellFormed()
+        {
+            using (var standIn = new StandIn())
+            {
+                QQClient alice = Ready(standIn, 10001);
+                var packet = new GroupMessageOutPacket(alice) { ClusterId = 900001, MsgType = NormalIMType.LONGMSG, long_text_resid = Encoding.UTF8.GetBytes("res1") };
+
+                alice.connect.Send(packet);
+                StandIn.Until(() => standIn.Server.State.Group(200001).Said.Count == 1);
+                byte[] body = packet.PutBody();
+                int at = Enumerable.Range(0, body.Length - 3).Last(i => body[i] == 20 && (body[i + 1] << 8 | body[i + 2]) == body.Length - i - 3);
+                var card = new XmlDocument();
+                card.Load(new MemoryStream(Ionic.Zlib.ZlibStream.UncompressBuffer(body.Skip(at + 7).Take((body[at + 4] << 8 | body[at + 5]) - 1).ToArray())));
+                Assert.Equal("res1", card.DocumentElement.GetAttribute("m_resid"));
+            }
+        }
+
+        /// <summary>A group image (0x0388) of a type neither .jpg nor .png is uploaded, and each field of its element holds the length it gives.</summary>
+        [Fact]
+        public void GroupImageElementKeepsItsFields()
+        {
+            using (var standIn = new StandIn().Web())
+            {
+                QQClient alice = Ready(standIn, 10001);
+                string gif = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName, "p.gif");
+                using (var bitmap = new Bitmap(2, 2)) bitmap.Save(gif, ImageFormat.Gif);
+                var packet = new x0388OutPacket(alice) { SubCmd = 0x01, ExternalId = 200001, uri = gif };
+                Assert.True(packet.ReadFile());
+
+                ByteBuffer element = new ByteBuffer(((x0388InPacket)alice.Send(packet, 5000)).RetCode);
+                Assert.Equal((byte)0x03, element.ReadByte());
+                Assert.Equal(element.Remaining - 2, (uint)element.ReadUInt16());
+                var fields = new List<byte>();
+                while (element.Remaining >= 3)
+                {
+                    fields.Add(element.ReadByte());
+                    if (fields.Last() == 0x07) Assert.Equal(new byte[] { 0x43 }, element.ReadToken());
+                    else element.ReadToken();
+                }
+                Assert.Equal(new byte[] { 0x02, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x14, 0x15, 0x16, 0x18, 0x1C, 0xFF }, fields);
+                Assert.Equal(0u, element.Remaining);
+                Assert.Equal(File.ReadAllBytes(gif), standIn.Server.State.Files.Single(f => f.Key.StartsWith("image/")).Value);
+                Directory.Delete(Path.GetDirectoryName(gif), true);
+            }
+        }
+
+        [Fact]
+        public void VideoElementSerializesAndReadsBack()
+        {
+            var elem = new global::im.msg.im_msg_body.Elem { video_file = new global::im.msg.im_msg_body.VideoFile { file_width = 640, file_height = 480, video_attr = 1 } };
+            var back = Util.PBDeserialize<global::im.msg.im_msg_body.Elem>(Util.PBSerialize(elem)).video_file;
+            Assert.Equal((640u, 480u, 1u), (back.file_width, back.file_height, back.video_attr));
         }
 
         [Theory]
