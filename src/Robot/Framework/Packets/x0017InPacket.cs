@@ -235,12 +235,12 @@ namespace Robot.Framework.Packets
                                 QQLog.Write("{0}\r\n{1}", Command, Data.ToHex("", "{0} "));
                                 this.ClusterMember = new ClusterMember { QQ = qq };
                             }
-                            // Mode 1 sets bit 1 of the role, and any other mode is ANDed in, so
-                            // mode 0 clears every role bit.
+                            // Mode 1 sets the admin bit of the role, any other mode clears it;
+                            // the other bits are kept.
                             if (mode == 1)
                                 ClusterMember.Role |= mode;
                             else
-                                ClusterMember.Role &= mode;
+                                ClusterMember.Role &= 0xFE;
                             bodyBuffer.ReadByte();
                         }
                         else
