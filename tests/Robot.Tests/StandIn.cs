@@ -30,9 +30,15 @@ namespace Robot.Tests
             ThreadPool.SetMinThreads(64, 64);
         }
 
+        /// <summary>
+        /// WebRequest's proxy points at this machine from the start, where nothing listens until Web()
+        /// starts the web side: the web calls of a test without it are refused at once, not held in
+        /// name lookups that tie up the pool threads later tests need.
+        /// </summary>
         public StandIn()
         {
             Server = new Server(State.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "state.json")), 0) { Log = _ => { } }.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:80");
         }
 
         /// <summary>
@@ -43,14 +49,13 @@ namespace Robot.Tests
 
         /// <summary>
         /// Starts the stand-in's web side on 127.0.0.1:80, where the code fetches from the addresses
-        /// the stand-in hands out, and points the test's proxy settings at it for the named web hosts
+        /// the stand-in hands out, and so to the test's proxy settings for the named web hosts
         /// (WebRequest's, and https_proxy for HttpClient). For the https hosts the test trusts exactly
         /// the stand-in's certificate while it runs, as a machine trusts its own CA.
         /// </summary>
         public StandIn Web()
         {
             Server.StartHttp(80);
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:80");
             Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:80");
             Directory.CreateDirectory(Path.GetDirectoryName(TrustedRoot));
             File.WriteAllText(TrustedRoot, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(QQServer.Server.Certificate.RawData, Base64FormattingOptions.InsertLineBreaks)
