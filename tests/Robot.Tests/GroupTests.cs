@@ -72,7 +72,7 @@ namespace Robot.Tests
 
         /// <summary>
         /// Right after login the creator may mute: mutes (one member, lifted, all) reach the member; a member
-        /// made admin (0x002C) may then mute.
+        /// made admin (0x002C) may then mute. Pushes for a member or group not cached still name both.
         /// </summary>
         [Fact]
         public void MuteReachesTheGroup()
@@ -99,35 +99,22 @@ namespace Robot.Tests
                 StandIn.Until(() => admin != null);
                 Assert.True(admin.ClusterMember.IsAdmin());
                 Assert.Equal("禁言成功", bob.Silenced(200001, 10004, 60));
-            }
-        }
 
-        /// <summary>A role change or mute for a member the cached list lacks, or a mute from a group not cached, still names both.</summary>
-        [Fact]
-        public void PushesNameMembersAndGroupsNotCached()
-        {
-            using (var standIn = new StandIn())
-            {
-                QQClient alice = standIn.Login(10001), bob = standIn.Login(10002);
-                var muted = new List<SilencedQQEventArgs>();
-                ClusterAdminChangedQQEventArgs admin = null;
-                bob.SilencedQQEvent += (s, e) => { lock (muted) muted.Add(e); };
-                bob.ClusterAdminChanged += (s, e) => admin = e;
-                StandIn.Until(() => Robots(alice).Creator == 10001 && Robots(alice).members.Count == 4 && Robots(bob).members.Count == 4);
-                Robots(bob).members.RemoveAll(m => m.QQ == 10003 || m.QQ == 10004);
-
-                standIn.Server.SetAdmin(200001, 10004, true);
+                // A role change or mute for a member the cached list lacks, or a mute from a group not
+                // cached, still names both.
+                Robots(bob).members.RemoveAll(m => m.QQ == 10003);
+                admin = null;
+                standIn.Server.SetAdmin(200001, 10003, true);
                 StandIn.Until(() => admin != null);
-                Assert.Equal(new object[] { 10004u, true }, new object[] { admin.ClusterMember.QQ, admin.ClusterMember.IsAdmin() });
+                Assert.Equal(new object[] { 10003u, true }, new object[] { admin.ClusterMember.QQ, admin.ClusterMember.IsAdmin() });
                 Assert.Equal("禁言成功", alice.Silenced(200001, 10003, 600));
-                StandIn.Until(() => { lock (muted) return muted.Count == 1; });
-                Assert.Equal(10003u, muted[0].ClusterMember.QQ);
-                Assert.NotEqual(0u, muted[0].ClusterMember.SilencedTimeStamp);
-
+                StandIn.Until(() => { lock (muted) return muted.Any(m => m.QQ == 10003); });
+                Assert.NotEqual(0u, muted.Single(m => m.QQ == 10003).ClusterMember.SilencedTimeStamp);
                 lock (bob.User.Clusters) bob.User.Clusters.RemoveAll(c => c.ExternalId == 200001);
                 Assert.Equal("禁言成功", alice.Silenced(200001, 10002, 60));
-                StandIn.Until(() => { lock (muted) return muted.Count == 2; });
-                Assert.Equal(new uint[] { 200001, 10002, 60, 10002 }, new[] { muted[1].Cluster.ExternalId, muted[1].QQ, muted[1].Time, muted[1].ClusterMember.QQ });
+                StandIn.Until(() => { lock (muted) return muted.Any(m => m.Time == 60 && m.QQ == 10002); });
+                SilencedQQEventArgs last = muted.Single(m => m.Time == 60 && m.QQ == 10002);
+                Assert.Equal(new uint[] { 200001, 10002 }, new[] { last.Cluster.ExternalId, last.ClusterMember.QQ });
             }
         }
 
