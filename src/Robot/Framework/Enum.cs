@@ -95,12 +95,12 @@ namespace Robot.Framework
     enum ClusterSubCmd : byte
     {
         SubCommand02 = 0x02,
-        SubCommand01 = 0x1,
+        InviteMember = 0x1,
         /// <summary>
-        /// Same value as SubCommand01, so converting 0x1 to a name can yield either.
+        /// Same value as InviteMember, so converting 0x1 to a name can yield either.
         /// </summary>
         SubCommandAlt01 = 0x1,
-        SubCommand05 = 0x5,
+        RemoveMember = 0x5,
     }
 
     /// <summary>

@@ -731,7 +731,7 @@ namespace Robot.Framework
                 }
                 return "操作失败";
             }
-            ClusterSettingOutPacket outPacket = new ClusterSettingOutPacket(this) { ClusterId = cluster.ClusterId, ClusterSubCmd = ClusterSubCmd.SubCommand05, QQ = QQ, Black = Black };
+            ClusterSettingOutPacket outPacket = new ClusterSettingOutPacket(this) { ClusterId = cluster.ClusterId, ClusterSubCmd = ClusterSubCmd.RemoveMember, QQ = QQ, Black = Black };
             ClusterSettingInPacket inPacket = Send(outPacket, 60000) as ClusterSettingInPacket;
             if (inPacket != null)
             {

@@ -53,7 +53,7 @@ namespace Robot.Framework
             Friend friend = User.Friends.FirstOrDefault(t => t.QQ == QQ);
             if (friend == null) return "不是好友，不能邀请入群";
             // Inviting requires the target to be a friend already.
-            ClusterSettingOutPacket outPacket = new ClusterSettingOutPacket(this) { ClusterId = cluster.ClusterId, ClusterSubCmd = ClusterSubCmd.SubCommand01, QQ = QQ };
+            ClusterSettingOutPacket outPacket = new ClusterSettingOutPacket(this) { ClusterId = cluster.ClusterId, ClusterSubCmd = ClusterSubCmd.InviteMember, QQ = QQ };
             // A reply that is not OK returns the server's message. A timeout returns the failure
             // message.
             ClusterSettingInPacket inPacket = Send(outPacket, 60000) as ClusterSettingInPacket;
@@ -177,7 +177,7 @@ namespace Robot.Framework
             User.Tokens.Remove(token);
             if (Agree)
             {
-                ClusterUpdateInPacket reply = Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option02, ClusterId = Cluster.ClusterId, QQ = QQ, token = token.TokenData }, 60000) as ClusterUpdateInPacket;
+                ClusterUpdateInPacket reply = Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.ApproveJoin, ClusterId = Cluster.ClusterId, QQ = QQ, token = token.TokenData }, 60000) as ClusterUpdateInPacket;
                 if (reply == null || reply.ReplyCode != ReplyCode.OK) return "操作失败";
                 // Refreshes member data from the server. When nothing is found, a bare entry is
                 // added locally so the event still has a member to report.
@@ -190,7 +190,7 @@ namespace Robot.Framework
                 ClusterMember admin = Cluster.members.FirstOrDefault(m => m.QQ == User.QQ);
                 OnAddedToCluster(new AddedToClusterQQEventArgs() { Cluster = Cluster, ClusterMember = member, ClusterMemberAdmin = admin });
             }
-            else Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option03, ClusterId = Cluster.ClusterId, QQ = QQ, token = token.TokenData, Message = Message }, 60000);
+            else Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.RejectJoin, ClusterId = Cluster.ClusterId, QQ = QQ, token = token.TokenData, Message = Message }, 60000);
             return "操作成功";
         }
 
@@ -210,7 +210,7 @@ namespace Robot.Framework
                 {
                     Cluster cluster = new Cluster() { ClusterId = token.ClusterId, ExternalId = token.ExternalId };
                     User.Clusters.Add(cluster);
-                    ClusterUpdateOutPacket outPacket = new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option0C, ClusterId = token.ClusterId, QQ = token.QQ, token = token.TokenData };
+                    ClusterUpdateOutPacket outPacket = new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.AcceptInvite, ClusterId = token.ClusterId, QQ = token.QQ, token = token.TokenData };
                     ClusterUpdateInPacket inPacket = Send(outPacket, 60000) as ClusterUpdateInPacket;
                     if (inPacket != null)
                     {
@@ -226,7 +226,7 @@ namespace Robot.Framework
                     }
                 }
             }
-            else Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.Option0D, ClusterId = token.ClusterId, QQ = token.QQ, token = token.TokenData, Message = Message }, 60000);
+            else Send(new ClusterUpdateOutPacket(this) { x08SubCommand = x0002x08SubCommand.DeclineInvite, ClusterId = token.ClusterId, QQ = token.QQ, token = token.TokenData, Message = Message }, 60000);
             return "操作成功";
         }
 
@@ -268,7 +268,7 @@ namespace Robot.Framework
         {
             for (Match m = Regex.Match(Message, @"\[图片\=(.*?)/\]", RegexOptions.IgnoreCase); m.Success; m = m.NextMatch())
             {
-                connect.Send(new x0129OutPacket(this) { SubCommand = x0129SubCommand.Option02, FileName = m.Groups[1].Value, QQ = QQ });
+                connect.Send(new x0129OutPacket(this) { SubCommand = x0129SubCommand.DownloadKey, FileName = m.Groups[1].Value, QQ = QQ });
             }
         }
 
@@ -370,7 +370,7 @@ namespace Robot.Framework
                 // The steps run in order: get a key, announce the file with its MD5, upload to the
                 // server address returned, confirm with the GUID, then send the GUID as an
                 // offline-file message. A failure at any step returns false.
-                OutPacket outPacket = new x012bOutPacket(this) { SubCommand = x012bSubCommand.Option06, QQ = QQ };
+                OutPacket outPacket = new x012bOutPacket(this) { SubCommand = x012bSubCommand.RequestKey, QQ = QQ };
                 connect.Send(outPacket);
                 if (outPacket.reset.WaitOne(10000))
                 {
@@ -379,7 +379,7 @@ namespace Robot.Framework
                     // The MD5 of the whole file is sent with the announcement and again as hex for
                     // the upload.
                     byte[] md5 = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(fileWrite);
-                    outPacket = new x012bOutPacket(this) { SubCommand = x012bSubCommand.Option01, Key = strkey, File = File, md5 = md5 };
+                    outPacket = new x012bOutPacket(this) { SubCommand = x012bSubCommand.RegisterFile, Key = strkey, File = File, md5 = md5 };
                     x012bInPacket inPacket = Send(outPacket, 60000) as x012bInPacket;
                     if (inPacket != null && inPacket.ReplyCode == 0)
                     {
@@ -390,7 +390,7 @@ namespace Robot.Framework
                         OfflineFile file = new OfflineFile(User, IPAddress.Parse(ip), token, md5.ToHex(), fileWrite);
                         if (file.Upload(60000))
                         {
-                            outPacket = new x012bOutPacket(this) { SubCommand = x012bSubCommand.Option02, QQ = QQ, Guid = guid };
+                            outPacket = new x012bOutPacket(this) { SubCommand = x012bSubCommand.ConfirmUpload, QQ = QQ, Guid = guid };
                             x012bInPacket inPacket1 = Send(outPacket, 60000) as x012bInPacket;
                             // The confirmation counts as successful only when the reply message
                             // contains "成功".

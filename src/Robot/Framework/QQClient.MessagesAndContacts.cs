@@ -1027,7 +1027,7 @@ namespace Robot.Framework
 
 			OutPacket = new ClusterUpdateOutPacket(this)
 			{
-				x08SubCommand = x0002x08SubCommand.Option01,
+				x08SubCommand = x0002x08SubCommand.RequestJoin,
 				ClusterId = cluster.ClusterId,
 				token = token,
 				Message = Message

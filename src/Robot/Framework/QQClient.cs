@@ -48,7 +48,7 @@ namespace Robot.Framework
                             x0129OutPacket outPck = e.outPacket as x0129OutPacket;
                             switch (inPck.SubCommand)
                             {
-                                case x0129SubCommand.Option01:
+                                case x0129SubCommand.UploadToken:
                                     // One token is kept per QQ and file hash, the hash being the
                                     // upper-case-free hex of the request's md5. A second reply for
                                     // the same file is ignored, and the first ServerIP and tokens
@@ -68,7 +68,7 @@ namespace Robot.Framework
                                         User.QQFileTokens.Add(fileToken);
                                     }
                                     break;
-                                case x0129SubCommand.Option02:
+                                case x0129SubCommand.DownloadKey:
                                     try
                                     {
                                         // The download key is the hex form of the 40-byte-length
@@ -375,7 +375,7 @@ namespace Robot.Framework
                                             break;
                                     }
                                     break;
-                                case x00ceSubCommand.Option008D:
+                                case x00ceSubCommand.TempIM:
                                     if (inPacket != null && inPacket.Message != null)
                                     {
                                         if (inPacket.Message.AutoReply) return;//程序自身不需要过滤自动回复了

@@ -68,7 +68,7 @@ namespace Robot.Framework
             reset = new AutoResetEvent(false);
             x0129OutPacket p = new x0129OutPacket(client)
             {
-                SubCommand = x0129SubCommand.Option01,
+                SubCommand = x0129SubCommand.UploadToken,
                 FileName = this.FileName,
                 FileSize = this.FileSize,
                 md5 = this.md5,

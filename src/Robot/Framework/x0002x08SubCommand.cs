@@ -6,11 +6,11 @@ namespace Robot.Framework
     /// </summary>
     internal enum x0002x08SubCommand : byte
     {
-        Option01 = 0x01,
-        Option02 = 0x02,
-        Option03 = 0x03,
-        Option0C = 0x0c,
-        Option0D = 0x0d
+        RequestJoin = 0x01,
+        ApproveJoin = 0x02,
+        RejectJoin = 0x03,
+        AcceptInvite = 0x0c,
+        DeclineInvite = 0x0d
     }
     #endregion
 }

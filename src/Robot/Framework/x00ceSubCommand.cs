@@ -9,6 +9,6 @@ namespace Robot.Framework
     {
         NormalIM = 0x00a6,
         DengLuIM = 0x00a7,
-        Option008D = 0x008d
+        TempIM = 0x008d
     }
 }

@@ -6,8 +6,8 @@ namespace Robot.Framework
     /// </summary>
     internal enum x0129SubCommand : byte
     {
-        Option01 = 0x01,
-        Option02 = 0x02
+        UploadToken = 0x01,
+        DownloadKey = 0x02
     }
     #endregion
 }

@@ -7,9 +7,9 @@ namespace Robot.Framework
     /// </summary>
     internal enum x012bSubCommand : byte
     {
-        Option01 = 0x01,
-        Option02 = 0x02,
-        Option06 = 0x06
+        RegisterFile = 0x01,
+        ConfirmUpload = 0x02,
+        RequestKey = 0x06
     }
     #endregion
 }

@@ -44,9 +44,9 @@ namespace Robot.Framework.Packets
             buf.Write((byte)ClusterSubCmd);
             buf.Write(QQ);
 
-            // Only SubCommand05 appends the flag, as 3 zero bytes, the Black byte and 3 more zero
+            // Only RemoveMember appends the flag, as 3 zero bytes, the Black byte and 3 more zero
             // bytes, so that body is 7 bytes longer than the others.
-            if (ClusterSubCmd == ClusterSubCmd.SubCommand05)
+            if (ClusterSubCmd == ClusterSubCmd.RemoveMember)
             {
                 buf.Write(new byte[3]);
                 buf.Write(Black);

@@ -47,27 +47,27 @@ namespace Robot.Framework.Packets
             // Any other option writes nothing after the option byte.
             switch (x08SubCommand)
             {
-                // Option01 sends the token, 3 zero bytes, the message as a token and then a fixed
+                // RequestJoin sends the token, 3 zero bytes, the message as a token and then a fixed
                 // 9-byte tail.
-                case x0002x08SubCommand.Option01:
+                case x0002x08SubCommand.RequestJoin:
                     buf.WriteToken(token);
                     buf.Write(new byte[] { 0x00, 0x00, 0x00 });
                     byte[] b = Encoding.UTF8.GetBytes(Message);
                     buf.WriteToken(b);
                     buf.Write(new byte[] { 0x01, 0x00, 0x01, 0x00, 0x04, 0x00, 0x6B, 0x00, 0x00 });
                     break;
-                // Option02 and Option0C share one layout: the QQ, a zero byte and then the token,
+                // ApproveJoin and AcceptInvite share one layout: the QQ, a zero byte and then the token,
                 // with no message text.
-                case x0002x08SubCommand.Option02:
-                case x0002x08SubCommand.Option0C:
+                case x0002x08SubCommand.ApproveJoin:
+                case x0002x08SubCommand.AcceptInvite:
                     buf.Write(QQ);
                     buf.Write((byte)0);
                     buf.WriteToken(token);
                     break;
-                // Option03 and Option0D send the message after a single length byte, so text over
+                // RejectJoin and DeclineInvite send the message after a single length byte, so text over
                 // 255 UTF-8 bytes gets a truncated length.
-                case x0002x08SubCommand.Option03:
-                case x0002x08SubCommand.Option0D:
+                case x0002x08SubCommand.RejectJoin:
+                case x0002x08SubCommand.DeclineInvite:
                     buf.Write(QQ);
                     b = Encoding.UTF8.GetBytes(Message);
                     buf.Write((byte)b.Length);

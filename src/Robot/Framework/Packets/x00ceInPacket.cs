@@ -26,7 +26,7 @@ namespace Robot.Framework.Packets
 			ByteBuffer buf = new ByteBuffer(Data);
 			Sender = buf.ReadUInt32();
 			Type = (x00ceSubCommand)buf.ReadUInt16();
-			if (Type == x00ceSubCommand.Option008D)
+			if (Type == x00ceSubCommand.TempIM)
 			{
 				Session = new TempSession();
 				Session.Read(buf);
