@@ -216,8 +216,8 @@ namespace Robot.Framework
                 connect.ReceivePacketEvent += (sender, e) =>
                 {
                     if (e.inPacket is x0017InPacket || e.inPacket is x00ceInPacket)
-                        lock (pushLock) ReceivePacket02(sender as SocketConnection, e);
-                    else ReceivePacket02(sender as SocketConnection, e);
+                        lock (pushLock) OnReceivePacket(sender as SocketConnection, e);
+                    else OnReceivePacket(sender as SocketConnection, e);
                 };
                 connect.AgentReceive += OnAgentReceive;
                 connect.SendTimeOutEvent += OnSendTimeOut;
@@ -285,7 +285,7 @@ namespace Robot.Framework
 
         /// <summary>
         /// Sends the 0x0058 keep-alive every QQ_INTERVAL_KEEP_ALIVE, the first one interval after
-        /// login. The reply is checked against EndTime in ReceivePacket02.
+        /// login. The reply is checked against EndTime in OnReceivePacket.
         /// </summary>
         private void StartKeepAlive()
         {

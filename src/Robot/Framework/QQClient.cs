@@ -24,7 +24,7 @@ namespace Robot.Framework
         /// be null for pushes. Handlers update the User state, send follow-up requests on the same
         /// connection, and raise SDK events.
         /// </summary>
-        private void ReceivePacket02(SocketConnection connect, QQEventArgs<InPacket, OutPacket> e)
+        private void OnReceivePacket(SocketConnection connect, QQEventArgs<InPacket, OutPacket> e)
         {
             try
             {
@@ -231,12 +231,12 @@ namespace Robot.Framework
                     case QQCommand.Command0081:
                         #region in
                         {
-                            x0081InPacket InPacket2 = e.inPacket as x0081InPacket;
+                            x0081InPacket inPck = e.inPacket as x0081InPacket;
                             // On deletion, the friend is removed from the list, but StatusChanged
                             // still fires with that friend.
-                            if (InPacket2.QQStatus == QQStatus.删除)
-                                User.Friends.RemoveAll(t => t.QQ == InPacket2.Friend.QQ);
-                            if (StatusChanged != null && InPacket2.Friend != null) StatusChanged(this, new StatusChangedQQEventArgs() { friend = InPacket2.Friend });
+                            if (inPck.QQStatus == QQStatus.删除)
+                                User.Friends.RemoveAll(t => t.QQ == inPck.Friend.QQ);
+                            if (StatusChanged != null && inPck.Friend != null) StatusChanged(this, new StatusChangedQQEventArgs() { friend = inPck.Friend });
                         }
                         #endregion
                         break;
@@ -428,24 +428,24 @@ namespace Robot.Framework
                                     break;
                                 case ClusterCommand.Command1B: //add admin
                                     {
-                                        ClusterAdminInPacket InPacket2 = inPck as ClusterAdminInPacket;
+                                        ClusterAdminInPacket inPck2 = inPck as ClusterAdminInPacket;
                                         // Updates are ignored unless both the group and the member
                                         // id are above 10000.
-                                        if (InPacket2.ExternalId > 10000 && InPacket2.QQ > 10000)
+                                        if (inPck2.ExternalId > 10000 && inPck2.QQ > 10000)
                                         {
-                                            Cluster cluster = User.Clusters.FirstOrDefault(c => c.ExternalId == InPacket2.ExternalId);
+                                            Cluster cluster = User.Clusters.FirstOrDefault(c => c.ExternalId == inPck2.ExternalId);
                                             if (cluster != null)
                                             {
                                                 // The cluster's members list is dereferenced
                                                 // directly here. A cluster whose members were never
                                                 // loaded throws, and the error is logged by the
                                                 // outer catch.
-                                                ClusterMember member = cluster.members.FirstOrDefault(m => m.QQ == InPacket2.QQ);
+                                                ClusterMember member = cluster.members.FirstOrDefault(m => m.QQ == inPck2.QQ);
                                                 if (member != null)
                                                 {
                                                     // An Admin value of 0 clears bit 0 of Role, any other
                                                     // value sets it; the other bits are kept.
-                                                    if (InPacket2.Admin == 0)
+                                                    if (inPck2.Admin == 0)
                                                         member.Role &= 0xFE;
                                                     else member.Role |= 1;
 
@@ -535,8 +535,8 @@ namespace Robot.Framework
                                     break;
                                 case ClusterCommand.Command09:
                                     {
-                                        ClusterQuitInPacket InPacket2 = inPck as ClusterQuitInPacket;
-                                        Cluster cluster = User.Clusters.FirstOrDefault(c => c.ClusterId == InPacket2.ClusterId);
+                                        ClusterQuitInPacket inPck2 = inPck as ClusterQuitInPacket;
+                                        Cluster cluster = User.Clusters.FirstOrDefault(c => c.ClusterId == inPck2.ClusterId);
                                         if (cluster != null)
                                         {
                                             // The cluster is removed before the member lookup. The
@@ -566,24 +566,24 @@ namespace Robot.Framework
                     case QQCommand.Command01DC:
                         #region in
                         {
-                            x01dcInPacket InPacket2 = e.inPacket as x01dcInPacket;
-                            if (InPacket2 != null)
+                            x01dcInPacket inPck = e.inPacket as x01dcInPacket;
+                            if (inPck != null)
                             {
-                                Cluster cluster = User.Clusters.FirstOrDefault(c => c.ExternalId == InPacket2.ExternalId);
+                                Cluster cluster = User.Clusters.FirstOrDefault(c => c.ExternalId == inPck.ExternalId);
                                 if (cluster != null)
                                 {
                                     string oldNotice = cluster.Notice;
-                                    cluster.Notice = InPacket2.Notice;
+                                    cluster.Notice = inPck.Notice;
                                     #region 群公告事件
 
                                     if (ClusterNoticeChanged != null)
                                     {
                                         ClusterNoticeChanged(this, new ClusterNoticeChangedEventArgs()
                                         {
-                                            QQ = InPacket2.QQ,
+                                            QQ = inPck.QQ,
                                             Cluster = cluster,
                                             OldNotice = oldNotice,
-                                            Time = InPacket2.ModifyTime
+                                            Time = inPck.ModifyTime
                                         });
                                     }
                                     #endregion
@@ -699,18 +699,18 @@ namespace Robot.Framework
                                     {
                                         // UpdateCard is emptied before posting.
                                         UpdateCard.RemoveAll(item => true);
-                                        MemberCard MemberCard2 = new MemberCard(this.User)
+                                        MemberCard memberCard = new MemberCard(this.User)
                                         {
                                             ExternalId = inPck.Cluster.ExternalId,
                                             Index = inPck.PostIndex - 1,
                                         };
-                                        if (MemberCard2.Post() && CardChanged != null)
+                                        if (memberCard.Post() && CardChanged != null)
                                         {
                                             // IsRobot is true when any MemberCard entries are in
                                             // UpdateCard after Post returns. Those entries are
                                             // removed in the same step.
-                                            bool oldRealCard = UpdateCard.RemoveAll(item => item is MemberCard) > 0;
-                                            Cluster cluster = User.Clusters.FirstOrDefault(cl => cl.ExternalId == MemberCard2.ExternalId);
+                                            bool isRobot = UpdateCard.RemoveAll(item => item is MemberCard) > 0;
+                                            Cluster cluster = User.Clusters.FirstOrDefault(cl => cl.ExternalId == memberCard.ExternalId);
                                             if (cluster != null)
                                             {
                                                 // Only this account's own card is updated and
@@ -719,8 +719,8 @@ namespace Robot.Framework
                                                 if (member != null)
                                                 {
                                                     member.OldCard = member.Card;
-                                                    member.Card = MemberCard2.Card;
-                                                    CardChanged(this, new CardChangedQQEventArgs() { Cluster = cluster, ClusterMember = member, IsRobot = oldRealCard });
+                                                    member.Card = memberCard.Card;
+                                                    CardChanged(this, new CardChangedQQEventArgs() { Cluster = cluster, ClusterMember = member, IsRobot = isRobot });
                                                 }
                                             }
                                         }
