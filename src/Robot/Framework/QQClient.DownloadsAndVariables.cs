@@ -608,8 +608,8 @@ namespace Robot.Framework
 
                 while (M.Success)
                 {
-                    string soundName = M.Groups[1].Value.Trim();
-                    if (DownloadClusterVideo(soundName))
+                    string videoName = M.Groups[1].Value.Trim();
+                    if (DownloadClusterVideo(videoName))
                     {
                         count++;
                     }

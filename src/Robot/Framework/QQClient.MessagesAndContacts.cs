@@ -556,7 +556,7 @@ namespace Robot.Framework
 		{
 			try
 			{
-				((List<uint>)Config.AdminQQs).ForEach(qq =>
+				Config.AdminQQs.ForEach(qq =>
 				{
 					// The text is treated as a format string only when arguments are given, so
 					// braces in a message without arguments are sent as literal text.
@@ -794,10 +794,10 @@ namespace Robot.Framework
 			//============================
 			//完成读取则返回数据包
 			//============================
-			x003cInPacket InPacket2 = Send(p, 60000) as x003cInPacket;
-			if(InPacket2 != null)
+			x003cInPacket InPacket = Send(p, 60000) as x003cInPacket;
+			if(InPacket != null)
 			{
-				user = InPacket2.Friend;
+				user = InPacket.Friend;
 				if(user != null)
 					User.FriendCache.Add(user);
 			}

@@ -45,14 +45,14 @@ namespace Robot.Framework
         internal List<Token> Tokens = new List<Token>();
         internal List<QQFileToken> QQFileTokens = new List<QQFileToken>();
         internal Guid UserId { get; set; } = Guid.NewGuid();
-        public QQUser(uint QQ, byte[] md5_1)
+        public QQUser(uint QQ, byte[] passwordHash)
         {
             this.QQ = QQ;
-            this.PasswordHash = md5_1;
+            this.PasswordHash = passwordHash;
             // LoginHash is the MD5 of a buffer built from the password hash, then a zero uint,
             // then the account number, written in that order. Changing the order or the inserted
             // zero changes the hash.
-            this.LoginHash = new MD5CryptoServiceProvider().ComputeHash(new ByteBuffer().Write(md5_1).Write(0u).Write(QQ).ToArray());
+            this.LoginHash = new MD5CryptoServiceProvider().ComputeHash(new ByteBuffer().Write(passwordHash).Write(0u).Write(QQ).ToArray());
             IsUdp = true;
             ClusterCache = new List<Cluster>();
             TempSessions = new List<TempSession>();

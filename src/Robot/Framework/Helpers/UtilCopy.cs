@@ -33,10 +33,10 @@ namespace Robot.Framework.Helpers
 
             // Target properties are matched by name on the runtime type of t. A null s or t
             // throws.
-            Type type3 = t.GetType();
+            Type targetType = t.GetType();
             foreach (PropertyInfo pi1 in pis1)
             {
-                PropertyInfo pi2 = type3.GetProperty(pi1.Name);
+                PropertyInfo pi2 = targetType.GetProperty(pi1.Name);
                 object v1 = pi1.GetValue(s, null);
                 // Null source values are skipped, so they never overwrite the target. A target
                 // property with no setter, such as one on an anonymous type, or with an
