@@ -470,7 +470,7 @@ namespace Robot.Framework
                                             {
                                                 // Once the list is complete, the second member query
                                                 // starts from the beginning (Next defaults).
-                                                connect.Send(new ClusterMembersOutPacket2(this) { ClusterId = cluster.ClusterId });
+                                                connect.Send(new ClusterMemberCardsOutPacket(this) { ClusterId = cluster.ClusterId });
                                                 #region 请求群成员信息
                                                 // Member details go out 30 at a time. Each batch is
                                                 // followed by an x0391 request for the same group
@@ -506,13 +506,13 @@ namespace Robot.Framework
                                     break;
                                 case ClusterCommand.Command8F:
                                     {
-                                        ClusterMembersOutPacket2 outPck = e.outPacket as ClusterMembersOutPacket2;
-                                        ClusterMembersInPacket2 inPck2 = inPck as ClusterMembersInPacket2;
+                                        ClusterMemberCardsOutPacket outPck = e.outPacket as ClusterMemberCardsOutPacket;
+                                        ClusterMemberCardsInPacket inPck2 = inPck as ClusterMemberCardsInPacket;
                                         // A non-zero Next means more pages follow. Zero ends
                                         // paging, and then the group's members and info are
                                         // fetched.
                                         if (inPck2.Next != 0)
-                                            connect.Send(new ClusterMembersOutPacket2(this) { ClusterId = inPck2.ClusterId, Next = inPck2.Next });
+                                            connect.Send(new ClusterMemberCardsOutPacket(this) { ClusterId = inPck2.ClusterId, Next = inPck2.Next });
                                         else if (inPck2.Cluster != null)
                                         {
                                             SearchGroupMembers(inPck2.Cluster.ExternalId);

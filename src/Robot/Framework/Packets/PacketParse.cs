@@ -88,7 +88,7 @@ namespace Robot.Framework.Packets
                                     packet = new TempSessionInPacket(packet as x0002InPacket);
                                     break;
                                 case ClusterCommand.Command8F:
-                                    packet = new ClusterMembersInPacket2(packet as x0002InPacket);
+                                    packet = new ClusterMemberCardsInPacket(packet as x0002InPacket);
                                     break;
                                 case ClusterCommand.Command7A:
                                     packet = new ClusterTokenInPacket(packet as x0002InPacket);

@@ -6,11 +6,11 @@ namespace Robot.Framework.Packets
 	/// <summary>
 	/// Requests one page of group members, starting at Offset.
 	/// </summary>
-	internal class ClusterMembersOutPacket2 : x0002OutPacket
+	internal class ClusterMemberCardsOutPacket : x0002OutPacket
 	{
 		public uint Offset { get; set; }
 		public uint Next { get; set; }
-		public ClusterMembersOutPacket2(QQClient client)
+		public ClusterMemberCardsOutPacket(QQClient client)
 			: base(client, ClusterCommand.Command8F)
 		{
 		}

@@ -8,7 +8,7 @@ namespace Robot.Framework.Packets
 	/// <summary>
 	/// One page of the member list for subcommand 0x8F. It updates the matching cluster's offset.
 	/// </summary>
-	internal class ClusterMembersInPacket2 : x0002InPacket
+	internal class ClusterMemberCardsInPacket : x0002InPacket
 	{
 		public byte ReplyCode { get; set; }
 
@@ -20,7 +20,7 @@ namespace Robot.Framework.Packets
 
 		public List<ClusterMember> ClusterMembers { get; set; }
 
-		public ClusterMembersInPacket2(x0002InPacket inPacket)
+		public ClusterMemberCardsInPacket(x0002InPacket inPacket)
 			: base(ClusterCommand.Command8F, inPacket)
 		{
 		}
