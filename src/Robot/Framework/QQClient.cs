@@ -62,8 +62,8 @@ namespace Robot.Framework
                                             QQ = outPck.QQ,
                                             FileMd5 = Util.ToHex(outPck.md5, string.Empty, "{0}"),
                                             ServerIP = inPck.ServerIP,
-                                            x25token = inPck.len25Token,
-                                            x0130token = inPck.len0130Token
+                                            x25token = inPck.FileToken,
+                                            x0130token = inPck.UploadKey
                                         };
                                         User.QQFileTokens.Add(fileToken);
                                     }
@@ -73,7 +73,7 @@ namespace Robot.Framework
                                     {
                                         // The download key is the hex form of the 40-byte-length
                                         // token from the reply.
-                                        string rkey = Util.ToHex(inPck.len40Token, string.Empty, "{0}");
+                                        string rkey = Util.ToHex(inPck.DownloadKey, string.Empty, "{0}");
                                         HttpWebClient httpWC = new HttpWebClient();
                                         byte[] data = httpWC.DownloadData(string.Format("http://{0}/?ver=4789&rkey={1}", inPck.ServerIP, rkey));
                                         // Files land in the Image folder, created if missing.

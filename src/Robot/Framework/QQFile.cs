@@ -78,8 +78,8 @@ namespace Robot.Framework
             if (p0129 == null) return null;
 
             this.ServerIP = p0129.ServerIP;
-            this.ukey = Util.ToHex(p0129.len0130Token, string.Empty, "{0}");
-            this.x25key = p0129.len25Token;
+            this.ukey = Util.ToHex(p0129.UploadKey, string.Empty, "{0}");
+            this.x25key = p0129.FileToken;
 
             //receive data
             socket = new ProxySocket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
