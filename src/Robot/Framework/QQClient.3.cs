@@ -472,7 +472,7 @@ namespace Robot.Framework
             }
             if (cluster.x7aToken != null)
             {
-                x01dcOutPacket outPacket = new x01dcOutPacket(this) { ExternalId = cluster.ExternalId, x40token = cluster.x7aToken };
+                x01dcOutPacket outPacket = new x01dcOutPacket(this) { ExternalId = cluster.ExternalId, ClusterToken = cluster.x7aToken };
                 x01dcInPacket inPacket = Send(outPacket, 60000) as x01dcInPacket;
                 if (inPacket != null)
                 {

@@ -3,7 +3,7 @@ using Robot.Framework.Utils;
 namespace Robot.Framework.Packets
 {
 	/// <summary>
-	/// 取群公告。Body: u32 ExternalId | token(x40token).
+	/// 取群公告。Body: u32 ExternalId | token(ClusterToken).
 	/// </summary>
 	internal class x01dcOutPacket : OutPacket
 	{
@@ -14,7 +14,7 @@ namespace Robot.Framework.Packets
 		/// <summary>
 		/// 0x7A群令牌
 		/// </summary>
-		public byte[] x40token { get; set; }
+		public byte[] ClusterToken { get; set; }
 
 		public x01dcOutPacket(QQClient client)
 			: base(client, QQCommand.Command01DC)
@@ -23,7 +23,7 @@ namespace Robot.Framework.Packets
 
 		public override byte[] PutBody()
 		{
-			return new ByteBuffer().Write(ExternalId).WriteToken(x40token).ToArray();
+			return new ByteBuffer().Write(ExternalId).WriteToken(ClusterToken).ToArray();
 		}
 	}
 }
