@@ -185,16 +185,16 @@ namespace Robot.Framework.Net
                 var cmd = (UInt16)((buffer[3] << 8) | buffer[4]);
                 // These commands skip sequence matching, de-duplication and parsing entirely; they
                 // go only to AgentReceive and never reach ReceivePacketEvent.
-                switch(cmd)
+                switch((QQCommand)cmd)
                 {
-                    case 0x00ba:
-                    case 0x0104:
-                    case 0x0817:
-                    case 0x0818:
-                    case 0x0819:
-                    case 0x0825:
-                    case 0x0828:
-                    case 0x0836:
+                    case QQCommand.Command00BA:
+                    case QQCommand.Command0104:
+                    case QQCommand.Command0817:
+                    case QQCommand.Command0818:
+                    case QQCommand.Command0819:
+                    case QQCommand.Command0825:
+                    case QQCommand.Command0828:
+                    case QQCommand.Command0836:
                         if(AgentReceive != null) AgentReceive(cmd, buffer);
                         return;
                     default:
@@ -385,7 +385,7 @@ namespace Robot.Framework.Net
             {
                 if(!Connected) return;
                 OutPacket outPacket = (OutPacket)ar.AsyncState;
-                int bytes = socket.EndSend(ar);
+                socket.EndSend(ar);
                 // Acknowledgements are never tracked, so they are never resent or timed out.
                 if(outPacket is ReplyOutPacket) return;
                 outPacket.DateTime = DateTime.Now;
