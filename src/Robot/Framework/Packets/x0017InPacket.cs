@@ -308,7 +308,7 @@ namespace Robot.Framework.Packets
                     bodyBuffer.ReadToken();
                     bodyBuffer.ReadByte();
                     byte msglen = bodyBuffer.ReadByte();
-                    this.x30Message = bodyBuffer.ReadUTF8String((uint)msglen);
+                    this.x30Message = bodyBuffer.ReadUTF8String(msglen);
                     // Both addresses are built from the uint as read by ByteBuffer, and IPAddress
                     // treats that long value in its own byte order.
                     this.x30ServerIP = new IPAddress(bodyBuffer.ReadUInt32());
@@ -366,7 +366,7 @@ namespace Robot.Framework.Packets
                     // A length of zero gives an empty string rather than null, so handlers can use
                     // x54Message without a null check.
                     if (x54msglen > 0)
-                        this.x54Message = Encoding.UTF8.GetString(bodyBuffer.ReadBytes((uint)x54msglen));
+                        this.x54Message = Encoding.UTF8.GetString(bodyBuffer.ReadBytes(x54msglen));
                     else
                         this.x54Message = string.Empty;
                     this.x54Key = Encoding.UTF8.GetString(bodyBuffer.ReadToken());
@@ -416,7 +416,7 @@ namespace Robot.Framework.Packets
                         bodyBuffer.ReadByte();
                         this.ClusterMemberAdmin = new ClusterMember { QQ = bodyBuffer.ReadUInt32() };
                         byte msglen56 = bodyBuffer.ReadByte();
-                        this.x56Message = bodyBuffer.ReadUTF8String((uint)msglen56);
+                        this.x56Message = bodyBuffer.ReadUTF8String(msglen56);
                         this.x56token = bodyBuffer.ReadToken();
                     }
                     break;
@@ -500,11 +500,11 @@ namespace Robot.Framework.Packets
 					bodyBuffer.ReadByte();
                     byte addlen = bodyBuffer.ReadByte();
                     AddMeFriendNeedAuth = new AddMeFriendNeedAuthQQEventArgs { QQ = this.Sender };
-                    AddMeFriendNeedAuth.Message = bodyBuffer.ReadUTF8String((uint)addlen);
+                    AddMeFriendNeedAuth.Message = bodyBuffer.ReadUTF8String(addlen);
                     // Thirty bytes lie between the request message and the nickname length.
                     bodyBuffer.ReadBytes(30);
                     addlen = bodyBuffer.ReadByte();
-                    AddMeFriendNeedAuth.Nick = bodyBuffer.ReadUTF8String((uint)addlen);
+                    AddMeFriendNeedAuth.Nick = bodyBuffer.ReadUTF8String(addlen);
                     break;
                 case x0017SubCommand.Option0210:
 					break;

@@ -20,7 +20,7 @@ namespace Robot.Framework.Packets
 			ByteBuffer bodyBuffer = new ByteBuffer(this.Data);
             this.SubCommand = bodyBuffer.ReadByte();
             bodyBuffer.ReadByte();
-            switch ((uint)SubCommand)
+            switch (SubCommand)
             {
                 case 0x11:
                     // The client key takes every remaining byte, so nothing may be read after it.
@@ -38,7 +38,7 @@ namespace Robot.Framework.Packets
                     // Only the single length byte describes how many bytes follow, and the whole
                     // block is consumed without being stored.
                     byte len = bodyBuffer.ReadByte();
-                    bodyBuffer.ReadBytes((uint)len);
+                    bodyBuffer.ReadBytes(len);
                     bodyBuffer.ReadBytes(4);
                     break;
                 case 0x25:
@@ -51,7 +51,7 @@ namespace Robot.Framework.Packets
                         this.user.HttpConnKey = bodyBuffer.ReadBytes(16);
                         bodyBuffer.ReadBytes(12);
                         byte tlen = bodyBuffer.ReadByte();
-                        this.user.HttpConnToken = bodyBuffer.ReadBytes((uint)tlen);
+                        this.user.HttpConnToken = bodyBuffer.ReadBytes(tlen);
                         IPEndPoint httpconn = new IPEndPoint(new IPAddress(bodyBuffer.ReadBytes(4)), 80);
                         if (!this.user.httpconnIP.Contains(httpconn)) this.user.httpconnIP.Add(httpconn);
                     }
