@@ -525,7 +525,7 @@ namespace Robot.Framework.Packets
                 case x0017SubCommand.Option020C:
                     bodyBuffer.ReadBytes(2);
                     bodyBuffer.ReadToken();
-                    uint eid206 = bodyBuffer.ReadUInt32();
+                    uint eid20C = bodyBuffer.ReadUInt32();
                     this.SubType = bodyBuffer.ReadByte();
                     this.QQ = bodyBuffer.ReadUInt32();
                     switch (this.SubType)
