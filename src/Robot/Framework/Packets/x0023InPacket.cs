@@ -22,8 +22,8 @@ namespace Robot.Framework.Packets
 		{
 			ByteBuffer buf = new ByteBuffer(Data);
 			this.FileIndex = buf.ReadUInt32();
-			uint v1 = buf.ReadUInt32();
-			ushort v2 = buf.ReadUInt16();
+			buf.ReadUInt32();
+			buf.ReadUInt16();
 			// Only status byte 2 counts as finished. Any other value reads as not finished.
 			this.Finish = buf.ReadByte() == 2;
 		}

@@ -20,7 +20,7 @@ namespace Robot.Framework.Packets
 			FileIndex = buf.ReadUInt32();
 			// The block size sets how much data goes in each transfer chunk.
 			BlockSize = buf.ReadUInt32();
-			byte[] v1 = buf.ReadBytes(2);
+			buf.ReadBytes(2);
 		}
 	}
 }
