@@ -27,8 +27,8 @@ namespace Robot.Framework.Packets
             var type = body.ReadByte();
 
             // A token is read only when this byte is zero; otherwise sign stays null.
-            var sign = body.ReadByte();// token 类型
-            if(sign == 0)
+            var tokenType = body.ReadByte();// token 类型
+            if(tokenType == 0)
             {
                 var tag = body.ReadByte();//token长度
                 // The length comes from the following 16-bit value; the byte read just before it
