@@ -20,8 +20,8 @@ namespace Robot.Framework.Packets
         }
 
         /// <summary>
-        /// The inner message is built in buf2, then written after a 2-byte length equal to buf2's
-        /// position.
+        /// The inner message is built in its own buffer, message, then written after a 2-byte length
+        /// equal to that buffer's position.
         /// </summary>
         public override byte[] PutBody()
         {
@@ -30,21 +30,21 @@ namespace Robot.Framework.Packets
             buf.Write((byte)1);
             buf.Write(0u);
             buf.Write(ClusterId);
-            ByteBuffer buf2 = new ByteBuffer();
-            buf2.Write(new byte[] { 0x00, 0x01 });
+            ByteBuffer message = new ByteBuffer();
+            message.Write(new byte[] { 0x00, 0x01 });
             // ClusterMessage must be non-null; its fragment fields are written directly.
-            buf2.Write(ClusterMessage.TotalFragments);
-            buf2.Write(ClusterMessage.FragmentSequence);
-            buf2.Write(new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x4D, 0x53, 0x47, 0x00, 0x00, 0x00, 0x00, 0x00 });
-            buf2.Write(DateTime.Now);
-            buf2.Write(MessageId);
+            message.Write(ClusterMessage.TotalFragments);
+            message.Write(ClusterMessage.FragmentSequence);
+            message.Write(new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x4D, 0x53, 0x47, 0x00, 0x00, 0x00, 0x00, 0x00 });
+            message.Write(DateTime.Now);
+            message.Write(MessageId);
             if (FontStyle == null) FontStyle = new FontStyle(client.Config);
-            FontStyle.Write(buf2);
-            buf2.Write(ClusterMessage.MessageBytes);
+            FontStyle.Write(message);
+            message.Write(ClusterMessage.MessageBytes);
             // The length is taken from Position, which matches the data only while the writes stay
             // sequential.
-            buf.Write((ushort)(buf2.Position));
-            buf.Write(buf2.ToArray());
+            buf.Write((ushort)(message.Position));
+            buf.Write(message.ToArray());
             return buf.ToArray();
         }
     }
