@@ -93,24 +93,24 @@ namespace Robot.Framework.Packets
                 // long_text_resid must be set here; it is also decoded as UTF-8 into the XML
                 // below.
                 byte[] bss = Util.PBSerialize<global::im.msg.im_msg_body.Elem>(elem);
-                ByteBuffer buldier = new ByteBuffer();
+                ByteBuffer builder = new ByteBuffer();
                 // Inner framing is a 1-byte tag and a 2-byte length, followed by the protobuf
                 // bytes.
-                buldier.Write((byte)1);
-                buldier.Write((ushort)bss.Length);
-                buldier.Write(bss);
-                bss = buldier.ToArray();
+                builder.Write((byte)1);
+                builder.Write((ushort)bss.Length);
+                builder.Write(bss);
+                bss = builder.ToArray();
                 buf.Write((byte)25);
                 buf.Write((ushort)bss.Length);
                 buf.Write(bss);
 
 
                 //发送一个 长消息的xml加上长消息的内容
-                string xx = string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
+                string xml = string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                     "   <msg brief=\"{0}\" m_fileName=\"{1}\" m_fileSize=\"{2}\" action=\"viewMultiMsg\" flag=\"3\" serviceID=\"35\" m_resid=\"{3}\" >" +
                     " <item layout=\"1\"> <title> {4} </title>  <hr></hr> <title color=\"#808080\"> 查看1条转发消息  </title> </item><source name=\"聊天记录\"></source> </msg>"
                      , "", Guid.NewGuid().ToString().ToUpper(), 0, Encoding.UTF8.GetString(long_text_resid), "");
-                byte[] compress = Util.ZlibCompress(Encoding.UTF8.GetBytes(xx));
+                byte[] compress = Util.ZlibCompress(Encoding.UTF8.GetBytes(xml));
                 ByteBuffer sb = new ByteBuffer();
                 sb.Write((byte)1);
                 // The length counts the compressed data plus the single 1 flag byte that precedes
@@ -141,8 +141,7 @@ namespace Robot.Framework.Packets
             buf.Write((ushort)(buf.Length - pos - 2));
 
 
-            byte[] result = buf.ToArray();
-            return result;
+            return buf.ToArray();
         }
     }
 }
