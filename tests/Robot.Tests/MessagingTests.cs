@@ -214,7 +214,7 @@ namespace Robot.Tests
                 var packet = new x0388OutPacket(alice) { SubCmd = 0x01, ExternalId = 200001, uri = gif };
                 Assert.True(packet.ReadFile());
 
-                ByteBuffer element = new ByteBuffer(((x0388InPacket)alice.Send(packet, 5000)).RetCode);
+                ByteBuffer element = new ByteBuffer(((x0388InPacket)alice.Send(packet, 5000)).Element);
                 Assert.Equal((byte)0x03, element.ReadByte());
                 Assert.Equal(element.Remaining - 2, (uint)element.ReadUInt16());
                 var fields = new List<byte>();

@@ -27,7 +27,7 @@ namespace Robot.Framework
         }
 
         /// <summary>
-        /// Returns the voice message bytes (x0388InPacket.RetCode), or null when the group is
+        /// Returns the voice message bytes (x0388InPacket.Element), or null when the group is
         /// unknown, the file is empty or unreadable, or no reply comes within timeout milliseconds.
         /// </summary>
         public byte[] Upload(int timeout)
@@ -64,7 +64,7 @@ namespace Robot.Framework
                 };
                 x0388InPacket inPacket = client.Send(p, timeout) as x0388InPacket;
                 if (inPacket != null)
-                    return inPacket.RetCode;
+                    return inPacket.Element;
             }
             catch (Exception ex)
             {

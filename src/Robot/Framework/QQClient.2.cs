@@ -96,12 +96,12 @@ namespace Robot.Framework
                     if (p.FileData.Length > 16)
                     {
                         // Only a file longer than 16 bytes goes through this upload path; a
-                        // shorter one, a failed read, or a reply without RetCode leaves MessageId
+                        // shorter one, a failed read, or a reply without Element leaves MessageId
                         // null, and the GroupAudio upload below is tried instead.
                         x0388InPacket InPacket = Send(p, 60000) as x0388InPacket;
                         if (InPacket != null)
                         {
-                            if (InPacket.RetCode != null) MessageId = InPacket.RetCode;
+                            if (InPacket.Element != null) MessageId = InPacket.Element;
                         }
                     }
                 }

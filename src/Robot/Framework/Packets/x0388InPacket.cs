@@ -11,12 +11,12 @@ namespace Robot.Framework.Packets
 {
     /// <summary>
     /// Reply to 0x0388: u32 head length | u32 body length | head | protobuf cmd0x388.RspBody {2 subcmd; image (1): 3 [{4 file_exit, 6 [up_ip], 7 [up_port], 8 up_ukey, 9 fileid}]; voice (3): 5 [{5 [up_ip], 6 [up_port], 7 up_ukey, 8 fileid}]}.
-    /// Once the file is uploaded (or already there), RetCode is the message element: image 03 | u16 len | fields u8 tag | u16 len | value (02 name, 04 fileid, 05 up_ip, 06 up_port, 07 type: 00 .png, 43 any other, 08, 09, 0A md5, 0B, 14, 15 width, 16 height, 18 size, 1C filetype, FF); voice 0A | u16 len | 02 name … FF token.
+    /// Once the file is uploaded (or already there), Element is the message element: image 03 | u16 len | fields u8 tag | u16 len | value (02 name, 04 fileid, 05 up_ip, 06 up_port, 07 type: 00 .png, 43 any other, 08, 09, 0A md5, 0B, 14, 15 width, 16 height, 18 size, 1C filetype, FF); voice 0A | u16 len | 02 name … FF token.
     /// </summary>
     class x0388InPacket : InPacket
     {
         public byte SubCmd { get; set; }
-        public byte[] RetCode { get; set; }
+        public byte[] Element { get; set; }
         public uint up_ip { get; set; }
         public uint up_port { get; set; }
         public cmd0x388.RspBody cmd0x388_RspBody { get; set; }
@@ -146,7 +146,7 @@ namespace Robot.Framework.Packets
                         sockBuffer.Write(B1Buffer.ToArray());
                         sockBuffer.Position = len_pos;
                         sockBuffer.Write((ushort)(sockBuffer.Length - len_pos - 2));
-                        RetCode = sockBuffer.ToArray();
+                        Element = sockBuffer.ToArray();
                     }
                     break;
                 #endregion
@@ -199,7 +199,7 @@ namespace Robot.Framework.Packets
                         sockBuffer.WriteToken(B1.ToArray());
                         sockBuffer.Position = len_pos;
                         sockBuffer.Write((ushort)(sockBuffer.Length - len_pos - 2));
-                        RetCode = sockBuffer.ToArray();
+                        Element = sockBuffer.ToArray();
                     }
                     #endregion
                     break;
