@@ -29,10 +29,10 @@ namespace Robot.Framework.Packets
             x0388OutPacket outPacket = OutPacket as x0388OutPacket;
             ByteBuffer sockBuffer = new ByteBuffer();
             ByteBuffer readSockBuffer = new ByteBuffer(Data);
-            uint A1Len = readSockBuffer.ReadUInt32();
-            uint BodyLen = readSockBuffer.ReadUInt32();
-            byte[] A1 = readSockBuffer.ReadBytes(A1Len);
-            cmd0x388_RspBody = Util.PBDeserialize<cmd0x388.RspBody>(readSockBuffer.ReadBytes(BodyLen));
+            uint headLen = readSockBuffer.ReadUInt32();
+            uint bodyLen = readSockBuffer.ReadUInt32();
+            byte[] head = readSockBuffer.ReadBytes(headLen);
+            cmd0x388_RspBody = Util.PBDeserialize<cmd0x388.RspBody>(readSockBuffer.ReadBytes(bodyLen));
             if (cmd0x388_RspBody == null) return;
             switch (cmd0x388_RspBody.subcmd)
             {

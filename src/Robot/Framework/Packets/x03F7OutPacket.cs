@@ -19,7 +19,7 @@ namespace Robot.Framework.Packets
 
         public override byte[] PutBody()
         {
-            byte[] A1F1 = new byte[] {
+            byte[] head = new byte[] {
                 0x08, 0x01,
                 0x12, 0x03,
                 0x98, 0x01,
@@ -47,9 +47,9 @@ namespace Robot.Framework.Packets
 
             byte[] message = Util.PBSerialize<ReceiptRequest>(bytes);
             ByteBuffer sockBuffer = new ByteBuffer();
-            sockBuffer.Write((uint)A1F1.Length);
+            sockBuffer.Write((uint)head.Length);
             sockBuffer.Write((uint)message.Length);
-            sockBuffer.Write(A1F1);
+            sockBuffer.Write(head);
             sockBuffer.Write(message);
             return sockBuffer.ToArray();
         }

@@ -17,7 +17,7 @@ namespace Robot.Framework.Packets
 
         public override byte[] PutBody()
         {
-            RequestWrapper A1 = new RequestWrapper()
+            RequestWrapper head = new RequestWrapper()
             {
                 Flag = 1,
                 Info = new ClientInfo()
@@ -27,7 +27,7 @@ namespace Robot.Framework.Packets
                     Enabled = 0
                 }
             };
-            byte[] A1Bytes = Util.PBSerialize<RequestWrapper>(A1);
+            byte[] headBytes = Util.PBSerialize<RequestWrapper>(head);
             ServiceRequest body = new ServiceRequest()
             {
                 Command = 2021,
@@ -39,13 +39,13 @@ namespace Robot.Framework.Packets
                     Flags = 1
                 },
             };
-            byte[] BodyBytes = Util.PBSerialize<ServiceRequest>(body);
+            byte[] bodyBytes = Util.PBSerialize<ServiceRequest>(body);
 
             ByteBuffer sockBuffer = new ByteBuffer();
-            sockBuffer.Write((uint)A1Bytes.Length);
-            sockBuffer.Write((uint)BodyBytes.Length);
-            sockBuffer.Write(A1Bytes);
-            sockBuffer.Write(BodyBytes);
+            sockBuffer.Write((uint)headBytes.Length);
+            sockBuffer.Write((uint)bodyBytes.Length);
+            sockBuffer.Write(headBytes);
+            sockBuffer.Write(bodyBytes);
             return sockBuffer.ToArray();
 
         }

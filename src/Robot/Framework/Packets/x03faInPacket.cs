@@ -23,13 +23,13 @@ namespace Robot.Framework.Packets
             urls = new List<string>();
             x03faOutPacket outPacket = OutPacket as x03faOutPacket;
             ByteBuffer sockBuffer = new ByteBuffer(Data);
-            uint A1Len = sockBuffer.ReadUInt32();
-            uint BodyLen = sockBuffer.ReadUInt32();
+            uint headLen = sockBuffer.ReadUInt32();
+            uint bodyLen = sockBuffer.ReadUInt32();
 
-            byte[] A1 = sockBuffer.ReadBytes(A1Len);
-            byte[] Body = sockBuffer.ReadBytes(BodyLen);
+            byte[] head = sockBuffer.ReadBytes(headLen);
+            byte[] body = sockBuffer.ReadBytes(bodyLen);
 
-            UrlListResponse dataRespond = Serializer.Deserialize<UrlListResponse>(new System.IO.MemoryStream(Body));
+            UrlListResponse dataRespond = Serializer.Deserialize<UrlListResponse>(new System.IO.MemoryStream(body));
             if (dataRespond != null && dataRespond.Body != null && dataRespond.Body.UrlInfo != null && dataRespond.Body.UrlInfo.server != null)
             {
                 foreach (var url in dataRespond.Body.UrlInfo.server)
