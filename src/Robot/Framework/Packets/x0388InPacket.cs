@@ -115,7 +115,7 @@ namespace Robot.Framework.Packets
                         sockBuffer.Write((uint)outPacket.height);
                         sockBuffer.Write((byte)0x18);
                         sockBuffer.Write((ushort)0x04);
-                        sockBuffer.Write((uint)outPacket.size);
+                        sockBuffer.Write(outPacket.size);
                         sockBuffer.wb(0x1c);
                         sockBuffer.wus(4);
                         sockBuffer.Write(outPacket.filetype);
