@@ -138,7 +138,7 @@ namespace Robot.Tests
                 string video = Name(".mp4"), token = Guid.NewGuid().ToString("N");
                 File.WriteAllBytes(Path.Combine(Path.GetTempPath(), video), Util.PBSerialize(new x03faOutPacket.GetVideo
                 {
-                    Request = new x03faOutPacket.GetVideo1 { Category = 0, QQ = 10002, RobotQQ = 10001, token = token }
+                    Request = new x03faOutPacket.GetVideoRequest { Category = 0, QQ = 10002, RobotQQ = 10001, token = token }
                 }));
                 var files = standIn.Server.State.Files;
                 files["video/" + token + "/1004"] = Bytes("preview");

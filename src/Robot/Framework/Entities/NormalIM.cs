@@ -864,7 +864,7 @@ namespace Robot.Framework.Entities
                                             {
                                                 var get = new x03faOutPacket.GetVideo()
                                                 {
-                                                    Request = new x03faOutPacket.GetVideo1()
+                                                    Request = new x03faOutPacket.GetVideoRequest()
                                                     {
                                                         Category = 0,
                                                         QQ = Sender,

@@ -36,7 +36,7 @@ namespace Robot.Framework.Packets
             {
                 GetVideo GetVideo = new GetVideo()
                 {
-                    Request = new GetVideo1()
+                    Request = new GetVideoRequest()
                     {
                         QQ = QQ,
                         RobotQQ = client.User.QQ,
@@ -71,7 +71,7 @@ namespace Robot.Framework.Packets
             [ProtoMember(2)]
             public uint Version { get; set; }
             [ProtoMember(4)]
-            public GetVideo1 Request { get; set; }
+            public GetVideoRequest Request { get; set; }
             public GetVideo()
             {
                 Cmd = 400;
@@ -79,7 +79,7 @@ namespace Robot.Framework.Packets
             }
         }
         [ProtoContract]
-        internal class GetVideo1
+        internal class GetVideoRequest
         {
             /// <summary>
             /// 发送视频 消息目标QQ号码
@@ -108,7 +108,7 @@ namespace Robot.Framework.Packets
             public byte[] md5 { get; set; }
             [ProtoMember(9)]
             public byte Enabled { get; set; }
-            public GetVideo1()
+            public GetVideoRequest()
             {
                 Category = 1;
                 Kind = 5;
