@@ -30,7 +30,7 @@ namespace Robot.Framework.Packets
             {
                 Flag = 1,
                 ExternalId = ExternalId,
-                MessageInfo = new MessageInfo2()
+                MessageInfo = new RecalledMessage()
                 {
                     Sequence = SequenceNumber,
                     MessageId = MessageId
@@ -69,13 +69,13 @@ namespace Robot.Framework.Packets
             [ProtoMember(3)]
             public uint ExternalId { get; set; }
             [ProtoMember(4)]
-            public MessageInfo2 MessageInfo { get; set; }
+            public RecalledMessage MessageInfo { get; set; }
             [ProtoMember(5)]
             public ExtraInfoWrapper ExtraInfo { get; set; }
         }
 
         [ProtoContract]
-        internal class MessageInfo2
+        internal class RecalledMessage
         {
             [ProtoMember(1)]
             public uint Sequence { get; set; }
