@@ -26,7 +26,7 @@ namespace Robot.Framework.Packets
                 0x00
             };
 
-            ReceiptRequest bytes = new ReceiptRequest()
+            ReceiptRequest request = new ReceiptRequest()
             {
                 Flag = 1,
                 ExternalId = ExternalId,
@@ -45,7 +45,7 @@ namespace Robot.Framework.Packets
                 }
             };
 
-            byte[] message = Util.PBSerialize<ReceiptRequest>(bytes);
+            byte[] message = Util.PBSerialize<ReceiptRequest>(request);
             ByteBuffer sockBuffer = new ByteBuffer();
             sockBuffer.Write((uint)head.Length);
             sockBuffer.Write((uint)message.Length);
