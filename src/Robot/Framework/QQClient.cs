@@ -205,20 +205,20 @@ namespace Robot.Framework
                             connect.Send(new x0195OutPacket(this));
 
                             //应该要发，不然可能会被T
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0d, 0x00, 0x0f, 0x56, 0xf5, 0x40, 0x9f, 0xa4, 0x14, 0xaf, 0xb4, 0xa4, 0x07, 0x36, 0xb5, 0x47, 0x3b, 0x34, 0x59, 0x55, 0x20 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0d, 0x00, 0x0f, 0x56, 0xf5, 0x40, 0x9f, 0xa4, 0x14, 0xaf, 0xb4, 0xa4, 0x07, 0x36, 0xb5, 0x47, 0x3b, 0x34, 0x59, 0x55, 0x20 } });
                             // The two 0169 requests are sent in this order, one after the other.
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0e, 0x00, 0x0f, 0x56, 0xf5 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0e, 0x00, 0x0f, 0x56, 0xf5 } });
 
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command019B) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00 } });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command01A5) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x0f, 0xf0, 0x01, 0x00, 0x00 } });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command01AE) { bytes = new byte[] { 0x19, 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x02, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command07FF) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x08, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command019B) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command01A5) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x0f, 0xf0, 0x01, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command01AE) { bytes = new byte[] { 0x19, 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x02, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command07FF) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x08, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
                             
                             // The three 00D4 requests all start with the account number. Two of
                             // them append extra bytes after it.
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).ToArray() });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x0B, 0x00, 0x0C, 0x00, 0x0D, 0x00, 0x0E, 0x00, 0x0F }).ToArray() });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x10 }).ToArray() });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).ToArray() });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x0B, 0x00, 0x0C, 0x00, 0x0D, 0x00, 0x0E, 0x00, 0x0F }).ToArray() });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x10 }).ToArray() });
                             connect.Send(new x005cOutPacket(this) { Cmd = 136 });
                             //连续地发送获取个性签名command
 

@@ -2,10 +2,10 @@ using Robot.Framework.Utils;
 
 namespace Robot.Framework.Packets
 {
-    class xxxxOutPacket : OutPacket
+    class RawOutPacket : OutPacket
     {
         public byte[] bytes { get; set; }
-        public xxxxOutPacket(QQClient client,QQCommand Command) : base(client, Command)
+        public RawOutPacket(QQClient client,QQCommand Command) : base(client, Command)
         {
 
         }
