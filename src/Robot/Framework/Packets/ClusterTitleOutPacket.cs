@@ -24,10 +24,10 @@ namespace Robot.Framework.Packets
             buf.Write((byte)1);
             buf.Write(0u);
             buf.Write(ClusterId);
-            var b = Encoding.UTF8.GetBytes(Title);
+            var title = Encoding.UTF8.GetBytes(Title);
             // A single length byte, so the title is limited to 255 UTF-8 bytes.
-            buf.wb((byte)b.Length);
-            buf.Write(b);
+            buf.wb((byte)title.Length);
+            buf.Write(title);
             return buf.ToArray();
         }
     }
