@@ -119,31 +119,31 @@ namespace Robot.Framework.Packets
                         sockBuffer.wb(0x1c);
                         sockBuffer.wus(4);
                         sockBuffer.Write(outPacket.filetype);
-                        ByteBuffer B1Buffer = new ByteBuffer();
-                        B1Buffer.Write((byte)0xff);
-                        uint B1pos = B1Buffer.Position;
-                        B1Buffer.Write((ushort)0);
-                        B1Buffer.Write(new byte[] { 0x15, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31 });
+                        ByteBuffer ffField = new ByteBuffer();
+                        ffField.Write((byte)0xff);
+                        uint ffLenPos = ffField.Position;
+                        ffField.Write((ushort)0);
+                        ffField.Write(new byte[] { 0x15, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31 });
                         switch (outPacket.ext)
                         {
                             case ".jpg":
                             default:
-                                B1Buffer.Write((byte)0x43);
+                                ffField.Write((byte)0x43);
                                 break;
                             case ".png":
-                                B1Buffer.Write((byte)0x00);
+                                ffField.Write((byte)0x00);
                                 break;
                         }
-                        B1Buffer.WriteUTF8String(cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].fileid.ToString("X2"));
-                        B1Buffer.WriteUTF8String(up_ip.ToString("X2"));
-                        B1Buffer.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
-                        B1Buffer.Write(new byte[] { 0x35, 0x30 });
-                        B1Buffer.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
-                        B1Buffer.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
-                        B1Buffer.wb(0x41);
-                        B1Buffer.Position = B1pos;
-                        B1Buffer.Write((ushort)(B1Buffer.Length - B1pos - 2));
-                        sockBuffer.Write(B1Buffer.ToArray());
+                        ffField.WriteUTF8String(cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].fileid.ToString("X2"));
+                        ffField.WriteUTF8String(up_ip.ToString("X2"));
+                        ffField.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
+                        ffField.Write(new byte[] { 0x35, 0x30 });
+                        ffField.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
+                        ffField.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
+                        ffField.wb(0x41);
+                        ffField.Position = ffLenPos;
+                        ffField.Write((ushort)(ffField.Length - ffLenPos - 2));
+                        sockBuffer.Write(ffField.ToArray());
                         sockBuffer.Position = len_pos;
                         sockBuffer.Write((ushort)(sockBuffer.Length - len_pos - 2));
                         Element = sockBuffer.ToArray();
@@ -188,15 +188,15 @@ namespace Robot.Framework.Packets
                         sockBuffer.WriteToken(Encoding.UTF8.GetBytes(outPacket.FileName));
                         sockBuffer.Write(new byte[] { 0x04, 0x00, 0x04, 0x00, 0x00, 0x00, 0x00, 0x05, 0x00, 0x04, 0x00, 0x00,
                             0x00, 0x00, 0x06, 0x00, 0x04, 0x00, 0x00, 0x00, 0x00, 0x07, 0x00, 0x01, 0x00, 0x08, 0x00, 0x00, 0x09, 0x00, 0x01, 0x01, 0x0D, 0x00, 0x08, 0x00, 0x00, 0x00, 0x0B, 0x00, 0x00, 0x00, 0x01 });
-                        ByteBuffer B1 = new ByteBuffer();
-                        B1.Write(new byte[] { 0x16, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31, 0x00, 0x20, 0x20, 0x20, 0x20,
+                        ByteBuffer ffField = new ByteBuffer();
+                        ffField.Write(new byte[] { 0x16, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31, 0x00, 0x20, 0x20, 0x20, 0x20,
                             0x20, 0x20, 0x20, 0x30, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x30, 0x20, 0x20, 0x20, 0x20,
                             0x20, 0x20, 0x20, 0x30, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20,
                             0x20, 0x20, 0x20 });
-                        B1.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
-                        B1.Write((byte)0x41);
+                        ffField.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
+                        ffField.Write((byte)0x41);
                         sockBuffer.wb(0xFF);
-                        sockBuffer.WriteToken(B1.ToArray());
+                        sockBuffer.WriteToken(ffField.ToArray());
                         sockBuffer.Position = len_pos;
                         sockBuffer.Write((ushort)(sockBuffer.Length - len_pos - 2));
                         Element = sockBuffer.ToArray();
