@@ -62,8 +62,8 @@ namespace Robot.Framework
                                             QQ = outPck.QQ,
                                             FileMd5 = Util.ToHex(outPck.md5, string.Empty, "{0}"),
                                             ServerIP = inPck.ServerIP,
-                                            x25token = inPck.len25Token,
-                                            x0130token = inPck.len0130Token
+                                            x25token = inPck.FileToken,
+                                            x0130token = inPck.UploadKey
                                         };
                                         User.QQFileTokens.Add(fileToken);
                                     }
@@ -73,7 +73,7 @@ namespace Robot.Framework
                                     {
                                         // The download key is the hex form of the 40-byte-length
                                         // token from the reply.
-                                        string rkey = Util.ToHex(inPck.len40Token, string.Empty, "{0}");
+                                        string rkey = Util.ToHex(inPck.DownloadKey, string.Empty, "{0}");
                                         HttpWebClient httpWC = new HttpWebClient();
                                         byte[] data = httpWC.DownloadData(string.Format("http://{0}/?ver=4789&rkey={1}", inPck.ServerIP, rkey));
                                         // Files land in the Image folder, created if missing.
@@ -205,20 +205,20 @@ namespace Robot.Framework
                             connect.Send(new x0195OutPacket(this));
 
                             //应该要发，不然可能会被T
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0d, 0x00, 0x0f, 0x56, 0xf5, 0x40, 0x9f, 0xa4, 0x14, 0xaf, 0xb4, 0xa4, 0x07, 0x36, 0xb5, 0x47, 0x3b, 0x34, 0x59, 0x55, 0x20 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0d, 0x00, 0x0f, 0x56, 0xf5, 0x40, 0x9f, 0xa4, 0x14, 0xaf, 0xb4, 0xa4, 0x07, 0x36, 0xb5, 0x47, 0x3b, 0x34, 0x59, 0x55, 0x20 } });
                             // The two 0169 requests are sent in this order, one after the other.
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0e, 0x00, 0x0f, 0x56, 0xf5 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command0169) { bytes = new byte[] { 0x0e, 0x00, 0x0f, 0x56, 0xf5 } });
 
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command019B) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00 } });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command01A5) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x0f, 0xf0, 0x01, 0x00, 0x00 } });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command01AE) { bytes = new byte[] { 0x19, 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x02, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command07FF) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x08, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command019B) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command01A5) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x0f, 0xf0, 0x01, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command01AE) { bytes = new byte[] { 0x19, 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x02, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command07FF) { bytes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x08, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 } });
                             
                             // The three 00D4 requests all start with the account number. Two of
                             // them append extra bytes after it.
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).ToArray() });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x0B, 0x00, 0x0C, 0x00, 0x0D, 0x00, 0x0E, 0x00, 0x0F }).ToArray() });
-                            connect.Send(new xxxxOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x10 }).ToArray() });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).ToArray() });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x0B, 0x00, 0x0C, 0x00, 0x0D, 0x00, 0x0E, 0x00, 0x0F }).ToArray() });
+                            connect.Send(new RawOutPacket(this, QQCommand.Command00D4) { bytes = new ByteBuffer().Write(User.QQ).Write(new byte[] { 0x00, 0x10 }).ToArray() });
                             connect.Send(new x005cOutPacket(this) { Cmd = 136 });
                             //连续地发送获取个性签名command
 
@@ -470,7 +470,7 @@ namespace Robot.Framework
                                             {
                                                 // Once the list is complete, the second member query
                                                 // starts from the beginning (Next defaults).
-                                                connect.Send(new ClusterMembersOutPacket2(this) { ClusterId = cluster.ClusterId });
+                                                connect.Send(new ClusterMemberCardsOutPacket(this) { ClusterId = cluster.ClusterId });
                                                 #region 请求群成员信息
                                                 // Member details go out 30 at a time. Each batch is
                                                 // followed by an x0391 request for the same group
@@ -506,13 +506,13 @@ namespace Robot.Framework
                                     break;
                                 case ClusterCommand.Command8F:
                                     {
-                                        ClusterMembersOutPacket2 outPck = e.outPacket as ClusterMembersOutPacket2;
-                                        ClusterMembersInPacket2 inPck2 = inPck as ClusterMembersInPacket2;
+                                        ClusterMemberCardsOutPacket outPck = e.outPacket as ClusterMemberCardsOutPacket;
+                                        ClusterMemberCardsInPacket inPck2 = inPck as ClusterMemberCardsInPacket;
                                         // A non-zero Next means more pages follow. Zero ends
                                         // paging, and then the group's members and info are
                                         // fetched.
                                         if (inPck2.Next != 0)
-                                            connect.Send(new ClusterMembersOutPacket2(this) { ClusterId = inPck2.ClusterId, Next = inPck2.Next });
+                                            connect.Send(new ClusterMemberCardsOutPacket(this) { ClusterId = inPck2.ClusterId, Next = inPck2.Next });
                                         else if (inPck2.Cluster != null)
                                         {
                                             SearchGroupMembers(inPck2.Cluster.ExternalId);

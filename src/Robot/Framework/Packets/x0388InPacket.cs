@@ -11,12 +11,12 @@ namespace Robot.Framework.Packets
 {
     /// <summary>
     /// Reply to 0x0388: u32 head length | u32 body length | head | protobuf cmd0x388.RspBody {2 subcmd; image (1): 3 [{4 file_exit, 6 [up_ip], 7 [up_port], 8 up_ukey, 9 fileid}]; voice (3): 5 [{5 [up_ip], 6 [up_port], 7 up_ukey, 8 fileid}]}.
-    /// Once the file is uploaded (or already there), RetCode is the message element: image 03 | u16 len | fields u8 tag | u16 len | value (02 name, 04 fileid, 05 up_ip, 06 up_port, 07 type: 00 .png, 43 any other, 08, 09, 0A md5, 0B, 14, 15 width, 16 height, 18 size, 1C filetype, FF); voice 0A | u16 len | 02 name … FF token.
+    /// Once the file is uploaded (or already there), Element is the message element: image 03 | u16 len | fields u8 tag | u16 len | value (02 name, 04 fileid, 05 up_ip, 06 up_port, 07 type: 00 .png, 43 any other, 08, 09, 0A md5, 0B, 14, 15 width, 16 height, 18 size, 1C filetype, FF); voice 0A | u16 len | 02 name … FF token.
     /// </summary>
     class x0388InPacket : InPacket
     {
         public byte SubCmd { get; set; }
-        public byte[] RetCode { get; set; }
+        public byte[] Element { get; set; }
         public uint up_ip { get; set; }
         public uint up_port { get; set; }
         public cmd0x388.RspBody cmd0x388_RspBody { get; set; }
@@ -29,10 +29,10 @@ namespace Robot.Framework.Packets
             x0388OutPacket outPacket = OutPacket as x0388OutPacket;
             ByteBuffer sockBuffer = new ByteBuffer();
             ByteBuffer readSockBuffer = new ByteBuffer(Data);
-            uint A1Len = readSockBuffer.ReadUInt32();
-            uint BodyLen = readSockBuffer.ReadUInt32();
-            byte[] A1 = readSockBuffer.ReadBytes(A1Len);
-            cmd0x388_RspBody = Util.PBDeserialize<cmd0x388.RspBody>(readSockBuffer.ReadBytes(BodyLen));
+            uint headLen = readSockBuffer.ReadUInt32();
+            uint bodyLen = readSockBuffer.ReadUInt32();
+            byte[] head = readSockBuffer.ReadBytes(headLen);
+            cmd0x388_RspBody = Util.PBDeserialize<cmd0x388.RspBody>(readSockBuffer.ReadBytes(bodyLen));
             if (cmd0x388_RspBody == null) return;
             switch (cmd0x388_RspBody.subcmd)
             {
@@ -115,38 +115,38 @@ namespace Robot.Framework.Packets
                         sockBuffer.Write((uint)outPacket.height);
                         sockBuffer.Write((byte)0x18);
                         sockBuffer.Write((ushort)0x04);
-                        sockBuffer.Write((uint)outPacket.size);
+                        sockBuffer.Write(outPacket.size);
                         sockBuffer.wb(0x1c);
                         sockBuffer.wus(4);
                         sockBuffer.Write(outPacket.filetype);
-                        ByteBuffer B1Buffer = new ByteBuffer();
-                        B1Buffer.Write((byte)0xff);
-                        uint B1pos = B1Buffer.Position;
-                        B1Buffer.Write((ushort)0);
-                        B1Buffer.Write(new byte[] { 0x15, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31 });
+                        ByteBuffer ffField = new ByteBuffer();
+                        ffField.Write((byte)0xff);
+                        uint ffLenPos = ffField.Position;
+                        ffField.Write((ushort)0);
+                        ffField.Write(new byte[] { 0x15, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31 });
                         switch (outPacket.ext)
                         {
                             case ".jpg":
                             default:
-                                B1Buffer.Write((byte)0x43);
+                                ffField.Write((byte)0x43);
                                 break;
                             case ".png":
-                                B1Buffer.Write((byte)0x00);
+                                ffField.Write((byte)0x00);
                                 break;
                         }
-                        B1Buffer.WriteUTF8String(cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].fileid.ToString("X2"));
-                        B1Buffer.WriteUTF8String(up_ip.ToString("X2"));
-                        B1Buffer.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
-                        B1Buffer.Write(new byte[] { 0x35, 0x30 });
-                        B1Buffer.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
-                        B1Buffer.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
-                        B1Buffer.wb(0x41);
-                        B1Buffer.Position = B1pos;
-                        B1Buffer.Write((ushort)(B1Buffer.Length - B1pos - 2));
-                        sockBuffer.Write(B1Buffer.ToArray());
+                        ffField.WriteUTF8String(cmd0x388_RspBody.rpt_msg_tryup_img_rsp[0].fileid.ToString("X2"));
+                        ffField.WriteUTF8String(up_ip.ToString("X2"));
+                        ffField.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
+                        ffField.Write(new byte[] { 0x35, 0x30 });
+                        ffField.Write(new byte[] { 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20 });
+                        ffField.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
+                        ffField.wb(0x41);
+                        ffField.Position = ffLenPos;
+                        ffField.Write((ushort)(ffField.Length - ffLenPos - 2));
+                        sockBuffer.Write(ffField.ToArray());
                         sockBuffer.Position = len_pos;
                         sockBuffer.Write((ushort)(sockBuffer.Length - len_pos - 2));
-                        RetCode = sockBuffer.ToArray();
+                        Element = sockBuffer.ToArray();
                     }
                     break;
                 #endregion
@@ -188,18 +188,18 @@ namespace Robot.Framework.Packets
                         sockBuffer.WriteToken(Encoding.UTF8.GetBytes(outPacket.FileName));
                         sockBuffer.Write(new byte[] { 0x04, 0x00, 0x04, 0x00, 0x00, 0x00, 0x00, 0x05, 0x00, 0x04, 0x00, 0x00,
                             0x00, 0x00, 0x06, 0x00, 0x04, 0x00, 0x00, 0x00, 0x00, 0x07, 0x00, 0x01, 0x00, 0x08, 0x00, 0x00, 0x09, 0x00, 0x01, 0x01, 0x0D, 0x00, 0x08, 0x00, 0x00, 0x00, 0x0B, 0x00, 0x00, 0x00, 0x01 });
-                        ByteBuffer B1 = new ByteBuffer();
-                        B1.Write(new byte[] { 0x16, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31, 0x00, 0x20, 0x20, 0x20, 0x20,
+                        ByteBuffer ffField = new ByteBuffer();
+                        ffField.Write(new byte[] { 0x16, 0x36, 0x20, 0x39, 0x32, 0x6B, 0x41, 0x31, 0x00, 0x20, 0x20, 0x20, 0x20,
                             0x20, 0x20, 0x20, 0x30, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x30, 0x20, 0x20, 0x20, 0x20,
                             0x20, 0x20, 0x20, 0x30, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20, 0x20,
                             0x20, 0x20, 0x20 });
-                        B1.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
-                        B1.Write((byte)0x41);
+                        ffField.Write(Encoding.UTF8.GetBytes(outPacket.FileName));
+                        ffField.Write((byte)0x41);
                         sockBuffer.wb(0xFF);
-                        sockBuffer.WriteToken(B1.ToArray());
+                        sockBuffer.WriteToken(ffField.ToArray());
                         sockBuffer.Position = len_pos;
                         sockBuffer.Write((ushort)(sockBuffer.Length - len_pos - 2));
-                        RetCode = sockBuffer.ToArray();
+                        Element = sockBuffer.ToArray();
                     }
                     #endregion
                     break;

@@ -19,18 +19,18 @@ namespace Robot.Framework.Packets
 
         public override byte[] PutBody()
         {
-            byte[] A1F1 = new byte[] {
+            byte[] head = new byte[] {
                 0x08, 0x01,
                 0x12, 0x03,
                 0x98, 0x01,
                 0x00
             };
 
-            ReceiptRequest bytes = new ReceiptRequest()
+            ReceiptRequest request = new ReceiptRequest()
             {
                 Flag = 1,
                 ExternalId = ExternalId,
-                MessageInfo = new MessageInfo2()
+                MessageInfo = new RecalledMessage()
                 {
                     Sequence = SequenceNumber,
                     MessageId = MessageId
@@ -45,11 +45,11 @@ namespace Robot.Framework.Packets
                 }
             };
 
-            byte[] message = Util.PBSerialize<ReceiptRequest>(bytes);
+            byte[] message = Util.PBSerialize<ReceiptRequest>(request);
             ByteBuffer sockBuffer = new ByteBuffer();
-            sockBuffer.Write((uint)A1F1.Length);
+            sockBuffer.Write((uint)head.Length);
             sockBuffer.Write((uint)message.Length);
-            sockBuffer.Write(A1F1);
+            sockBuffer.Write(head);
             sockBuffer.Write(message);
             return sockBuffer.ToArray();
         }
@@ -69,13 +69,13 @@ namespace Robot.Framework.Packets
             [ProtoMember(3)]
             public uint ExternalId { get; set; }
             [ProtoMember(4)]
-            public MessageInfo2 MessageInfo { get; set; }
+            public RecalledMessage MessageInfo { get; set; }
             [ProtoMember(5)]
             public ExtraInfoWrapper ExtraInfo { get; set; }
         }
 
         [ProtoContract]
-        internal class MessageInfo2
+        internal class RecalledMessage
         {
             [ProtoMember(1)]
             public uint Sequence { get; set; }
