@@ -28,11 +28,11 @@ namespace Robot.Framework.Entities
         {
             try
             {
-                ushort num = buf.ReadUInt16();
+                ushort count = buf.ReadUInt16();
                 // The leading count gives the number of code/token pairs. Every pair is consumed
                 // even when its code is unknown or its data is empty, which keeps the buffer
                 // position aligned for the next pair.
-                while (num > 0)
+                while (count > 0)
                 {
                     ushort code = buf.ReadUInt16();
                     byte[] data = buf.ReadToken();
@@ -155,12 +155,12 @@ namespace Robot.Framework.Entities
 
                             case 0x4e4f:
                             {
-                                string[] strArray2 = new string[] { "小学及以下", "初中", "高中", "中专", "大专", "本科", "研究生", "博士及以上" };
+                                string[] degrees = new string[] { "小学及以下", "初中", "高中", "中专", "大专", "本科", "研究生", "博士及以上" };
                                 // A 1-based index outside the table, including 0, leaves Xueli
                                 // unchanged.
-                                if ((data[0] > 0) && (data[0] <= strArray2.Length))
+                                if ((data[0] > 0) && (data[0] <= degrees.Length))
                                 {
-                                    this.Xueli = strArray2[data[0] - 1];
+                                    this.Xueli = degrees[data[0] - 1];
                                 }
                                 break;
                             }
@@ -172,20 +172,20 @@ namespace Robot.Framework.Entities
                                     // detail. The detail is appended only when the category is
                                     // valid, so the value 0x0001 0x0007 yields the first category
                                     // followed by a space and the seventh detail.
-                                    int num3 = (data[0] << 8) | data[1];
-                                    int num4 = (data[2] << 8) | data[3];
-                                    string[] strArray3 = new string[] { "在校学生", "固定工作者", "自由职业者", "待业/无业/失业", "退休", "其他" };
-                                    string[] strArray4 = new string[] { 
+                                    int category = (data[0] << 8) | data[1];
+                                    int detail = (data[2] << 8) | data[3];
+                                    string[] categories = new string[] { "在校学生", "固定工作者", "自由职业者", "待业/无业/失业", "退休", "其他" };
+                                    string[] details = new string[] { 
                                         "幼儿园朋友", "小学生", "初中生", "高中生", "中专生/技校生", "大专生", "本科生", "研究生", "博士及博士后", "销售", "个体经营/零售", "市场/市场拓展/公关", "商务/采购/贸易", "酒店/餐饮/旅游/其他服务", "客户服务/技术支持", "计算机/互联网/IT", 
                                         "通信技术", "美术/设计/创意", "电子/半导体/仪器仪表", "电气/能源/动力", "生产/加工/制造", "工程/机械", "技工", "交通/仓储/物流", "建筑/房地产/装修/物管", "金融/银行/证券/投资", "财务/审计/统计", "保险", "法律", "教育/培训", "医疗/卫生", "经营管理/高级管理", 
                                         "人力资源", "政府工作人员", "美容/保健", "行政/后勤", "生物/制药/医疗器械", "化工", "能源/矿产/地质勘查", "军人/警察", "文体/影视/写作/媒体", "学术/科研", "翻译", "农村外出务工人员", "农村牧渔劳动者"
                                      };
-                                    if ((num3 > 0) && (num3 <= strArray3.Length))
+                                    if ((category > 0) && (category <= categories.Length))
                                     {
-                                        this.Work = strArray3[num3 - 1];
-                                        if ((num4 > 0) && (num4 <= strArray4.Length))
+                                        this.Work = categories[category - 1];
+                                        if ((detail > 0) && (detail <= details.Length))
                                         {
-                                            this.Work = this.Work + " " + strArray4[num4 - 1];
+                                            this.Work = this.Work + " " + details[detail - 1];
                                         }
                                     }
                                 }
@@ -208,7 +208,7 @@ namespace Robot.Framework.Entities
                                 break;
                         }
                     }
-                    num = (ushort) (num - ((ushort) 1));
+                    count--;
                 }
             }
             catch (Exception exception)
@@ -228,8 +228,8 @@ namespace Robot.Framework.Entities
                 this.Header = buf.ReadUInt16();
                 this.Age = buf.ReadByte();
                 this.Gender = (Gender) buf.ReadByte();
-                byte num = buf.ReadByte();
-                this.NickName = buf.ReadUTF8String(num);
+                byte length = buf.ReadByte();
+                this.NickName = buf.ReadUTF8String(length);
                 buf.ReadBytes(0x20);
             }
             catch (Exception exception)
@@ -271,7 +271,7 @@ namespace Robot.Framework.Entities
                 buf.ReadByte();
                 this.QQStatus = (QQStatus) buf.ReadByte();
                 byte count = buf.ReadByte();
-                this.NickName = Encoding.UTF8.GetString(buf.ReadBytes((uint) count));
+                this.NickName = Encoding.UTF8.GetString(buf.ReadBytes(count));
                 this.Area = this.ReadLocation(buf.ReadBytes(12));
                 this.Header = buf.ReadUInt16();
                 buf.ReadBytes(3);
@@ -290,22 +290,22 @@ namespace Robot.Framework.Entities
         {
             try
             {
-                ushort num = buf.ReadByte();
-                byte[] data = buf.ReadBytes(num);
-                ByteBuffer buf2 = new ByteBuffer(data);
-                this.QQ = buf2.ReadUInt32();
-                buf2.ReadByte();
-                this.QQStatus = (QQStatus) buf2.ReadByte();
-                buf2.ReadBytes(4);
-                num = buf2.ReadByte();
-                this.NickName = buf2.ReadUTF8String(num);
-                this.Header = buf2.ReadUInt16();
-                buf2.ReadByte();
-                this.Area = this.ReadLocation(buf2.ReadBytes(12));
-                this.AddFriendToken = buf2.ReadToken();
-                buf2.ReadUInt16();
-                this.Gender = (Gender) buf2.ReadByte();
-                this.Age = buf2.ReadByte();
+                ushort length = buf.ReadByte();
+                byte[] data = buf.ReadBytes(length);
+                ByteBuffer record = new ByteBuffer(data);
+                this.QQ = record.ReadUInt32();
+                record.ReadByte();
+                this.QQStatus = (QQStatus) record.ReadByte();
+                record.ReadBytes(4);
+                length = record.ReadByte();
+                this.NickName = record.ReadUTF8String(length);
+                this.Header = record.ReadUInt16();
+                record.ReadByte();
+                this.Area = this.ReadLocation(record.ReadBytes(12));
+                this.AddFriendToken = record.ReadToken();
+                record.ReadUInt16();
+                this.Gender = (Gender) record.ReadByte();
+                this.Age = record.ReadByte();
             }
             catch (Exception exception)
             {
@@ -315,42 +315,42 @@ namespace Robot.Framework.Entities
 
         private string ReadLocation(byte[] data)
         {
-            string str = string.Empty;
+            string location = string.Empty;
             try
             {
                 ByteBuffer buffer = new ByteBuffer(data);
                 // Each of the three 4-byte fields is read as ASCII with leading NUL characters
                 // stripped; the joined codes, for example "44,1,3", become keys into the nested
                 // area table.
-                string str2 = string.Format("{0},{1},{2}", new object[] { Encoding.ASCII.GetString(buffer.ReadBytes(4)).TrimStart(new char[1]), Encoding.ASCII.GetString(buffer.ReadBytes(4)).TrimStart(new char[1]), Encoding.ASCII.GetString(buffer.ReadBytes(4)).TrimStart(new char[1]) });
-                if (!string.IsNullOrWhiteSpace(str2))
+                string joined = string.Format("{0},{1},{2}", Encoding.ASCII.GetString(buffer.ReadBytes(4)).TrimStart('\0'), Encoding.ASCII.GetString(buffer.ReadBytes(4)).TrimStart('\0'), Encoding.ASCII.GetString(buffer.ReadBytes(4)).TrimStart('\0'));
+                if (!string.IsNullOrWhiteSpace(joined))
                 {
-                    string[] separator = str2.Split(",".ToCharArray());
+                    string[] codes = joined.Split(",".ToCharArray());
                     // The area table is walked level by level: the first code picks a top-level
                     // entry, the second a child of it, the third a grandchild. Each level
                     // contributes its "n" value, and the walk stops at the first missing level, so
                     // the result may hold one, two or three names.
-                    if (((separator.Length == 3) && !string.IsNullOrWhiteSpace(separator[0])) && area.ContainsKey(separator[0]))
+                    if (((codes.Length == 3) && !string.IsNullOrWhiteSpace(codes[0])) && area.ContainsKey(codes[0]))
                     {
-                        Dictionary<string, object> dictionary = area[separator[0]] as Dictionary<string, object>;
-                        if ((dictionary != null) && dictionary.ContainsKey("n"))
+                        Dictionary<string, object> top = area[codes[0]] as Dictionary<string, object>;
+                        if ((top != null) && top.ContainsKey("n"))
                         {
-                            str = str + (dictionary["n"] as string);
-                            if (dictionary.ContainsKey(separator[1]))
+                            location = location + (top["n"] as string);
+                            if (top.ContainsKey(codes[1]))
                             {
-                                Dictionary<string, object> dictionary2 = dictionary[separator[1]] as Dictionary<string, object>;
-                                if ((dictionary2 != null) && dictionary2.ContainsKey("n"))
+                                Dictionary<string, object> child = top[codes[1]] as Dictionary<string, object>;
+                                if ((child != null) && child.ContainsKey("n"))
                                 {
                                     // Child names are joined with a single space, so a full match
                                     // gives "A B C" while a partial match stops after the last
                                     // level found.
-                                    str = (str + " ") + (dictionary2["n"]?.ToString());
-                                    if (dictionary2.ContainsKey(separator[2]))
+                                    location = (location + " ") + (child["n"]?.ToString());
+                                    if (child.ContainsKey(codes[2]))
                                     {
-                                        Dictionary<string, object> dictionary3 = dictionary2[separator[2]] as Dictionary<string, object>;
-                                        if ((dictionary3 != null) && dictionary3.ContainsKey("n"))
+                                        Dictionary<string, object> grandchild = child[codes[2]] as Dictionary<string, object>;
+                                        if ((grandchild != null) && grandchild.ContainsKey("n"))
                                         {
-                                            str = (str + " ") + (dictionary3["n"]?.ToString());
+                                            location = (location + " ") + (grandchild["n"]?.ToString());
                                         }
                                     }
                                 }
@@ -366,7 +366,7 @@ namespace Robot.Framework.Entities
                 // caller.
                 QQLog.Error("地区解析错误", exception);
             }
-            return str;
+            return location;
         }
 
         [ScriptIgnore]
