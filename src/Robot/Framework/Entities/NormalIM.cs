@@ -445,7 +445,7 @@ namespace Robot.Framework.Entities
         {
             ushort Length = buf.ReadUInt16();
             buf.ReadBytes(Length);
-            ushort Unknown1 = buf.ReadUInt16();
+            ushort variant = buf.ReadUInt16();
             Sender = buf.ReadUInt32();
             Receiver = buf.ReadUInt32();
             buf.ReadBytes(16);
@@ -465,7 +465,7 @@ namespace Robot.Framework.Entities
             #region 接受
             if (Command == QQCommand.Command0017)
             {
-                switch (Unknown1)
+                switch (variant)
                 {
                     case 0x0C17:
                         {
@@ -479,7 +479,7 @@ namespace Robot.Framework.Entities
                             }
                             else
                             {
-                                var offlineQQ = buf.ReadUInt16();
+                                buf.ReadUInt16();
                                 buf.ReadDateTime();
                                 buf.ReadBytes(5);
                                 TotalFragments = 1;
@@ -566,7 +566,7 @@ namespace Robot.Framework.Entities
             }
             else if (Command == QQCommand.Command00CE)
             {
-                switch (Unknown1)
+                switch (variant)
                 {
                     case 0x0C17:
                         {
