@@ -400,13 +400,13 @@ namespace Robot.Framework.Entities
                         }
                         // The text element's 6-byte header counts too; after a flush the whole
                         // fragment is free again.
-                        var maestro = 699 - 6 - data.Position;
+                        var room = 699 - 6 - data.Position;
                         var body = new ByteBuffer();
 
                         foreach (char c in Messages[i])
                         {
                             byte[] buf = Encoding.UTF8.GetBytes(c.ToString());
-                            if (body.Position + buf.Length > maestro)
+                            if (body.Position + buf.Length > room)
                             {
                                 data.Write((byte)0x01);
                                 data.Write((ushort)(body.Position + 3));
@@ -416,7 +416,7 @@ namespace Robot.Framework.Entities
                                 ResultList.Add(data.ToArray());
                                 data = new ByteBuffer();
                                 body = new ByteBuffer();
-                                maestro = 699 - 6;
+                                room = 699 - 6;
                             }
                             body.Write(buf);
                         }
@@ -489,18 +489,18 @@ namespace Robot.Framework.Entities
                             #region 解析消息内容
                             byte len = buf.Get(buf.Length - 1);
                             ByteBuffer s2 = new ByteBuffer();
-                            ByteBuffer MessagebBye = new ByteBuffer(); //还原报文
+                            ByteBuffer rawMessage = new ByteBuffer(); //还原报文
 
                             while (buf.Position < buf.Length - len)
                             {
                                 byte t = buf.ReadByte();
-                                MessagebBye.Write((byte)t);
+                                rawMessage.Write(t);
                                 if (t == 0x14)
                                     s2.Write(Encoding.Default.GetBytes(string.Format("[face{0}]", buf.ReadByte() - 65)));
                                 else
                                     s2.Write(t);
                             }
-                            MessageBytes = MessagebBye.ToArray();
+                            MessageBytes = rawMessage.ToArray();
                             Message = Encoding.GetEncoding("gb2312").GetString(s2.ToArray());
                             #endregion
 
@@ -769,15 +769,15 @@ namespace Robot.Framework.Entities
                                                 try
                                                 {
                                                     string httpurl = $"http://{ip.Address}/cgi-bin/httpconn";
-                                                    using (HttpWebClient cts = new HttpWebClient()) //HttpWebClient
+                                                    using (HttpWebClient http = new HttpWebClient()) //HttpWebClient
                                                     {
-                                                        cts.Headers.Add("Accept", "*/*");
-                                                        cts.Headers.Add("User-Agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1)");
-                                                        cts.Headers.Add("Accept-Encoding", "gzip, deflate");
-                                                        cts.Headers.Add("Cache-Control", "no-cache");
-                                                        cts.Headers.Add("Content-Type", "application/octet-stream");
+                                                        http.Headers.Add("Accept", "*/*");
+                                                        http.Headers.Add("User-Agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1)");
+                                                        http.Headers.Add("Accept-Encoding", "gzip, deflate");
+                                                        http.Headers.Add("Cache-Control", "no-cache");
+                                                        http.Headers.Add("Content-Type", "application/octet-stream");
 
-                                                        responeData = cts.UploadData(httpurl, sendData);
+                                                        responeData = http.UploadData(httpurl, sendData);
                                                         if (responeData != null)
                                                         {
                                                             break;
@@ -795,10 +795,10 @@ namespace Robot.Framework.Entities
                                             {
                                                 var respbuf = new ByteBuffer(responeData);
                                                 respbuf.ReadByte();
-                                                var num1 = respbuf.ReadUInt32();
-                                                var num2 = respbuf.ReadUInt32();
-                                                respbuf.ReadBytes(num1);
-                                                var respData = respbuf.ReadBytes(num2);
+                                                var headLength = respbuf.ReadUInt32();
+                                                var bodyLength = respbuf.ReadUInt32();
+                                                respbuf.ReadBytes(headLength);
+                                                var respData = respbuf.ReadBytes(bodyLength);
                                                 var dresult = new Crypter().Decrypt(respData, client.User.HttpConnKey);
                                                 var resp = Util.PBDeserialize<LongMsg.LongMsgRspBody>(dresult);
                                                 var down1 = resp.rpt_msg_down_rsp[0];
