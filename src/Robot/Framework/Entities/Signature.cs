@@ -24,14 +24,14 @@ namespace Robot.Framework.Entities
                 var sb = new StringBuilder();
                 if (buf.Remaining >= 2)
                 {
-                    var buf2 = new ByteBuffer(buf.ReadToken());
-                    while (buf2.HasRemaining)
+                    var records = new ByteBuffer(buf.ReadToken());
+                    while (records.HasRemaining)
                     {
                         // The first byte of each record is skipped; the second byte gives the text
                         // length of 0 to 255 bytes.
-                        buf2.ReadByte();
-                        var n = buf2.ReadByte();
-                        sb.Append(Encoding.UTF8.GetString(buf2.ReadBytes(n)));
+                        records.ReadByte();
+                        var n = records.ReadByte();
+                        sb.Append(Encoding.UTF8.GetString(records.ReadBytes(n)));
                     }
                 }
                 Sig = sb.ToString();

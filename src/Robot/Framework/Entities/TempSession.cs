@@ -52,26 +52,26 @@ namespace Robot.Framework.Entities
         public void Read(ByteBuffer buf)
         {
             Token = buf.ReadToken();
-            var _buf2 = new ByteBuffer(buf.ReadToken());
-            _buf2.ReadUInt16();
-            TokenType = _buf2.ReadUInt16();
-            _buf2.ReadUInt16();
-            Time = _buf2.ReadDateTime();
-            LiveTime = _buf2.ReadUInt32();
-            Sender = _buf2.ReadUInt32();
-            Receive = _buf2.ReadUInt32();
-            _buf2.ReadUInt32();
-            _buf2.ReadDateTime();
+            var info = new ByteBuffer(buf.ReadToken());
+            info.ReadUInt16();
+            TokenType = info.ReadUInt16();
+            info.ReadUInt16();
+            Time = info.ReadDateTime();
+            LiveTime = info.ReadUInt32();
+            Sender = info.ReadUInt32();
+            Receive = info.ReadUInt32();
+            info.ReadUInt32();
+            info.ReadDateTime();
             // For other types, ClusterId and ExternalId keep their previous values.
             if (TokenType == 0x200)
             {
-                ClusterId = _buf2.ReadUInt32();
-                ExternalId = _buf2.ReadUInt32();
+                ClusterId = info.ReadUInt32();
+                ExternalId = info.ReadUInt32();
             }
             else if (TokenType == 0x1C9)
             {
-                _buf2.ReadUInt32();
-                _buf2.ReadDateTime();
+                info.ReadUInt32();
+                info.ReadDateTime();
                 ClusterId = 0;
                 ExternalId = 0;
             }
