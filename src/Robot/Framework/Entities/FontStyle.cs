@@ -132,7 +132,7 @@ namespace Robot.Framework.Entities
                 // The top 3 bits of the packed byte are the flag and the low 4 bits the size, e.g.
                 // 0x2A gives flag 1, size 10.
                 FontFlag = (FontFlag)(param >> 5);
-                FontSize = (byte)((param & 15));
+                FontSize = (byte)(param & 15);
                 byte b = buf.ReadByte();
                 byte g = buf.ReadByte();
                 byte r = buf.ReadByte();
