@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-namespace System.DataSqLite.Dapper
+namespace Dapper
 {
     /// <summary>
     /// Lets a DataTable be passed as a query parameter. Reading one back from results is not
