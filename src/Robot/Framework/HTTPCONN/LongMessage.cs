@@ -77,11 +77,11 @@ namespace Robot.Framework.HTTPCONN
         internal class LongMessageResponse
         {
             [ProtoMember(1)]
-            public testttt Body { get; set; }
+            public LongMessageResponseBody Body { get; set; }
         }
 
         [ProtoContract]
-        internal class testttt
+        internal class LongMessageResponseBody
         {
             [ProtoMember(1)]
             public int Code { get; set; }
