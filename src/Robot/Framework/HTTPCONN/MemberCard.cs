@@ -48,10 +48,10 @@ namespace Robot.Framework.HTTPCONN
         {
             var PB = Util.PBDeserialize<MemberCardResponse>(RespData);
             // A reply without the member block (no such member) counts as failure.
-            if(PB != null && PB._2 != null)
+            if(PB != null && PB.Member != null)
             {
-                QQ = PB._2.QQ;
-                Card = PB._2.Card;
+                QQ = PB.Member.QQ;
+                Card = PB.Member.Card;
                 return true;
             }
             return false;
@@ -100,7 +100,7 @@ namespace Robot.Framework.HTTPCONN
             /// IsRequired affects only writing; a missing field still deserializes to null.
             /// </summary>
             [ProtoMember(2, IsRequired = true)]
-            public MemberCardInfo _2 { get; set; }
+            public MemberCardInfo Member { get; set; }
             [ProtoMember(4)]
             public byte Flag4 { get; set; }
             [ProtoMember(11)]
