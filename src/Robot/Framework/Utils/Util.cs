@@ -84,15 +84,15 @@ namespace Robot.Framework.Utils
                 _sign.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"sign\"" };
                 form.Add(_sign);
 
-                var content4 = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(usertype.ToString()));
-                content4.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"usertype\"" };
-                form.Add(content4);
-                var content5 = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(filetype.ToString()));
-                content5.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"filetype\"" };
-                form.Add(content5);
-                var content6 = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(imagetype.ToString()));
-                content6.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"imagetype\"" };
-                form.Add(content6);
+                var _usertype = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(usertype.ToString()));
+                _usertype.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"usertype\"" };
+                form.Add(_usertype);
+                var _filetype = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(filetype.ToString()));
+                _filetype.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"filetype\"" };
+                form.Add(_filetype);
+                var _imagetype = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(imagetype.ToString()));
+                _imagetype.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"imagetype\"" };
+                form.Add(_imagetype);
                 var Localeid = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("2052"));
                 Localeid.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"Localeid\"" };
                 form.Add(Localeid);
@@ -105,11 +105,11 @@ namespace Robot.Framework.Utils
 
 
 
-                var content7 = new System.Net.Http.StreamContent(new MemoryStream(package.ToArray()));
-                content7.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                content7.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"customfacefile\"", FileName = @"""filename""" };
-                content7.Headers.Add("Content-Transfer-Encoding", "binary");
-                form.Add(content7);
+                var customfacefile = new System.Net.Http.StreamContent(new MemoryStream(package.ToArray()));
+                customfacefile.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                customfacefile.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"customfacefile\"", FileName = @"""filename""" };
+                customfacefile.Headers.Add("Content-Transfer-Encoding", "binary");
+                form.Add(customfacefile);
                 form.Headers.Remove("Content-Type");
                 form.Headers.Add("Content-Type", "multipart/form-data; boundary=" + boundary);
                 var res = httpPostHelper.Post(string.Concat("https://cface.qq.com", "/cgi-bin/cface/upload3"), form);
