@@ -11,7 +11,7 @@ namespace Robot.Framework.Utils
     {
 
         private int col;
-        private bool descK;
+        private bool descending;
         private SortType sortType;
 
         public ListViewSort()
@@ -22,7 +22,7 @@ namespace Robot.Framework.Utils
         public ListViewSort(int column, object Desc, SortType sortType = SortType.String)
         {
             // Desc must be a boxed bool, or this cast throws.
-            descK = (bool)Desc;
+            descending = (bool)Desc;
             col = column;
             this.sortType = sortType;
         }
@@ -56,7 +56,7 @@ namespace Robot.Framework.Utils
             }           
 
             // Descending order is the negated ascending result.
-            if (descK)
+            if (descending)
                 return (-result);
             else
                 return (result);       
