@@ -191,16 +191,16 @@ namespace Robot.Framework.Utils
 
             uint result = 0;
 
-            int len2;
+            int end;
 
             if (len > 8)
-                len2 = offset + 8;
+                end = offset + 8;
             else
-                len2 = offset + len;
+                end = offset + len;
 
-            for (int i = offset; i < len2; i++)
+            for (int i = offset; i < end; i++)
             {
-                result <<= 8; result |= (byte)(inData[i] & 0xFF);
+                result <<= 8; result |= inData[i];
             }
             return result;
         }
