@@ -833,8 +833,7 @@ namespace Robot.Framework.Utils
                 Serializer.Serialize(ms, t);
                 BinaryReader br = new BinaryReader(ms);
                 ms.Position = 0;
-                byte[] buffer = br.ReadBytes((int)ms.Length);
-                return buffer;
+                return br.ReadBytes((int)ms.Length);
             }
         }
 
