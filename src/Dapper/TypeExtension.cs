@@ -18,9 +18,8 @@ namespace Dapper
             if (type == null) return false;
             bool hasCompilerGeneratedAttribute = type.GetCustomAttributes(typeof(CompilerGeneratedAttribute), false).Count() > 0;
             bool nameContainsAnonymousType = type.FullName.Contains("AnonymousType");
-            bool isAnonymousType = hasCompilerGeneratedAttribute && nameContainsAnonymousType;
 
-            return isAnonymousType;
+            return hasCompilerGeneratedAttribute && nameContainsAnonymousType;
         }
     }
 }
