@@ -35,7 +35,6 @@ namespace Dapper
                     //数据库升级操作
                     using (DbBase db = new DbBase(conn))
                     {
-                        Version dbVer = new Version();
                         // The schema is created only when _history is missing. An existing
                         // database is left untouched, whatever tables it has.
                         if (!db.Conn.TableExists("_history"))
