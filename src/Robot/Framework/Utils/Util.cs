@@ -84,15 +84,15 @@ namespace Robot.Framework.Utils
                 _sign.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"sign\"" };
                 form.Add(_sign);
 
-                var content4 = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(usertype.ToString()));
-                content4.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"usertype\"" };
-                form.Add(content4);
-                var content5 = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(filetype.ToString()));
-                content5.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"filetype\"" };
-                form.Add(content5);
-                var content6 = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(imagetype.ToString()));
-                content6.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"imagetype\"" };
-                form.Add(content6);
+                var _usertype = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(usertype.ToString()));
+                _usertype.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"usertype\"" };
+                form.Add(_usertype);
+                var _filetype = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(filetype.ToString()));
+                _filetype.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"filetype\"" };
+                form.Add(_filetype);
+                var _imagetype = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(imagetype.ToString()));
+                _imagetype.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"imagetype\"" };
+                form.Add(_imagetype);
                 var Localeid = new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("2052"));
                 Localeid.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"Localeid\"" };
                 form.Add(Localeid);
@@ -105,11 +105,11 @@ namespace Robot.Framework.Utils
 
 
 
-                var content7 = new System.Net.Http.StreamContent(new MemoryStream(package.ToArray()));
-                content7.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                content7.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"customfacefile\"", FileName = @"""filename""" };
-                content7.Headers.Add("Content-Transfer-Encoding", "binary");
-                form.Add(content7);
+                var customfacefile = new System.Net.Http.StreamContent(new MemoryStream(package.ToArray()));
+                customfacefile.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                customfacefile.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"customfacefile\"", FileName = @"""filename""" };
+                customfacefile.Headers.Add("Content-Transfer-Encoding", "binary");
+                form.Add(customfacefile);
                 form.Headers.Remove("Content-Type");
                 form.Headers.Add("Content-Type", "multipart/form-data; boundary=" + boundary);
                 var res = httpPostHelper.Post(string.Concat("https://cface.qq.com", "/cgi-bin/cface/upload3"), form);
@@ -191,16 +191,16 @@ namespace Robot.Framework.Utils
 
             uint result = 0;
 
-            int len2;
+            int end;
 
             if (len > 8)
-                len2 = offset + 8;
+                end = offset + 8;
             else
-                len2 = offset + len;
+                end = offset + len;
 
-            for (int i = offset; i < len2; i++)
+            for (int i = offset; i < end; i++)
             {
-                result <<= 8; result |= (byte)(inData[i] & 0xFF);
+                result <<= 8; result |= inData[i];
             }
             return result;
         }
@@ -833,8 +833,7 @@ namespace Robot.Framework.Utils
                 Serializer.Serialize(ms, t);
                 BinaryReader br = new BinaryReader(ms);
                 ms.Position = 0;
-                byte[] buffer = br.ReadBytes((int)ms.Length);
-                return buffer;
+                return br.ReadBytes((int)ms.Length);
             }
         }
 
