@@ -167,7 +167,7 @@ namespace Robot.Tests
                 Assert.NotNull(first.Upload(5000));
                 Assert.NotNull(second.Upload(5000));
                 Assert.NotEqual(first.ukey, second.ukey);
-                Assert.Equal(first.ukey, Util.ToHex(Assert.Single(alice.User.QQFileTokens).x0130token, "", "{0}"));
+                Assert.Equal(first.ukey, Util.ToHex(Assert.Single(alice.User.QQFileTokens).UploadKey, "", "{0}"));
                 File.Delete(image);
                 standIn.Server.State.Files["qqfile/10001/10002/../" + name] = Bytes("outside");
                 MethodInfo download = typeof(QQClient).GetMethod("DownloadQQFile", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -79,7 +79,7 @@ namespace Robot.Framework
                     }
                 }
 
-                byte[] MessageId = null;
+                byte[] element = null;
 
                 //============================
                 //数据包
@@ -96,25 +96,25 @@ namespace Robot.Framework
                     if (p.FileData.Length > 16)
                     {
                         // Only a file longer than 16 bytes goes through this upload path; a
-                        // shorter one, a failed read, or a reply without Element leaves MessageId
+                        // shorter one, a failed read, or a reply without Element leaves element
                         // null, and the GroupAudio upload below is tried instead.
                         x0388InPacket InPacket = Send(p, 60000) as x0388InPacket;
                         if (InPacket != null)
                         {
-                            if (InPacket.Element != null) MessageId = InPacket.Element;
+                            if (InPacket.Element != null) element = InPacket.Element;
                         }
                     }
                 }
 
                 // Fallback upload with a 30-second limit. If it also yields null, the method
                 // reports an invalid sound file rather than a send failure.
-                if (MessageId == null)
+                if (element == null)
                 {
                     GroupAudio gAudio = new GroupAudio(this, cluster.ClusterId, Uri);
-                    MessageId = gAudio.Upload(30000);
+                    element = gAudio.Upload(30000);
                 }
 
-                if (MessageId != null)
+                if (element != null)
                 {
                     // The message id is read once, before the packet is built, so the packet
                     // carries one id for its whole lifetime.
@@ -123,7 +123,7 @@ namespace Robot.Framework
                     {
                         TotalFragments = 1,
                         FragmentSequence = 0,
-                        MessageBytes = MessageId
+                        MessageBytes = element
                     };
 
                     GroupMessageOutPacket OutPacket = new GroupMessageOutPacket(this)

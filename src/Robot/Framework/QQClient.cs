@@ -62,8 +62,8 @@ namespace Robot.Framework
                                             QQ = outPck.QQ,
                                             FileMd5 = Util.ToHex(outPck.md5, string.Empty, "{0}"),
                                             ServerIP = inPck.ServerIP,
-                                            x25token = inPck.FileToken,
-                                            x0130token = inPck.UploadKey
+                                            FileToken = inPck.FileToken,
+                                            UploadKey = inPck.UploadKey
                                         };
                                         User.QQFileTokens.Add(fileToken);
                                     }

@@ -31,7 +31,7 @@ namespace Robot.Framework
 
         public string FileName { get; set; }
 
-        public byte[] x25key { get; set; }
+        public byte[] FileToken { get; set; }
 
         public byte[] md5 { get; set; }
 
@@ -79,7 +79,7 @@ namespace Robot.Framework
 
             this.ServerIP = p0129.ServerIP;
             this.ukey = Util.ToHex(p0129.UploadKey, string.Empty, "{0}");
-            this.x25key = p0129.FileToken;
+            this.FileToken = p0129.FileToken;
 
             //receive data
             socket = new ProxySocket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -108,7 +108,7 @@ namespace Robot.Framework
                     subbody.Write(new byte[] { 0x03, 0x00, 0x04 }); //子包标志
                     subbody.Write(FileSize);          //文件大小
                     subbody.Write((byte)0x04);        //子包标志
-                    subbody.WriteToken(x25key);
+                    subbody.WriteToken(FileToken);
                     subbody.Write(new byte[] { 0x14, 0x00, 0x04, 0x00, 0x00, 0x00, 0x00 });
                     subbody.Write(new byte[] { 0xFF, 0x00, 0x63, 0x16, 0x20, 0x20, 0x39, 0x39, 0x31, 0x30, 0x20, 0x38, 0x38, 0x31, 0x44, 0x42 });
                     // The size is written as text right-aligned in 10 characters; for example 2048
@@ -118,7 +118,7 @@ namespace Robot.Framework
                     subbody.WriteUTF8String(Util.ToHex(md5, "", "{0}"));
                     subbody.WriteUTF8String(System.IO.Path.GetExtension(FileName));
                     subbody.Write((byte)0x66);
-                    subbody.Write(x25key);//X25 key
+                    subbody.Write(FileToken);
                     subbody.Write((byte)0x41);
 
                     body.WriteToken(subbody.ToArray());

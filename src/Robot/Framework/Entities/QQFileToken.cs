@@ -12,7 +12,7 @@ namespace Robot.Framework.Entities
         public IPAddress ServerIP { get; set; }
         public string FileName { get; set; }
         public string FileMd5 { get; set; }
-        public byte[] x25token { get; set; }
-        public byte[] x0130token { get; set; }
+        public byte[] FileToken { get; set; }
+        public byte[] UploadKey { get; set; }
     }
 }

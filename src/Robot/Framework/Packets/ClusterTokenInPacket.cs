@@ -14,7 +14,7 @@ namespace Robot.Framework.Packets
 
 		public uint ClusterId { get; set; }
 		public uint ExternalId { get; set; }
-		public byte[] x40token { get; set; }
+		public byte[] ClusterToken { get; set; }
 
 		public ClusterTokenInPacket(x0002InPacket inPacket)
 			: base(ClusterCommand.Command7A, inPacket)
